@@ -11,9 +11,26 @@ namespace ProgSharedRes
 {
     class WFSkinManager : SkinManager
     {
+        public static WFSkinManager _m = new WFSkinManager();
 
         public virtual void UpdateAppBackgroudColor()
         {
+        }
+
+        /// <summary>
+        /// In skin mode, gives the labels and buttons under root the skin's main colour.
+        /// </summary>
+        public void ApplySkinsToView(Xamarin.Forms.Element root)
+        {
+            if (!g_bSkinMode || root == null)
+                return;
+            foreach (Xamarin.Forms.Element e in root.Descendants().Concat(new[] { root }))
+            {
+                if (e is Xamarin.Forms.Label l)
+                    l.TextColor = MyColors.MainColor;
+                else if (e is Xamarin.Forms.Button b)
+                    b.TextColor = MyColors.MainColor;
+            }
         }
 
         public void ResetAllValues2()

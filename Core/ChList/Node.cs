@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using BaseTypes;
+
+namespace ChList
+{
+    /// <summary>
+    /// An entry of the channel tree: a folder, a channel or a playlist file.
+    /// </summary>
+    public class Node
+    {
+        public enum EType { Folder, Channel, PlaylistFile }
+
+        public EType Type;
+        public string Name;
+        /// <summary>
+        /// The file or address of a playlist node.
+        /// </summary>
+        public string Url;
+        public Channel Channel;
+        public List<Node> Children = new List<Node>();
+        /// <summary>
+        /// Null: no custom logo set. Empty: the user chose no logo at all.
+        /// </summary>
+        public string CustomLogoID;
+
+        public string GetCustomLogoID()
+        {
+            return CustomLogoID;
+        }
+    }
+}
