@@ -123,7 +123,7 @@ namespace ProgSharedRes
 
             switch (node.Type)
             {
-                case ChList.Node.EType.PlaylistFile: return UIImagesManager.MyImageFileName(ChList.PlaylistTreeView.GetImageByExt(node.Url) == BaseTypes.EImageIndex.imgRadio ? "list_tv" : "list_radio");
+                case ChList.Node.EType.PlaylistFile: return UIImagesManager.MyImageFileName(ChList.PlaylistTreeView.GetImageByExt(node.Url) == BaseTypes.EImageIndex.imgRadio ? "list_radio" : "list_tv");
                 case ChList.Node.EType.Folder:return  UIImagesManager.MyImageFileName( "list_folder");
                 case ChList.Node.EType.Channel:
                     var b = node.Channel;
