@@ -1,5 +1,4 @@
 using CPC;
-using CPC.Generator;
 using CPC.Helpers;
 using Xamarin.Forms;
 using PriroRel.MyViews;

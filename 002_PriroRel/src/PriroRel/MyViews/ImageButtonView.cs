@@ -1,0 +1,26 @@
+using UIC;
+using Xamarin.Forms;
+
+namespace PriroRel.MyViews
+{
+    /// <summary>
+    /// Image button of the toolbars and panels. Only a focusable one takes the keyboard focus.
+    /// </summary>
+    class ImageButtonView : ImageButton
+    {
+        public ImageButtonView(bool focusable)
+        {
+            IsTabStop = focusable;
+            BackgroundColor = Color.Transparent;
+            AfterScale2();
+        }
+
+        /// <summary>
+        /// Takes the padding again from the current sizes, after a skin or scale change.
+        /// </summary>
+        public void AfterScale2()
+        {
+            Padding = new Thickness(Dimentions.ToolBarButtonDiv);
+        }
+    }
+}
