@@ -18,5 +18,9 @@ namespace UIC
         /// scheme.
         /// </summary>
         public static int OsdTransparency = -1;
+        /// <summary>
+        /// The menu and its popups sit at the right edge of the window instead of the left.
+        /// </summary>
+        public static bool RightMenuMode;
     }
 }

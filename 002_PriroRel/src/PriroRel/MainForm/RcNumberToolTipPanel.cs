@@ -8,7 +8,6 @@ using UIC;
 using UIC.Actions;
 using UIC.UIElemetModels;
 using PriroRel.MyViews;
-using PriroRel.MyViews.Menu;
 
 namespace PriroRel.MainForm
 {
