@@ -10,10 +10,28 @@ namespace BaseTypes
         public string Name;
         public string Url;
         public EChannelType m_ChannelType = EChannelType.ctTv;
+        public ChannelID m_ID = new ChannelID();
+        public ETunerType m_TunerType = ETunerType.IPTV;
+
+        /// <summary>
+        /// The caption is the channel's name.
+        /// </summary>
+        public string m_Caption
+        {
+            get { return Name; }
+            set { Name = value; }
+        }
 
         public EChannelType GetChannelType()
         {
             return m_ChannelType;
+        }
+
+        public Channel CloneMe()
+        {
+            Channel ch = (Channel)MemberwiseClone();
+            ch.m_ID = new ChannelID(m_ID.m_DevID, m_ID.m_Number);
+            return ch;
         }
     }
 }

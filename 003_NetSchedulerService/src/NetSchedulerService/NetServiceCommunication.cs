@@ -1,7 +1,6 @@
 using BaseTypes;
 using CommonWin32.ProgService;
 using CPC.Engines;
-using ProvidersEngine.ProvidersBinaryImport;
 
 namespace NetSchedulerService
 {
@@ -29,6 +28,11 @@ namespace NetSchedulerService
         internal bool Server_ControlToService()
         {
             return ProgSchedulerWrapper.Server_ControlToService();
+        }
+
+        internal void Server_Stop()
+        {
+            ProgSchedulerWrapper.Server_Stop();
         }
     }
 }

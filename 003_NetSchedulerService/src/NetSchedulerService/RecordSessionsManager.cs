@@ -74,14 +74,13 @@ namespace NetSchedulerService
         }
 
         /// <summary>
-        /// Every session in the list is expected to have a record ID already, because sessions
-        /// without one are dereferenced here.
+        /// Sessions whose recording has not started yet have no record ID and are skipped.
         /// </summary>
         internal void OnAfterStopRecord(RecordProcessID id)
         {
             for (int c = 0; c < m_List.Count; c++)
             {
-                if (m_List[c].m_RecordID.IsSame(id))
+                if (m_List[c].m_RecordID != null && m_List[c].m_RecordID.IsSame(id))
                 {
                     m_List.RemoveAt(c);
                     SendStatusToUI();

@@ -43,11 +43,11 @@ namespace NetSchedulerService
     /// </summary>
     public void StartNotNetworkDevices(List<BaseEngine.DeviceInfo.DevDllNameID> list)
     {
-      EngineWrapper.ProgEngine.EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi.StartDevices(list);
+      CPC.Engines.ProgEngine.EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi.StartDevices(list);
     }
     public List<BaseEngine.DeviceInfo.DeviceInfo> GetNotNetworkDeviceList(bool onlyStarted)
     {
-      return EngineWrapper.ProgEngine.EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi.GetNotNetDevices(onlyStarted ? BaseEngine.EModuleListType.OnlyStarted : BaseEngine.EModuleListType.All);
+      return CPC.Engines.ProgEngine.EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi.GetNotNetDevices(onlyStarted ? BaseEngine.EModuleListType.OnlyStarted : BaseEngine.EModuleListType.All);
     }
     /// <summary>
     /// Returns null when no graph has this ID.

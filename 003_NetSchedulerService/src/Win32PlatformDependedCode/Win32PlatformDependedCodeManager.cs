@@ -1,7 +1,3 @@
-using CPC.BaseTypes;
-using CPC.Controls;
-using CPC.DBOperations;
-using CPC.StorageApiDBTypes;
 using CPC.Engines.ProgEngine;
 using CPC.PlatformDepended;
 using CPC.PlatformDepended.DefImplementation;
@@ -18,7 +14,7 @@ namespace Win32PlatformDependedCode
     {
       // Playback defaults must be registered before any engine or device implementation below is
       // created, so every later reader sees these settings.
-      PlatformDepended.DefaultPlaybackSettings = new DefaultPlaybackSettings(EPlayerWay.DShow1,EPlayerWay.DShow1,EPlayerWay.OpenTv,false);
+      PlatformDepended.DefaultPlaybackSettings = new DefaultPlaybackSettings(BaseTypes.EPlayerWay.BY_PROG_ENGINE,BaseTypes.EPlayerWay.BY_PROG_ENGINE,BaseTypes.EPlayerWay.BY_LIBVLC,false);
 
       PlatformDepended.PlatformDeviceInfo = new Win32PlatformDeviceInfo();
       PlatformDepended.FileSystem = new ProgDVBPlatformDependedCode.Win32FileSystem();

@@ -1,16 +1,8 @@
 using System.Text;
 
-using CPC.Lib;
-using CPC.Lib.Helpers;
-using CPC.Lib.Text;
-using CPC.BaseTypes;
-using CPC.StorageApiDBTypes;
 
 using CPC.Engines.ProgEngine;
 
-using CPC.LIBDTVDisc.Scan;
-using CPC.LIBDTVDisc.Base;
-using CPC.LIBDTVDisc.Structures;
 
 
 
@@ -27,7 +19,7 @@ namespace Win32PlatformDependedCode
     public override ECodecPossible GetCodecsPossible()
     {
       // Reports H.264 as the only possible codec.
-      return ECodecPossible.ECP_264;
+      return ECodecPossible.H264_CODEC_POSSIBLE;
     }
 
 

@@ -9,5 +9,10 @@ namespace CPC.Customization
         /// Screenshot mode: generic icons instead of real logos, for clean screenshots.
         /// </summary>
         public static bool bScreenShortMode;
+        /// <summary>
+        /// Decoding uses the Windows codecs.
+        /// </summary>
+        public static bool IsWinCodecsMode;
+        public static string ApplicationName = "";
     }
 }

@@ -1,0 +1,43 @@
+using BaseEngine;
+
+namespace BaseTypes
+{
+    public enum ETunerType { IPTV, DVB }
+
+    /// <summary>
+    /// How a channel is played. Playback: the way the playback settings choose.
+    /// </summary>
+    public enum EPlayerWay { Playback, BY_PROG_ENGINE, BY_LIBVLC }
+
+    /// <summary>
+    /// A channel's identity: its source device and its number on that device.
+    /// </summary>
+    public class ChannelID
+    {
+        public DeviceID m_DevID = DeviceID.Empty;
+        public int m_Number;
+
+        public ChannelID()
+        {
+        }
+        public ChannelID(DeviceID dev, int number)
+        {
+            m_DevID = dev;
+            m_Number = number;
+        }
+
+        public bool IsEmpty()
+        {
+            return m_Number == 0 && m_DevID.IsEmpty();
+        }
+        public override bool Equals(object obj)
+        {
+            ChannelID o = obj as ChannelID;
+            return o != null && o.m_Number == m_Number && o.m_DevID.Equals(m_DevID);
+        }
+        public override int GetHashCode()
+        {
+            return m_Number ^ m_DevID.GetHashCode();
+        }
+    }
+}

@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using BaseEngine;
+using BaseTypes;
+using CPC.PlatformDepended;
+using Providers.TvSourceItem;
+
+namespace CPC.Engines
+{
+    public enum EPlaybackEngineType { ProgDVB }
+
+    /// <summary>
+    /// A way of playing channels; it opens graphs in the engine and tunes them.
+    /// </summary>
+    public abstract class PlaybackEngine
+    {
+        public abstract EPlaybackEngineType Type { get; }
+
+        /// <summary>
+        /// Tunes the graph to the channel, opening a graph when the ID names none; returns the graph
+        /// or GraphID.Invalid() when the channel cannot be set.
+        /// </summary>
+        public abstract GraphID Engine_SetChannel(GraphID graphID, Channel ch, List<ProviderParams> pp, DateTime time, ESetChildChannelMode mode, EPlayerWay way);
+    }
+
+    public class PlaybackEngines
+    {
+        public PlaybackEngine Current;
+    }
+
+    /// <summary>
+    /// The engines' state: the playback engine in use and the open graphs, the last opened being
+    /// the current one.
+    /// </summary>
+    public static class Main
+    {
+        public static readonly PlaybackEngines Engines = new PlaybackEngines();
+        static readonly List<Graph> g_Graphs = new List<Graph>();
+        static GraphID g_Current = GraphID.Invalid();
+
+        public static Graph GetGraph(GraphID id)
+        {
+            lock (g_Graphs)
+            {
+                if (id.IsCurrent())
+                    id = g_Current;
+                return g_Graphs.Find(g => g.m_ID.m_ID == id.m_ID);
+            }
+        }
+
+        internal static Graph AddGraph(int native)
+        {
+            Graph g = new Graph(native);
+            lock (g_Graphs)
+            {
+                g_Graphs.Add(g);
+                g_Current = g.m_ID;
+            }
+            return g;
+        }
+
+        internal static void RemoveGraph(Graph g)
+        {
+            lock (g_Graphs)
+            {
+                g_Graphs.Remove(g);
+                if (g_Current.m_ID == g.m_ID.m_ID)
+                    g_Current = g_Graphs.Count > 0 ? g_Graphs[g_Graphs.Count - 1].m_ID : GraphID.Invalid();
+            }
+        }
+
+        internal static List<Graph> GetGraphs()
+        {
+            lock (g_Graphs)
+                return new List<Graph>(g_Graphs);
+        }
+
+        /// <summary>
+        /// Creates the playback engine of this type through the platform, unless it is already the
+        /// current one.
+        /// </summary>
+        public static PlaybackEngine CreatePlaybackWayEngineIfNeedHelper(EPlaybackEngineType type, bool bForce)
+        {
+            if (bForce || Engines.Current == null || Engines.Current.Type != type)
+                Engines.Current = PlatformDepended.PlatformDepended.EnginesCreater.CreatePlaybackEngine(type);
+            return Engines.Current;
+        }
+    }
+}

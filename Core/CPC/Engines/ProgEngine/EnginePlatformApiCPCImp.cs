@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using BaseEngine;
+using BaseEngine.DeviceInfo;
+using BaseTypes;
+using CPC.PlatformDepended;
+using CPC.Scheduler;
+using CrossPlatformCpp;
+using Providers.TvSourceItem;
+
+namespace CPC.Engines.ProgEngine
+{
+    [Flags]
+    public enum ECodecPossible { H264_CODEC_POSSIBLE = 1 }
+
+    /// <summary>
+    /// Requests of the engine to its owner.
+    /// </summary>
+    public class EngineBackApi
+    {
+        event Action<GraphID, Channel> m_UpdateDynamicUrl;
+        event Action<GraphID, bool> m_RequestDownloadClipInPlaceOfRecord;
+
+        public void UpdateDynamicUrl_AddEvent(Action<GraphID, Channel> h) { m_UpdateDynamicUrl += h; }
+        public void UpdateDynamicUrl_RemoveEvent(Action<GraphID, Channel> h) { m_UpdateDynamicUrl -= h; }
+        public void RequestDownloadClipInPlaceOfRecord_AddEvent(Action<GraphID, bool> h) { m_RequestDownloadClipInPlaceOfRecord += h; }
+        public void RequestDownloadClipInPlaceOfRecord_RemoveEvent(Action<GraphID, bool> h) { m_RequestDownloadClipInPlaceOfRecord -= h; }
+    }
+
+    /// <summary>
+    /// The core's side of the native engine: it starts it once and turns its callbacks into the
+    /// core's events, on the platform's sync thread.
+    /// </summary>
+    public class EnginePlatformApiCPCImp
+    {
+        public static EnginePlatformApiCPCImp g_DefaultEnginePlatformApi;
+
+        public readonly IDirectEngineApi _Api;
+        public readonly EngineBackApi _BackApi = new EngineBackApi();
+        bool m_bPreinited;
+
+        public EnginePlatformApiCPCImp(IDirectEngineApi api)
+        {
+            _Api = api;
+            _Api.OnRecordState += OnRecordState;
+        }
+
+        public IEngineOsWrapper OsWrapper
+        {
+            get { return _Api.OsWrapper; }
+        }
+
+        public bool PreinitIfNeed(EngineInitParams mp, string logPath, ELogMode logMode, ref string err)
+        {
+            if (!m_bPreinited)
+                m_bPreinited = _Api.Preinit(mp.configPath, mp.bNoGraphMode, mp.bServiceMode, logPath, (int)logMode, ref err);
+            return m_bPreinited;
+        }
+
+        public void StartDevices(List<DevDllNameID> list)
+        {
+            _Api.StartDevices(list.ConvertAll(d => d.m_DllName));
+        }
+
+        public List<DeviceInfo> GetNotNetDevices(EModuleListType type)
+        {
+            var started = _Api.GetDevices(true);
+            return _Api.GetDevices(type == EModuleListType.OnlyStarted).ConvertAll(
+                n => new DeviceInfo { m_ID = new DevDllNameID { m_DllName = n }, m_bStarted = started.Contains(n) });
+        }
+
+        void OnRecordState(int graph, int recID, int state, string fname, int finishCommand)
+        {
+            Action a = () =>
+            {
+                Graph g = Main.GetGraph(new GraphID(graph));
+                RecordProcessID id = g == null ? null : g.m_Records.Find(r => r.NativeID == recID);
+                if (id == null)
+                    id = new RecordProcessID(recID, new GraphID(graph));
+                ERecordUpdateType t = state == (int)ERecordStatus.Recording ? ERecordUpdateType.Started
+                    : state == (int)ERecordStatus.Ended ? ERecordUpdateType.EndedWithSuccess : ERecordUpdateType.EndedWithError;
+                StaticEngineEvents.RaiseUpdateRecordState(id, t, fname, (ESchedulerCommand)finishCommand);
+            };
+            if (PlatformDepended.PlatformDepended.Sync != null)
+                PlatformDepended.PlatformDepended.Sync.BeginInvoke(a);
+            else
+                a();
+        }
+    }
+
+    /// <summary>
+    /// The playback way through the native engine.
+    /// </summary>
+    public class ProgEnginePlaybackEngine : PlaybackEngine
+    {
+        public override EPlaybackEngineType Type
+        {
+            get { return EPlaybackEngineType.ProgDVB; }
+        }
+
+        public override GraphID Engine_SetChannel(GraphID graphID, Channel ch, List<ProviderParams> pp, DateTime time, ESetChildChannelMode mode, EPlayerWay way)
+        {
+            IDirectEngineApi api = EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi._Api;
+            Graph g = Main.GetGraph(graphID);
+            bool bNew = g == null;
+            if (bNew)
+                g = Main.AddGraph(api.OpenGraph());
+            if (ch == null || !api.SetChannel(g.m_Native, ch.Url))
+            {
+                if (bNew)
+                    g.Close();
+                return GraphID.Invalid();
+            }
+            g.m_Channel = ch;
+            return g.m_ID;
+        }
+    }
+
+    public static class ProgDvbEngineSettings
+    {
+        /// <summary>
+        /// Gives the engine the codecs the platform can decode.
+        /// </summary>
+        public static void ApplySettingsAndCodecs()
+        {
+            EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi._Api.SetCodecs((int)PlatformDepended.PlatformDepended.PlatformDeviceInfo.GetCodecsPossible());
+        }
+    }
+}

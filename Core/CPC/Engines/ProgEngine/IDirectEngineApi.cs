@@ -1,0 +1,40 @@
+using System;
+using System.Collections.Generic;
+
+namespace CPC.Engines.ProgEngine
+{
+    /// <summary>
+    /// The native engine's calls. Graphs and recordings are numbers; 0 is none.
+    /// </summary>
+    public interface IDirectEngineApi
+    {
+        IEngineOsWrapper OsWrapper { get; }
+        /// <summary>
+        /// (graph, recording, ERecordStatus value, file name, finish command) when a recording
+        /// starts or ends.
+        /// </summary>
+        event Action<int, int, int, string, int> OnRecordState;
+
+        bool Preinit(string configPath, bool bNoGraphMode, bool bServiceMode, string logPath, int logMode, ref string err);
+        void Start();
+        void Stop();
+        void SetCodecs(int codecs);
+        void StartDevices(List<string> dllNames);
+        List<string> GetDevices(bool onlyStarted);
+        int GetTunerState(string devName);
+        int OpenGraph();
+        void CloseGraph(int graph);
+        bool SetChannel(int graph, string url);
+        int StartRecord(int graph, string fname, TimeSpan duration, int finishCommand);
+        int GetRecordState(int recID);
+        /// <summary>
+        /// Whether the graph, or with -1 any graph, records.
+        /// </summary>
+        bool IsRecording(int graph);
+    }
+
+    public interface IEngineOsWrapper
+    {
+        void EnAPI_EnableLog(string path, int enable);
+    }
+}

@@ -1,0 +1,1 @@
+MUSIC sample radio stream bytes

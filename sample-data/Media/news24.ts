@@ -1,0 +1,1 @@
+NEWS24 sample transport stream bytes
