@@ -117,7 +117,7 @@ namespace CommonWin32
       {
         s = s.Substring(curr + 1);
         curr = s.IndexOf('/');
-        string command = curr >= 0 ? s.Substring(0, curr) :  s;
+        string command = (curr >= 0 ? s.Substring(0, curr) :  s).Trim();
         int parnum = command.IndexOf(':');
         string par = "";
         if (parnum >= 0)
