@@ -53,15 +53,27 @@ namespace CommonWin32.ProgService
             get { lock (g_Lock) return g_Listener == null ? null : (IPEndPoint)g_Listener.LocalEndpoint; }
         }
 
-        static void StartIfNeed()
+        /// <summary>
+        /// False while the port is taken; the next call tries again.
+        /// </summary>
+        static bool StartIfNeed()
         {
             if (g_Listener != null)
-                return;
+                return true;
             IPAddress addr;
             if (!IPAddress.TryParse(CpcEnginesOptions.SchedulerServiceAddress, out addr) || !IPAddress.IsLoopback(addr))
                 addr = IPAddress.Loopback;
-            g_Listener = new TcpListener(addr, CpcEnginesOptions.SchedulerServicePort);
-            g_Listener.Start();
+            var l = new TcpListener(addr, CpcEnginesOptions.SchedulerServicePort);
+            try
+            {
+                l.Start();
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
+            g_Listener = l;
+            return true;
         }
 
         public static void Server_Stop()
@@ -89,7 +101,8 @@ namespace CommonWin32.ProgService
         /// </summary>
         static void Poll()
         {
-            StartIfNeed();
+            if (!StartIfNeed())
+                return;
             if (g_Listener.Pending())
             {
                 if (g_Client != null)

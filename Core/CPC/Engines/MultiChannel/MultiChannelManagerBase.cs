@@ -29,9 +29,12 @@ namespace CPC.Engines.MultiChannel
         /// </summary>
         public void InitEvents()
         {
-            StaticEngineEvents.UpdateRecordState_RemoveEvent(OnRecordState);
+            if (g_EventsOwner != null)
+                StaticEngineEvents.UpdateRecordState_RemoveEvent(g_EventsOwner.OnRecordState);
+            g_EventsOwner = this;
             StaticEngineEvents.UpdateRecordState_AddEvent(OnRecordState);
         }
+        static MultiChannelManagerBase g_EventsOwner;
 
         void OnRecordState(RecordProcessID id, ERecordUpdateType t, string fname, Scheduler.ESchedulerCommand cmd)
         {
