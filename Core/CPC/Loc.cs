@@ -3,11 +3,23 @@ using System.Collections.Generic;
 namespace CPC
 {
     /// <summary>
-    /// Localization of the screens' texts. The texts in the code are English; g gives the text in
-    /// the user's language where a translation is known.
+    /// Localization: the user's region and language. The texts in the code are English; g gives
+    /// the text in the user's language where a translation is known.
     /// </summary>
-    public static partial class Loc
+    public static class Loc
     {
+        public static string g_Region = "";
+        public static string g_Language = "";
+
+        /// <summary>
+        /// For programs without the UI core.
+        /// </summary>
+        public static void InitWithoutUIC(string region, string language)
+        {
+            g_Region = region ?? "";
+            g_Language = language ?? "";
+        }
+
         public static readonly Catalog g = new Catalog();
 
         public class Catalog
