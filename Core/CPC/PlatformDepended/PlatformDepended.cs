@@ -21,6 +21,16 @@ namespace CPC.PlatformDepended
         /// The text with the characters a file name may not hold replaced by '_'.
         /// </summary>
         public abstract string MakeValidFileName(string name);
+        /// <summary>
+        /// Opens a "content://" address for reading; a desktop has no content provider, so the rest
+        /// of the address is taken as a local path.
+        /// </summary>
+        public virtual System.IO.Stream OpenStreamForReadFromContentFile(string uri)
+        {
+            const string CONTENT = "content://";
+            string path = uri.StartsWith(CONTENT, StringComparison.Ordinal) ? uri.Substring(CONTENT.Length) : uri;
+            return new System.IO.FileStream(path, System.IO.FileMode.Open, System.IO.FileAccess.Read);
+        }
     }
 
     public abstract class IPlaybackEnginesCreater
@@ -56,6 +66,18 @@ namespace CPC.PlatformDepended
     {
     }
 
+    /// <summary>
+    /// What the program's window offers the core.
+    /// </summary>
+    public abstract class IApplicationFunctions
+    {
+        /// <summary>
+        /// Saves a picture of the video to the file; null names a new file in the screenshots
+        /// folder.
+        /// </summary>
+        public abstract void ScreenShot(string fname);
+    }
+
     public abstract class ISystemFunctions
     {
         /// <summary>
@@ -78,5 +100,6 @@ namespace CPC.PlatformDepended
         public static ISync Sync;
         public static ILocalization Localization;
         public static ISystemFunctions SystemFunctions;
+        public static IApplicationFunctions Application;
     }
 }

@@ -2,7 +2,6 @@ using ChList;
 using IO = System.IO;
 using UIC;
 using Xamarin.Forms;
-using ChList.MenuPanels;
 using System;
 using Tools.ChLogos;
 using PriroRel.Code;
@@ -16,56 +15,51 @@ namespace PriroRel.Code
     class ChListImages
     {
         /// <summary>
-        /// A logo source takes precedence. A non-null prefix means path is a file; null means an
-        /// embedded resource name. Gives null when there is no path.
+        /// A logo source takes precedence; when it gives no image, the tv or radio fallback icon is
+        /// used. Gives null when there is no path.
         /// </summary>
         public static ImageSource UpdateLogoImage(ChList.Node node)
         {
-            string prefix;
+            string fallback;
             MyChLogoSource logoSrc;
-                string path = ProgSharedRes.UIImagesManager.GetChannelLogo(node, out prefix, out logoSrc);
+                string path = ProgSharedRes.UIImagesManager.GetChannelLogo(node, out fallback, out logoSrc);
                 if (logoSrc!=null)
                 {
                     ImageSource t= Convert2(logoSrc, out _);
                     if (t!=null)
                         return t;
+                    path = fallback;
                 }
                 
                 if (string.IsNullOrEmpty(path))
             {
                 return null;
             }
-            if (prefix !=null)
-                    return  Xamarin.Forms.ImageSource.FromFile(path);
-                else
                     return ProgSharedRes.UIImagesManager.MyImageFromResource2(path);
         }
         /// <summary>
-        /// Opening a file can fail, and then the result is null. The caller owns the returned
-        /// stream.
+        /// Opening the logo file can fail, and then the fallback icon is opened; the result is null
+        /// when neither opens. The caller owns the returned stream.
         /// </summary>
         public static Stream GetLogoImageStream(ChList.Node node)
         {
-               string prefix;
+               string fallback;
             MyChLogoSource logoSrc;
-                string path = ProgSharedRes.UIImagesManager.GetChannelLogo(node, out prefix, out logoSrc);
+                string path = ProgSharedRes.UIImagesManager.GetChannelLogo(node, out fallback, out logoSrc);
 
             if (string.IsNullOrEmpty(path))
             {
                 return null;
             }
-             if (prefix != null)
-            {
                 try
                 {
                     return new IO.FileStream(path, IO.FileMode.Open, IO.FileAccess.Read);
 
                 }
                 catch { }
+            if (string.IsNullOrEmpty(fallback) || fallback == path)
                 return null;
-            }
-            else
-                return ProgSharedRes.UIImagesManager.MyImageStreamFromResource(path);
+                return ProgSharedRes.UIImagesManager.MyImageStreamFromResource(fallback);
         }
 
         /// <summary>
