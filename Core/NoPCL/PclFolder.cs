@@ -52,5 +52,15 @@ namespace NoPCL
         {
             return File.Exists(_FileName);
         }
+
+        public void WriteAllTextUtf8(string text)
+        {
+            File.WriteAllText(_FileName, text, System.Text.Encoding.UTF8);
+        }
+
+        public void WriteAllLinesDefUtf8(string[] lines)
+        {
+            File.WriteAllLines(_FileName, lines, System.Text.Encoding.UTF8);
+        }
     }
 }

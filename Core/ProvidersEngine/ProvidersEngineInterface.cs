@@ -45,6 +45,14 @@ namespace ProvidersEngine
     /// <summary>
     /// What the providers engine asks of the program.
     /// </summary>
+    /// <summary>
+    /// Shows how far the program's start has come.
+    /// </summary>
+    public interface IInitProgress
+    {
+        void OnInitProgress(string step);
+    }
+
     public interface IProviderEngineBackApi
     {
         void StartNotNetworkDevices(List<BaseEngine.DeviceInfo.DevDllNameID> list);

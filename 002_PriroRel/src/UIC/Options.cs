@@ -22,5 +22,33 @@ namespace UIC
         /// The menu and its popups sit at the right edge of the window instead of the left.
         /// </summary>
         public static bool RightMenuMode;
+        /// <summary>
+        /// The main window stays over the other windows.
+        /// </summary>
+        public static bool bTopmostWindow;
+
+        public enum EProVersionRegistredState { Undef, Disabled, Enabled }
+        /// <summary>
+        /// A local registration that counts as bought; only a test sets it.
+        /// </summary>
+        public static EProVersionRegistredState ProVersionRegistred = EProVersionRegistredState.Undef;
+        /// <summary>
+        /// The equalizer's user preset, a value a band.
+        /// </summary>
+        public static System.Collections.Generic.List<short> UserPresetValues = new System.Collections.Generic.List<short>();
+
+        /// <summary>
+        /// Reads the screens' options from the common settings file ([UI]).
+        /// </summary>
+        public static void Load(Tools.NetIniFile ini)
+        {
+            SkinFileName = ini.GetString("UI", "SkinFileName", SkinFileName);
+            EColorScheme cs;
+            if (System.Enum.TryParse(ini.GetString("UI", "ColorScheme", ColorScheme.ToString()), out cs))
+                ColorScheme = cs;
+            bHiContrastFocus = ini.GetString("UI", "HiContrastFocus", bHiContrastFocus ? "1" : "0") == "1";
+            bTopmostWindow = ini.GetString("UI", "TopmostWindow", bTopmostWindow ? "1" : "0") == "1";
+            RightMenuMode = ini.GetString("UI", "RightMenuMode", RightMenuMode ? "1" : "0") == "1";
+        }
     }
 }

@@ -1,5 +1,7 @@
 namespace CPC.Customization
 {
+    public enum ECpcPlatform { Desktop, Android, iOS, macOS, Pro4 }
+
     /// <summary>
     /// Process-wide flags of the core.
     /// </summary>
@@ -14,5 +16,17 @@ namespace CPC.Customization
         /// </summary>
         public static bool IsWinCodecsMode;
         public static string ApplicationName = "";
+        /// <summary>
+        /// The platform the program runs on; the program's start sets it.
+        /// </summary>
+        public static ECpcPlatform CpcPlatform = ECpcPlatform.Desktop;
+        /// <summary>
+        /// The guide list and the TV picture share the left-and-OSD container.
+        /// </summary>
+        public static bool bNewEpg = true;
+        /// <summary>
+        /// Several graphs play at once: picture-in-picture windows.
+        /// </summary>
+        public static bool bSupportMultiChannel2 = true;
     }
 }

@@ -69,10 +69,20 @@ namespace CPC.Engines
             }
         }
 
-        internal static List<Graph> GetGraphs()
+        public static List<Graph> GetGraphs()
         {
             lock (g_Graphs)
                 return new List<Graph>(g_Graphs);
+        }
+
+        /// <summary>
+        /// A channel or file started to play.
+        /// </summary>
+        public static event Action<Channel, string> OnPlayback;
+
+        public static void RaiseOnPlayback(Channel ch, string fname)
+        {
+            OnPlayback?.Invoke(ch, fname);
         }
 
         /// <summary>

@@ -101,5 +101,6 @@ namespace CPC.PlatformDepended
         public static ILocalization Localization;
         public static ISystemFunctions SystemFunctions;
         public static IApplicationFunctions Application;
+        public static IAppBilling AppBilling;
     }
 }

@@ -42,6 +42,15 @@ namespace CPC.Scheduler
         }
 
         /// <summary>
+        /// All tasks of the file last read.
+        /// </summary>
+        public static List<SchedulerItem> GetItems()
+        {
+            lock (g_Lock)
+                return new List<SchedulerItem>(g_Items);
+        }
+
+        /// <summary>
         /// The waiting tasks whose time has come and not yet passed.
         /// </summary>
         public static List<SchedulerItem> GetItemsToStart(DateTime now)

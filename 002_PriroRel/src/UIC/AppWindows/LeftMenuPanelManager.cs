@@ -1,0 +1,107 @@
+using System;
+
+namespace UIC.AppWindows
+{
+    /// <summary>
+    /// What the left panel of a window shows: nothing, the OSD, or a menu page.
+    /// </summary>
+    public enum ELeftPanelMode
+    {
+        None, NoneWithRecInfo, NoneInFocus, OSD,
+        MainMenu, TV, Guide, ChannelTop, TextAndChannelsRelationsButtons,
+    }
+
+    public static class LeftPanelMode
+    {
+        /// <summary>
+        /// No menu page is shown.
+        /// </summary>
+        public static bool IsNone(ELeftPanelMode m)
+        {
+            return m == ELeftPanelMode.None || m == ELeftPanelMode.NoneWithRecInfo || m == ELeftPanelMode.NoneInFocus || m == ELeftPanelMode.OSD;
+        }
+    }
+
+    /// <summary>
+    /// The menu in the left panel of a window. A mode change builds the mode's page (the
+    /// platform's manager knows the pages and their animations) or hides the page.
+    /// </summary>
+    public abstract class LeftMenuPanelManager
+    {
+        public readonly AppWindow OwnerAppWindow;
+        protected ELeftPanelMode _LeftPanelMode = ELeftPanelMode.None;
+        /// <summary>
+        /// The state the pages saved, handed to the next page.
+        /// </summary>
+        protected object _InstanceState;
+
+        public event Action<ELeftPanelMode> OnChangeMenuMode;
+
+        protected LeftMenuPanelManager(AppWindow w)
+        {
+            OwnerAppWindow = w;
+        }
+
+        public ELeftPanelMode LeftPanelMode
+        {
+            get { return _LeftPanelMode; }
+        }
+
+        public bool IsMenuShown
+        {
+            get { return !UIC.AppWindows.LeftPanelMode.IsNone(_LeftPanelMode); }
+        }
+
+        /// <summary>
+        /// A page mode builds its page, shown with its animation; a none mode hides the page.
+        /// </summary>
+        public void SetMode(ELeftPanelMode mode, MenuPanelInitParams imps)
+        {
+            if (imps == null)
+                imps = new MenuPanelInitParams();
+            bool bWasShown = IsMenuShown;
+            _LeftPanelMode = mode;
+            if (!UIC.AppWindows.LeftPanelMode.IsNone(mode))
+            {
+                DoAnimationBeforeShow(!bWasShown);
+                CreateAndSetPanel(mode, imps);
+                DoAnimationAfterShow(!bWasShown);
+            }
+            else if (bWasShown)
+                DoHideWithAnimation(imps);
+            OnChangeMenuMode?.Invoke(mode);
+        }
+
+        /// <summary>
+        /// Back hides the menu; false when no menu is shown.
+        /// </summary>
+        public virtual bool OnBackKey()
+        {
+            if (!IsMenuShown)
+                return false;
+            SetMode(ELeftPanelMode.None, null);
+            return true;
+        }
+
+        /// <summary>
+        /// The Menu key opens the main menu, or hides the menu that is shown.
+        /// </summary>
+        public virtual bool OnMenuKey()
+        {
+            SetMode(IsMenuShown ? ELeftPanelMode.None : ELeftPanelMode.MainMenu, null);
+            return true;
+        }
+
+        public virtual void OnDestroy()
+        {
+            OnChangeMenuMode = null;
+        }
+
+        public abstract void UpdateMenuPanelView();
+        public abstract void AfterRefreshChannelList();
+        protected abstract void CreateAndSetPanel(ELeftPanelMode mode, MenuPanelInitParams imps);
+        protected abstract void DoHideWithAnimation(MenuPanelInitParams imps);
+        protected abstract void DoAnimationBeforeShow(bool fade);
+        protected abstract void DoAnimationAfterShow(bool fade);
+    }
+}

@@ -1,0 +1,34 @@
+using UIC.Actions;
+
+namespace UIC.Helpers
+{
+    /// <summary>
+    /// A key as the screens see it: the host's key turned into a MyKeycode, pressed or released.
+    /// </summary>
+    public class UICKeyEventArgs
+    {
+        public MyKeycode UpdatedKey;
+        public bool bIsDown;
+
+        public UICKeyEventArgs(MyKeycode key, bool bIsDown)
+        {
+            UpdatedKey = key;
+            this.bIsDown = bIsDown;
+        }
+
+        /// <summary>
+        /// Arrows, pages, Enter and Back: keys a text box does not type.
+        /// </summary>
+        public bool IsNavigationKey()
+        {
+            switch (UpdatedKey)
+            {
+                case MyKeycode.DirLeft: case MyKeycode.DirRight: case MyKeycode.DirUp: case MyKeycode.DirDown:
+                case MyKeycode.PageUp: case MyKeycode.PageDown: case MyKeycode.Enter:
+                case MyKeycode.Escape: case MyKeycode.Back: case MyKeycode.Menu:
+                    return true;
+            }
+            return false;
+        }
+    }
+}

@@ -1,0 +1,128 @@
+using BaseTypes;
+using UIC.UIManager;
+
+namespace UIC.PlatformDepended
+{
+    /// <summary>
+    /// The screens' platform slots, set once at start by the program's registrar.
+    /// </summary>
+    public static class PD
+    {
+        public static IDisplayPlatformApi DisplayPlatformApi;
+        public static IMenus Menus;
+        public static IClipboard Clipboard;
+        public static IAppResources AppResources;
+        public static IUiSounds UiSounds;
+        public static IProgDVB ProgDVB;
+    }
+
+    public abstract class IDisplayPlatformApi
+    {
+        /// <summary>
+        /// Reads the screen's safe area and the OS settings the layout depends on.
+        /// </summary>
+        public abstract void SetupSafeAreaAndOtherOSParams();
+        public abstract void ApplyLockOrientation(ELockOrientation o);
+        /// <summary>
+        /// The platform may change the format found from the device idiom.
+        /// </summary>
+        public abstract void UpdateDisplayFormat(ref EDisplayFormat f);
+    }
+
+    /// <summary>
+    /// The platform's native menus (window menu, tray menu).
+    /// </summary>
+    public abstract class IMenus
+    {
+    }
+
+    public abstract class IClipboard
+    {
+        public abstract void SetText(string text);
+        public abstract string GetText();
+    }
+
+    public class AppInfo
+    {
+        public string Name;
+        public string Version;
+    }
+
+    public abstract class IAppResources
+    {
+        public abstract AppInfo GetAppInfo();
+    }
+
+    /// <summary>
+    /// The interface's sounds (clicks, errors).
+    /// </summary>
+    public abstract class IUiSounds
+    {
+    }
+
+    /// <summary>
+    /// The desktop program's own services.
+    /// </summary>
+    public abstract class IProgDVB
+    {
+    }
+
+    /// <summary>
+    /// What the screens ask of the native window that hosts an app window.
+    /// </summary>
+    public abstract class IAppMainWindow
+    {
+        public abstract void IAppMainWindow_SetTopmost(bool topmost);
+        /// <summary>
+        /// The video view moves into another Forms view (the guide grid's preview).
+        /// </summary>
+        public abstract void IAppMainWindow_TvParentXamarinFormsView(Xamarin.Forms.View parent);
+        /// <summary>
+        /// The window caption names the channel or file that plays.
+        /// </summary>
+        public abstract void IAppMainWindow_SetAppCaption(Channel channel, string fname);
+    }
+
+    public abstract class IPlatformDependedMouseApi
+    {
+        /// <summary>
+        /// The mouse position relative to the view: { x, y }.
+        /// </summary>
+        public abstract double[] GetMousePosition(Xamarin.Forms.View v);
+    }
+
+    public static class DisplayPlatformApi
+    {
+        public static void SetupSafeAreaAndOtherOSParams()
+        {
+            if (PD.DisplayPlatformApi != null)
+                PD.DisplayPlatformApi.SetupSafeAreaAndOtherOSParams();
+        }
+
+        public static void ApplyLockOrientation(ELockOrientation o)
+        {
+            if (PD.DisplayPlatformApi != null)
+                PD.DisplayPlatformApi.ApplyLockOrientation(o);
+        }
+
+        public static void UpdateDisplayFormat(ref EDisplayFormat f)
+        {
+            if (PD.DisplayPlatformApi != null)
+                PD.DisplayPlatformApi.UpdateDisplayFormat(ref f);
+        }
+    }
+
+    public static class AppResources
+    {
+        /// <summary>
+        /// Without a platform the program's assembly names itself.
+        /// </summary>
+        public static AppInfo GetAppInfo()
+        {
+            if (PD.AppResources != null)
+                return PD.AppResources.GetAppInfo();
+            var n = System.Reflection.Assembly.GetEntryAssembly()?.GetName();
+            return new AppInfo { Name = n?.Name ?? "", Version = n?.Version?.ToString() ?? "" };
+        }
+    }
+}

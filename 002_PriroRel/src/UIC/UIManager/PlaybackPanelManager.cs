@@ -1,0 +1,96 @@
+using System.Collections.Generic;
+using BaseEngine;
+using UIC.AppWindows;
+
+namespace UIC.UIManager
+{
+    /// <summary>
+    /// The playback panels of the playback window, one a graph: index 0 is the main picture,
+    /// higher indices are picture-in-picture windows.
+    /// </summary>
+    public class PlaybackPanelManager
+    {
+        public static PlaybackPanelManager _m = new PlaybackPanelManager();
+
+        /// <summary>
+        /// A TV or radio panel that shows one graph.
+        /// </summary>
+        public interface IPlaybackPanelBase
+        {
+            void Create(GraphID graphID, int index);
+            void Destroy();
+            bool IsTV();
+            GraphID GetGraphID();
+            void OnRotate();
+            void OnResizeMainLayout();
+            void UpdatePipstate(bool fullscreen);
+        }
+
+        readonly List<IPlaybackPanelBase> m_Panels = new List<IPlaybackPanelBase>();
+
+        public IPlaybackPanelBase MainPanel
+        {
+            get { return m_Panels.Count > 0 ? m_Panels[0] : null; }
+        }
+
+        public int Count
+        {
+            get { return m_Panels.Count; }
+        }
+
+        /// <summary>
+        /// The main picture is a TV panel.
+        /// </summary>
+        public bool IsTvPlayback
+        {
+            get { return MainPanel != null && MainPanel.IsTV(); }
+        }
+
+        /// <summary>
+        /// Gives the graph its panel in the playback window: the panel it has, or a new one; a
+        /// radio channel gets a radio panel.
+        /// </summary>
+        public IPlaybackPanelBase ShowGraph(GraphID graphID, bool isRadio)
+        {
+            foreach (var p in m_Panels)
+                if (p.GetGraphID().m_ID == graphID.m_ID)
+                {
+                    if (p.IsTV() != isRadio)
+                        return p;
+                    ClosePanel(p);
+                    break;
+                }
+            AppWindow w = AppWindowsManager.PlaybackWindow;
+            if (w == null)
+                return null;
+            var panel = w.CreatePlaybackPanel(isRadio);
+            m_Panels.Add(panel);
+            panel.Create(graphID, m_Panels.Count - 1);
+            return panel;
+        }
+
+        public void ClosePanel(IPlaybackPanelBase p)
+        {
+            if (m_Panels.Remove(p))
+                p.Destroy();
+        }
+
+        public void CloseAll()
+        {
+            foreach (var p in m_Panels.ToArray())
+                ClosePanel(p);
+        }
+
+        public void OnRotate()
+        {
+            foreach (var p in m_Panels.ToArray())
+                p.OnRotate();
+        }
+
+        public void OnResizeMainLayout()
+        {
+            foreach (var p in m_Panels.ToArray())
+                p.OnResizeMainLayout();
+        }
+    }
+}
