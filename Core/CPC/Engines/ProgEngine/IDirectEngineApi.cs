@@ -31,6 +31,18 @@ namespace CPC.Engines.ProgEngine
         /// Whether the graph, or with -1 any graph, records.
         /// </summary>
         bool IsRecording(int graph);
+        /// <summary>
+        /// The sound's volume, 0..100, and mute.
+        /// </summary>
+        int GetVolume();
+        void SetVolume(int volume);
+        bool GetMute();
+        void SetMute(bool mute);
+        /// <summary>
+        /// The picture's zoom in percent; 100 is the picture's own size.
+        /// </summary>
+        int GetZoom();
+        void SetZoom(int percent);
     }
 
     public interface IEngineOsWrapper
