@@ -50,6 +50,7 @@ namespace PriroRel.UIElements.TopPanel
 			{
 				if (_bTerminated)
 					return;
+				_TouchTime = DateTime.UtcNow;
 				OwnerAppWindow.OSD.DoClockViewSetPercent((int)(_BattaryLevelView.Value * 100));
 			}
 		}
@@ -60,11 +61,6 @@ namespace PriroRel.UIElements.TopPanel
 				if (!FtvPlatformDepended.BatteryLevel.IsNeedBattery())
 					return;
 				float value = FtvPlatformDepended.BatteryLevel.GetBatteryLevelF();
-				// Changes smaller than 0.02 (2%) are ignored to avoid redrawing on noise.
-				if (Math.Abs(_lastValue - value) < 0.02)
-					return;
-				_lastValue = value;
-				_BattaryLevelView.Value = value;
 
 				// The percent overlay is cleared once 3 seconds have passed since _TouchTime.
 				// Before that it shows the value scaled to 0-100, for example 0.57 becomes 57.
@@ -72,6 +68,7 @@ namespace PriroRel.UIElements.TopPanel
 				{
 					if (DateTime.UtcNow - _TouchTime >= TimeSpan.FromSeconds(3))
 					{
+						_TouchTime = DateTime.MinValue;
 						OwnerAppWindow.OSD.DoClockViewSetPercent(-1);
 					}
 					else
@@ -79,6 +76,11 @@ namespace PriroRel.UIElements.TopPanel
 						OwnerAppWindow.OSD.DoClockViewSetPercent((int)(value * 100));
 					}
 				}
+				// Changes smaller than 0.02 (2%) are ignored to avoid redrawing on noise.
+				if (Math.Abs(_lastValue - value) < 0.02)
+					return;
+				_lastValue = value;
+				_BattaryLevelView.Value = value;
 			}
 			catch { }
 		}

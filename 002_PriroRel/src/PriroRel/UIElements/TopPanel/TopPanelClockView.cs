@@ -16,7 +16,6 @@ using ProvidersEngine;
 using NoPCL;
 using PriroRel.MyViews;
 using ProgSharedRes;
-using CPC.Providers;
 using ChList;
 using EPG;
 using EPG.Data;

@@ -3,7 +3,6 @@ using UIC.Actions;
 using UIC.Managers;
 using Xamarin.Forms;
 using UIC;
-using UIC.Model;
 using UIC.UIElemetModels;
 using UIC.UIElemetModels.TopButtons;
 using UIC.Helpers;
@@ -11,7 +10,6 @@ using UIC.Actions.Items;
 using CPC.Engines;
 using PriroRel.MyViews;
 using PriroRel.MyViews.Helpers;
-using CPC.Display;
 using PriroRel.OSD.ChannelInfo;
 using UIC.AppWindows;
 
