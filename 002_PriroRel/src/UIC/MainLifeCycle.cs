@@ -114,6 +114,8 @@ namespace UIC
         protected void PrePreInit(AppInfo info)
         {
             CPC.Customization.GlobalCPC.ApplicationName = info.Name;
+            if (Tools.Log.g_Log == null)
+                new Tools.Log(null, info.Name, false);
             Tools.StartupLog.stWriteLine("PrePreInit " + info.Name + " " + info.Version);
         }
 

@@ -47,6 +47,7 @@ namespace UIC
             string logsPath = MyFolders.GetLogsPath().GetPath();
 
             ip?.OnInitProgress("Engine");
+            CPC.Engines.Log.g_EngineLog = new CPC.Engines.Log(CpcEnginesOptions.LogEnabled);
             EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi = new EnginePlatformApiCPCImp(p.EngineApi);
             EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi.OsWrapper.EnAPI_EnableLog(logsPath, CpcEnginesOptions.LogEnabled ? 1 : 0);
             string err = "";

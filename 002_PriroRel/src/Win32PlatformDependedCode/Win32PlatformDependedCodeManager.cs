@@ -1,9 +1,7 @@
 using CPC.Engines;
-using CPC.Engines.Playback;
 using CPC.PlatformDepended;
 using CPC.PlatformDepended.DefImplementation;
 using ProgDVBPlatformDependedCode;
-using PriroRel.PlatformDependedCode;
 using System.Text;
 using UIC.AppWindows;
 using UIC.PlatformDepended;

@@ -61,5 +61,6 @@ namespace UIC.AppWindows
     public static class FtvPlatformDepended
     {
         public static IBatteryLevel BatteryLevel = new SystemBatteryLevel();
+        public static IPlatformUI PlatformUI;
     }
 }
