@@ -34,5 +34,34 @@ namespace PriroRel
             Grid.SetRow(v, row);
             g.Children.Add(v);
         }
+
+        /// <summary>
+        /// Lays the view's children out again after their sizes changed.
+        /// </summary>
+        public static void ForceLayout(View v)
+        {
+            var l = v as Layout;
+            if (l != null)
+                l.ForceLayout();
+        }
+
+        /// <summary>
+        /// The colour as 0xAARRGGBB.
+        /// </summary>
+        public static uint ColorToInt32(Color c)
+        {
+            return ((uint)(c.A * 255) << 24) | ((uint)(c.R * 255) << 16) | ((uint)(c.G * 255) << 8) | (uint)(c.B * 255);
+        }
+
+        /// <summary>
+        /// Runs the action after each size change of the view, on the UI thread once the change is
+        /// laid out, and once at once for the size it has.
+        /// </summary>
+        public static void SetDelayedSizeChangedIfNeed(View v, System.Action a)
+        {
+            v.SizeChanged += (s, e) => CPC.PlatformDepended.Sync.UIRunAsync(a);
+            if (v.Width > 0)
+                a();
+        }
     }
 }

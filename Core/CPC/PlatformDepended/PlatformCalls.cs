@@ -27,12 +27,4 @@ namespace CPC.PlatformDepended
             return PlatformDepended.FileSystem.OpenStreamForReadFromContentFile(uri);
         }
     }
-
-    public static class Application
-    {
-        public static void ScreenShot(string fname)
-        {
-            PlatformDepended.Application.ScreenShot(fname);
-        }
-    }
 }

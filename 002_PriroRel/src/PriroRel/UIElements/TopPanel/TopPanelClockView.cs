@@ -65,7 +65,7 @@ namespace PriroRel.UIElements.TopPanel
 			// Screenshot mode takes priority and skips opening the guide.
 			if (GlobalCPC.bScreenShortMode)
 			{
-				CPC.PlatformDepended.Application.ScreenShot(null);
+				CPC.PlatformDepended.PlatformDepended.Application.ScreenShot(null);
 				return;
 			}
 			if (IsEpgEventsInCurrentNode)
