@@ -8,7 +8,7 @@ namespace UIC.AppWindows
     /// One window of the program; the platform window derives from it. It holds the window's
     /// screen state and its panel managers, and routes the keys the host passes to it.
     /// </summary>
-    public abstract class AppWindow
+    public abstract partial class AppWindow
     {
         public readonly EID ID;
 

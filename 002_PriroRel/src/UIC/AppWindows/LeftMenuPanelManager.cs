@@ -1,4 +1,6 @@
 using System;
+using UIC.LeftMenuPages;
+using UIC.Managers;
 
 namespace UIC.AppWindows
 {
@@ -36,6 +38,11 @@ namespace UIC.AppWindows
         protected object _InstanceState;
 
         public event Action<ELeftPanelMode> OnChangeMenuMode;
+        /// <summary>
+        /// The page shown, or null.
+        /// </summary>
+        protected UicBaseLeftPage _MenuPanel;
+        string _MenuCaption = "";
 
         protected LeftMenuPanelManager(AppWindow w)
         {
@@ -91,6 +98,48 @@ namespace UIC.AppWindows
             SetMode(IsMenuShown ? ELeftPanelMode.None : ELeftPanelMode.MainMenu, null);
             return true;
         }
+
+        public UicBaseLeftPage MenuPanel
+        {
+            get { return _MenuPanel; }
+        }
+
+        /// <summary>
+        /// The caption of the page shown.
+        /// </summary>
+        public string MenuCaption
+        {
+            get { return _MenuCaption; }
+        }
+
+        protected void SetMenuCaption(string caption)
+        {
+            _MenuCaption = caption ?? "";
+            OnMenuCaptionChanged?.Invoke(_MenuCaption);
+        }
+
+        public event Action<string> OnMenuCaptionChanged;
+
+        /// <summary>
+        /// The page takes the command first.
+        /// </summary>
+        public virtual bool SendMenuPanelCommand(EMenuPanelCommands cmd)
+        {
+            return _MenuPanel != null && _MenuPanel.SendMenuPanelCommand(cmd);
+        }
+
+        /// <summary>
+        /// Pages slide in from the menu's side.
+        /// </summary>
+        protected AnimationManager.EDirection GetAnimationDirection()
+        {
+            return Options.RightMenuMode ? AnimationManager.EDirection.FromRight : AnimationManager.EDirection.FromLeft;
+        }
+
+        /// <summary>
+        /// Shows the page, or with null hides the page shown.
+        /// </summary>
+        protected abstract void DoSetMenuPanel(UicBaseLeftPage panel);
 
         public virtual void OnDestroy()
         {

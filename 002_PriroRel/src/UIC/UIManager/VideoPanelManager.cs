@@ -30,6 +30,10 @@ namespace UIC.UIManager
         public virtual void OnAfterDestoryView()
         {
         }
+
+        public virtual void SendVideoPanelCommand(EVideoPanelsCommands cmd)
+        {
+        }
     }
 
     /// <summary>
@@ -74,6 +78,12 @@ namespace UIC.UIManager
         }
 
         protected abstract void CreateAndSetPanel(EVideoPanelMode mode, MenuPanelInitParams imps);
+
+        public void SendVideoPanelCommand(EVideoPanelsCommands cmd)
+        {
+            if (_VideoPanel != null)
+                _VideoPanel.SendVideoPanelCommand(cmd);
+        }
 
         public virtual void OnDestroy()
         {
