@@ -82,6 +82,27 @@ namespace UIC
             OnScreenSizeChanged?.Invoke();
         }
 
+        static readonly System.Collections.Generic.HashSet<object> g_KeepScreenOn = new System.Collections.Generic.HashSet<object>();
+
+        /// <summary>
+        /// The screen stays on while any holder asks it to.
+        /// </summary>
+        public static void SetKeepScreenOn(object holder, bool on)
+        {
+            lock (g_KeepScreenOn)
+            {
+                if (on)
+                    g_KeepScreenOn.Add(holder);
+                else
+                    g_KeepScreenOn.Remove(holder);
+            }
+        }
+
+        public static bool IsKeepScreenOn
+        {
+            get { lock (g_KeepScreenOn) return g_KeepScreenOn.Count > 0; }
+        }
+
         public static int DipToPixels(double dip)
         {
             return (int)Math.Round(dip * g_Density);

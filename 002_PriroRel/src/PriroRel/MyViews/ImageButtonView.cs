@@ -22,5 +22,20 @@ namespace PriroRel.MyViews
         {
             Padding = new Thickness(Dimentions.ToolBarButtonDiv);
         }
+
+        public void SetFocusable(bool v)
+        {
+            IsTabStop = v;
+        }
+
+        /// <summary>
+        /// Fades to the named image.
+        /// </summary>
+        public async void SwitchTo(string imageName)
+        {
+            await this.FadeTo(0.3, 100);
+            Source = ProgSharedRes.UIImagesManager.MyImageFromResource(imageName);
+            await this.FadeTo(1, 100);
+        }
     }
 }

@@ -9,9 +9,14 @@ namespace UIC.Helpers
     {
         public MyKeycode UpdatedKey;
         public bool bIsDown;
+        /// <summary>
+        /// The key as the host gave it, before UpdatedKey was changed.
+        /// </summary>
+        public readonly MyKeycode Key;
 
         public UICKeyEventArgs(MyKeycode key, bool bIsDown)
         {
+            Key = key;
             UpdatedKey = key;
             this.bIsDown = bIsDown;
         }

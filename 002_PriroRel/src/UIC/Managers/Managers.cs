@@ -25,6 +25,18 @@ namespace UIC.Managers
     public static class InputTypeManager
     {
         public static bool bRcPressent;
+        /// <summary>
+        /// The screen takes touches; a desktop has none.
+        /// </summary>
+        public static bool bTouchPressent;
+
+        /// <summary>
+        /// Without touch there is a keyboard, so text boxes need no on-screen one.
+        /// </summary>
+        public static bool IsNotNeedVirtualKeyboardForCurrentMode()
+        {
+            return !bTouchPressent;
+        }
 
         public static void OnDisplayFormat(EDisplayFormat f)
         {

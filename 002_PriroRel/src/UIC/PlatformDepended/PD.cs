@@ -58,6 +58,12 @@ namespace UIC.PlatformDepended
     /// </summary>
     public abstract class IUiSounds
     {
+        /// <summary>
+        /// A platform without interface sounds plays nothing.
+        /// </summary>
+        public virtual void Play(EUiSound s)
+        {
+        }
     }
 
     /// <summary>

@@ -17,5 +17,9 @@ namespace UIC.UIElemetModels
 
         public abstract ITopButtonView CreateTopButtonView(IGroup parent, TopButtonBase model);
         public abstract ISearchTextPanelView CreateSearchTextPanelView(IGroup parent, SearchTextPanelModel model);
+        /// <summary>
+        /// A row of a menu page that clicks through its item.
+        /// </summary>
+        public abstract void CreateMenuItemView(IGroup parent, LeftMenuPages.LeftMenuItem item);
     }
 }

@@ -18,6 +18,17 @@ namespace PriroRel.UIElements.TopPanel
 		protected ImageButtonView _ImageButton;
 		TopButtonBase _Model;
 
+		public TopButtonView(IGroup parent, TopButtonBase model)
+		{
+			_Model = model;
+			_ImageButton = new ImageButtonView(true);
+			_ImageButton.VerticalOptions = LayoutOptions.Center;
+			_ImageButton.Clicked += (s, e) => _Model.OnClick();
+			parent.AddChild(_ImageButton);
+			ITopButtonView_UpdateImage(false);
+			ITopButtonView_SetSizeAndMargin();
+		}
+
 		/// <summary>
 		/// On a skin change the image is reloaded without animation and then rescaled, before the
 		/// size is set again.
