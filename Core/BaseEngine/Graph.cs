@@ -52,7 +52,21 @@ namespace BaseEngine
         public static GraphID Invalid() { return new GraphID(INVALID); }
         public static GraphID New() { return new GraphID(NEW); }
         public bool IsValid() { return m_ID != INVALID; }
-        public bool IsCurrent() { return m_ID == CURRENT; }
+        public bool IsCurrent { get { return m_ID == CURRENT; } }
+        public bool IsInvalid { get { return m_ID == INVALID; } }
+        /// <summary>
+        /// The media player's graph plays files; this engine has none.
+        /// </summary>
+        public bool IsMediaPlayer { get { return false; } }
+        /// <summary>
+        /// The number as it is, without resolving the current graph.
+        /// </summary>
+        public int UnsafeID { get { return m_ID; } }
+        /// <summary>
+        /// 0 when both name the same graph, the current one resolved.
+        /// </summary>
+        public int CompareTo(GraphID o) { return Resolve().m_ID.CompareTo(o.Resolve().m_ID); }
+        public GraphID Resolve() { return IsCurrent ? CPC.Engines.Main.GetCurrentGraphID() : this; }
         public override string ToString() { return m_ID.ToString(); }
     }
 
@@ -106,6 +120,14 @@ namespace BaseEngine
         /// <summary>
         /// Closes the graph in the engine; its recordings stop.
         /// </summary>
+        /// <summary>
+        /// Makes the graph the current one.
+        /// </summary>
+        public void Select()
+        {
+            Main.SelectGraph(m_ID);
+        }
+
         public void Close()
         {
             EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi._Api.CloseGraph(m_Native);

@@ -12,6 +12,10 @@ namespace BaseTypes
         public EChannelType m_ChannelType = EChannelType.ctTv;
         public ChannelID m_ID = new ChannelID();
         public ETunerType m_TunerType = ETunerType.IPTV;
+        /// <summary>
+        /// The channel's own zoom in percent; 0 for none.
+        /// </summary>
+        public int m_Zoom;
 
         /// <summary>
         /// The caption is the channel's name.

@@ -26,6 +26,17 @@ namespace BaseTypes
             m_Number = number;
         }
 
+        /// <summary>
+        /// 0 for the same channel.
+        /// </summary>
+        public int CompareIDes(ChannelID o)
+        {
+            if (o == null)
+                return 1;
+            int c = string.CompareOrdinal(m_DevID.m_Name, o.m_DevID.m_Name);
+            return c != 0 ? c : m_Number.CompareTo(o.m_Number);
+        }
+
         public bool IsEmpty()
         {
             return m_Number == 0 && m_DevID.IsEmpty();

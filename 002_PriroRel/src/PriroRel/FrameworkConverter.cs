@@ -23,6 +23,11 @@ namespace PriroRel
             {
                 CornerRadius = (float)r;
             }
+
+            public void SetBorderColor(Color c)
+            {
+                BorderColor = c;
+            }
         }
 
         /// <summary>
@@ -38,6 +43,15 @@ namespace PriroRel
         /// <summary>
         /// Lays the view's children out again after their sizes changed.
         /// </summary>
+        /// <summary>
+        /// Makes v the grid's lowest child, drawn under the others of its cell.
+        /// </summary>
+        public static void GridLowerChild(Grid g, View v)
+        {
+            if (g.Children.IndexOf(v) > 0)
+                g.LowerChild(v);
+        }
+
         public static void ForceLayout(View v)
         {
             var l = v as Layout;

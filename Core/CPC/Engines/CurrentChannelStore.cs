@@ -26,5 +26,14 @@ namespace CPC.Engines
         {
             return CurrentGraph.GetCurrentChannel();
         }
+
+        /// <summary>
+        /// The channel of the graph, or null.
+        /// </summary>
+        public static Channel UI_GetCurrent_Channel(GraphID graph)
+        {
+            Graph g = Main.GetGraph(graph);
+            return g == null ? null : g.m_Channel;
+        }
     }
 }

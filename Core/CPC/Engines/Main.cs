@@ -12,8 +12,13 @@ namespace CPC.Engines
     /// <summary>
     /// A way of playing channels; it opens graphs in the engine and tunes them.
     /// </summary>
-    public abstract class PlaybackEngine
+    public abstract class PlaybackEngine : IBaseEngine
     {
+        public Graph Engine_GetGraphOrCurrent(GraphID id)
+        {
+            return Main.GetGraph(id) ?? Main.GetCurrentGraph();
+        }
+
         public abstract EPlaybackEngineType Type { get; }
 
         /// <summary>
@@ -26,6 +31,14 @@ namespace CPC.Engines
     public class PlaybackEngines
     {
         public PlaybackEngine Current;
+
+        /// <summary>
+        /// The engine that plays the graph; one engine plays all here.
+        /// </summary>
+        public IBaseEngine GetEngineByIDOrCurrent(GraphID id)
+        {
+            return Current;
+        }
     }
 
     /// <summary>
@@ -42,10 +55,78 @@ namespace CPC.Engines
         {
             lock (g_Graphs)
             {
-                if (id.IsCurrent())
+                if (id.IsCurrent)
                     id = g_Current;
                 return g_Graphs.Find(g => g.m_ID.m_ID == id.m_ID);
             }
+        }
+
+        public static GraphID GetCurrentGraphID()
+        {
+            lock (g_Graphs)
+                return g_Current;
+        }
+
+        public static Graph GetCurrentGraph()
+        {
+            return GetGraph(GraphID.Current());
+        }
+
+        public static void SelectGraph(GraphID id)
+        {
+            Graph g = GetGraph(id);
+            if (g == null)
+                return;
+            lock (g_Graphs)
+                g_Current = g.m_ID;
+            OnSelectGraph?.Invoke(g.m_ID);
+        }
+
+        /// <summary>
+        /// Another graph became the current one.
+        /// </summary>
+        public static event Action<GraphID> OnSelectGraph;
+
+        /// <summary>
+        /// The main video window; its ratio and zoom are the ones the controls change.
+        /// </summary>
+        public static IVideoWindow g_IVideoWindow;
+
+        /// <summary>
+        /// Playback goes to a player outside the program's window.
+        /// </summary>
+        public static bool IsExternalPlayer;
+
+        static readonly Dictionary<int, IVideoPanelOfPlayer> g_VideoPanels = new Dictionary<int, IVideoPanelOfPlayer>();
+
+        /// <summary>
+        /// The panel that shows the graph's video; null takes it off. The engine connects a graph
+        /// that plays to its panel at once.
+        /// </summary>
+        public static void Engine_SetVideoPanelOfPlayer(GraphID id, IVideoPanelOfPlayer panel)
+        {
+            id = id.Resolve();
+            IVideoPanelOfPlayer old;
+            lock (g_VideoPanels)
+            {
+                g_VideoPanels.TryGetValue(id.m_ID, out old);
+                if (panel == null)
+                    g_VideoPanels.Remove(id.m_ID);
+                else
+                    g_VideoPanels[id.m_ID] = panel;
+            }
+            if (old != null && old != panel)
+                old.IVideoPanelOfPlayer_OnPlayerEngineDisconnect();
+            if (panel != null && panel != old && GetGraph(id) != null)
+                ProgEngine.EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi.ConnectVideoPanel(id, panel);
+        }
+
+        public static IVideoPanelOfPlayer GetVideoPanelOfPlayer(GraphID id)
+        {
+            IVideoPanelOfPlayer p;
+            lock (g_VideoPanels)
+                g_VideoPanels.TryGetValue(id.Resolve().m_ID, out p);
+            return p;
         }
 
         internal static Graph AddGraph(int native)

@@ -72,6 +72,10 @@ namespace CPC.Engines
     public static class EnginesSettings
     {
         public static RecordSettings Record = new RecordSettings();
+        /// <summary>
+        /// The last picture of the previous channel stays until the new one shows.
+        /// </summary>
+        public static bool bSavePictureFromPreviousChannel;
 
         /// <summary>
         /// Reads the record folders from the OS ini file ([Record] Folder, SecondFolder; a relative

@@ -2,7 +2,6 @@ using CPC.Customization;
 using CPC.PlatformDepended;
 using PriroRel.Code;
 using PriroRel.PopupDialogs;
-using Tools.ProgTimer;
 using UIC;
 using UIC.AppWindows;
 using UIC.AppWindows.MultiAppWindow;
@@ -33,13 +32,13 @@ namespace PriroRel.FtvAppWindows
         /// </summary>
         public override void FirstInit()
         {
-            MainLifeCycle._m.OnCreate(true);
+            UIC.MainLifeCycle._m.OnCreate(true);
 
             CreateAppWindow(EID.MAIN_WINDOW);
             
             base.FirstInit();
-            ((CpcMainLifeCycle)MainLifeCycle._m).OnStart();
-            ((CpcMainLifeCycle)MainLifeCycle._m).OnResume();
+            ((CpcMainLifeCycle)UIC.MainLifeCycle._m).OnStart();
+            ((CpcMainLifeCycle)UIC.MainLifeCycle._m).OnResume();
 
             Menus.MakeMainMenu(MyAppWindow);
             Menus.OnMainFormInit();

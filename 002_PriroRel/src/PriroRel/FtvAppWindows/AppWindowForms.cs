@@ -1,6 +1,5 @@
 using CPC.Customization;
 using CPC.PlatformDepended;
-using CPC.UI.MenuPanels;
 using PriroRel.Code;
 using PriroRel.LeftMenu;
 using PriroRel.MainForm;
@@ -10,7 +9,6 @@ using ProgSharedRes;
 using UIC;
 using UIC.AppWindows;
 using UIC.AppWindows.MultiAppWindow;
-using UIC.LeftMenuItems.MenuViews;
 using Xamarin.Forms;
 using static UIC.AppWindows.AppWindow;
 
@@ -97,7 +95,7 @@ namespace PriroRel.FtvAppWindows
             {
                 if (f.MainRootLayout != null)
                 {
-                    SkinManagerForms._m.ApplySkinsToView(f.MainRootLayout);
+                    WFSkinManager._m.ApplySkinsToView(f.MainRootLayout);
                 }
             }
 
@@ -173,7 +171,7 @@ namespace PriroRel.FtvAppWindows
         /// The force-processing flag that comes back is ignored; only the handled result is
         /// returned.
         /// </summary>
-        public bool MyKeyProcessor2(Helpers.UICKeyEventArgs args)
+        public bool MyKeyProcessor2(UIC.Helpers.UICKeyEventArgs args)
         {
 
             bool forceProcessByMeIfPossible = false;

@@ -20,7 +20,7 @@ namespace PriroRel.FtvAppWindows
 {
     class AppWindowsManagerForms:AppWindowsManager
     {
-        public override UIC.AppWindows.AppWindow CreateChildAppWindow(MultiAppWindow.EID id)
+        public override UIC.AppWindows.AppWindow CreateChildAppWindow(UIC.AppWindows.MultiAppWindow.EID id)
         {
             return null;
         }
@@ -35,13 +35,13 @@ namespace PriroRel.FtvAppWindows
 
         public override void ApplySkinAndTheme()
         {
-            SkinManagerForms._m.ApplySkin();
+            ProgSharedRes.WFSkinManager._m.ApplySkin();
 
             // Undef is treated as the dark scheme.
             ProgSharedRes.MyColors.OnColorScheme(Options.ColorScheme == Options.EColorScheme.Dark || Options.ColorScheme == Options.EColorScheme.Undef,
                                                  Options.bHiContrastFocus);
 
-            SkinManagerForms._m.UpdateAppBackgroudColor();
+            ProgSharedRes.WFSkinManager._m.UpdateAppBackgroudColor();
 
             // влияет ТОЛЬКО на навбар в мейне
             FtvPlatformDepended.PlatformUI.OnApplyTheme();

@@ -2,14 +2,12 @@ using System;
 using System.Collections.Generic;
 using NoPCL;
 using CPC.Helpers;
-using CPC.Actions;
 using ProgSharedRes;
 using UIC;
 using UIC.AppWindows;
 
 using CPC.Helpers;
 
-using CPC.DownloadParts;
 
 using PriroRel.MainForm;
 using PriroRel.MainForm.LeftMenu;
@@ -17,36 +15,18 @@ using PriroRel.MyViews;
 using PriroRel.PopupDialogs;
 using PriroRel.VideoPanels;
 using PriroRel.UIEpg;
-using PriroRel.ChannelsRelations;
-using PriroRel.FtvStatusAndFavoritesUI;
-using PriroRel.Database;
-using PriroRel.NotifyIcons;
 using CPC;
-using PriroRel.Calendars;
 
-using UIC.SystemDialogs;
 using UIC.UIElemetModels;
-using UIC.Epg;
 
-using ProvDLL;
-using CPC.DVB;
-using PriroRel.Scheduler;
 using PriroRel.Code;
 using PriroRel.UIScheduler;
 using CPC.Engines;
-using CPC.OsEvents;
 using Xamarin.Forms;
 using PriroRel.MyViews.Helpers;
-using CPC.Elements;
 
 using UIC.LeftMenuPages;
-using PriroRel.MyViews.Menu;
 
-using PriroRel.Tasks.UI;
-using PriroRel.Status;
-using PriroRel.MainForm.Recorder;
-using CPC.Tasks;
-using CPC.DownloadParts.TasksUI;
 using PriroRel.FtvAppWindows;
 
 
@@ -229,7 +209,7 @@ namespace PriroRel.MainForm
             this._LastVideoPanelRect = new UIC.UICRect(0,0,width, height);
 
             
-            UIManager.PlaybackPanelManager._m.OnResizeMainLayout();
+            UIC.UIManager.PlaybackPanelManager._m.OnResizeMainLayout();
             UpdatePanelSizes(true, false);
             VideoPanelsLayout.ResizeVideoPanels();
         }
@@ -334,7 +314,7 @@ namespace PriroRel.MainForm
 
                 // The top margin uses the last toolbar height, so the frame starts below the
                 // toolbar.
-                this._RightDescriptionLayout.Margin = new Thickness(d,  Layouts.ExpandedButtonPanelForLeftCaptionMenu.g_LastToolbarHeight,  d, 0);
+                this._RightDescriptionLayout.Margin = new Thickness(d,  UIC.Layouts.ExpandedButtonPanelForLeftCaptionMenu.g_LastToolbarHeight,  d, 0);
                 _LeftMenuAndOsdLayoutManager.AddRightChListDescriptionFrame(_RightDescriptionLayout.Root2);
 
 

@@ -1,13 +1,9 @@
 using CPC;
-using CPC.Generator;
 using CPC.Helpers;
 using NoPCL;
 using CPC.Engines;
-using CPC.DVB;
 using UIC.AppWindows;
-using CPC.ScanChannels;
 using PriroRel.Code;
-using CPC.OsEvents;
 using Xamarin.Forms;
 using PriroRel.MyViews;
 using PriroRel.VideoPanels;
@@ -15,26 +11,12 @@ using PriroRel.VideoPanels.SettingsOpt;
 using PriroRel.OSD;
 using CPC.Managers;
 using UIC.UIManager;
-using PriroRel.NotifyIcons;
 using PriroRel.MainForm;
-using PriroRel.MainForm.LeftMenuAndOsd.ViewContainers;
-using CPC.Elements;
-using PriroRel.Status;
-using CPC.DownloadParts;
-using PriroRel.Tasks.UI;
-using CPC.Tasks;
-using CPC.DownloadParts.TasksUI;
-using PriroRel.MainForm.LeftCaption;
-using CPC.LogManager;
 using ProgSharedRes;
-using ProgramtvClient;
-using CPC.Loc;
-using CPC.EnBckM.Tasks;
 using PriroRel.UIEpg;
 using PriroRel.FtvAppWindows;
 using PriroRel.MainForm.LeftMenu;
 using PriroRel.MyViews.Helpers;
-using UIC.SystemDialogs;
 
 namespace PriroRel.MainForm
 {

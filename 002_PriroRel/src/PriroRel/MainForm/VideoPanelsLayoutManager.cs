@@ -7,23 +7,18 @@ namespace PriroRel.MainForm
     using ProgSharedRes;
     using UIC.LeftMenuPages.TopMenu;
     using UIC.PlatformDepended;
-    using UIC.UIKeyboard;
-    using BaseWin;
-    using UIC.UIManager.PlaybackPanelManager;
+    using static UIC.UIManager.PlaybackPanelManager;
 
     using PriroRel.UIElements;
     using Xamarin.Forms;
-    using E = UIC.UIElemetModels.UIElemetModelsViewCreator;
     using B = PriroRel.MainForm.PanelsLayoutManagerForms;
     using L = UIC.Layouts;
     using M = UIC.LeftMenuPages;
-    using MM = UIC.LeftMenuPages.MenuControls;
-    using DD = PriroRel.UIElementEpg;
     using H = UIC.Helpers;
-    using ProgDvbNet.UIC.Layouts;
+    using UIC.Layouts;
     using UIC;
     using static PriroRel.MainForm.LeftMenuAndOsdLayoutManager;
-    using ProgDvbNet.CPC;
+    using CPC;
 
     /// <summary>
     /// Keeps the video panels of one window: index 0 is the full-size main picture, indices 1 and
@@ -134,7 +129,7 @@ namespace PriroRel.MainForm
             }
             catch (Exception ex)
             {
-                ProgDvbNet.CPC.UILog.Log("ResizeVideoPanels crash! " + ex.ToString());
+                CPC.UILog.Log("ResizeVideoPanels crash! " + ex.ToString());
             }
         }
         public virtual void SetupVideoPanel(View v, int index, IPlaybackPanelBase vw)
@@ -351,7 +346,7 @@ namespace PriroRel.MainForm
         private BaseEngine.GraphID FindPipGraph(double x, double y, out View panel)
         {
             panel = null;
-            var currGraph = ProgDvbNet.CPC.Engines.Main.GetCurrentGraph();
+            var currGraph = CPC.Engines.Main.GetCurrentGraph();
             if (currGraph != null)
             {
                 var currGid = currGraph.ID;
@@ -376,13 +371,13 @@ namespace PriroRel.MainForm
         /// </summary>
         public bool TryTouchToPip(double x, double y)
         {
-            if (ProgDvbNet.CPC.Customization.GlobalCPC.CpcPlatform == UIC.FilterGraphToolsV01.EPlatform.Pro4)
+            if (CPC.Customization.GlobalCPC.CpcPlatform == CPC.Customization.ECpcPlatform.Pro4)
                 return false;
             View selectPanel;
             var gid = FindPipGraph(x, y, out selectPanel);
             if (gid.IsInvalid)
                 return false;
-            ProgDvbNet.CPC.Engines.Main.GetGraph(gid).Select();
+            CPC.Engines.Main.GetGraph(gid).Select();
             return true;
         }
         public bool TryOpenContextMenu(double x, double y)

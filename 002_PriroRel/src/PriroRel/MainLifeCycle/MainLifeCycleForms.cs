@@ -8,7 +8,6 @@ using UIC.AppWindows;
 using CPC.Engines;
 using CPC.Helpers;
 using CPC.PlatformDepended;
-using Favorites;
 using UIC.Managers;
 using ChList;
 using EPG;
@@ -16,7 +15,6 @@ using Tools;
 using UIC;
 using UIC.Helpers;
 using NoPCL;
-using UIC.Helpers.Responsible;
 using PriroRel.Code;
 using System.Xml.Schema;
 using Xamarin.Forms;
@@ -164,7 +162,7 @@ namespace PriroRel.MainLifeCycle
 
 		public void PreInitializationInitGuiValues()
 		{
-			SkinManagerForms._m.ApplySkin();
+			ProgSharedRes.WFSkinManager._m.ApplySkin();
 		}
 
         protected override void StartMainActivity()

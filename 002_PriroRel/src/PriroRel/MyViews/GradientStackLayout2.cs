@@ -36,5 +36,24 @@ namespace PriroRel.MyViews
         {
             Children.Add(v);
         }
+
+        public void ClearChilds()
+        {
+            Children.Clear();
+        }
+
+        /// <summary>
+        /// The one view the stack shows; setting it replaces the children, null empties it.
+        /// </summary>
+        public View Content
+        {
+            get { return Children.Count > 0 ? Children[0] : null; }
+            set
+            {
+                Children.Clear();
+                if (value != null)
+                    Children.Add(value);
+            }
+        }
     }
 }

@@ -12,7 +12,7 @@ using CPC.Customization;
 using UIC;
 using UIC.OptionsElements;
 using UIC.AppWindows;
-using CPC.Loc;
+using static CPC.Loc;
 using ProgSharedRes;
 using ProgSharedRes.Customization;
 using static PriroRel.FrameworkConverter;
@@ -171,7 +171,7 @@ namespace PriroRel.PlaybackUI
         {
             // Only picture-in-picture windows re-layout when the main layout changes, since their
             // position in it moves.
-            if (__Index != 0)
+            if (_Index != 0)
                 ManualUpdateLayout(false);         
         }
         //--------------------------------------------------------------------
@@ -484,7 +484,7 @@ namespace PriroRel.PlaybackUI
             // Under OpenGL or on macOS a request for any type is narrowed to a view surface.
             if (type == EVideoPanelOfPlayerType.Any)
             {
-                if (VideoOptionsManager.bUseOpenGl || GlobalCPC.CpcPlatform == Xamarin.Forms.TargetPlatform.macOS)
+                if (VideoOptionsManager.bUseOpenGl || GlobalCPC.CpcPlatform == ECpcPlatform.macOS)
                 {
                     type = EVideoPanelOfPlayerType.View;
                 }
@@ -887,7 +887,7 @@ namespace PriroRel.PlaybackUI
         /// </summary>
         public override void ResetOfSurface()
         {
-            if (GlobalCPC.CpcPlatform == Xamarin.Forms.TargetPlatform.Android &&
+            if (GlobalCPC.CpcPlatform == ECpcPlatform.Android &&
                 _SurfaceView2 != null)
             {
                 _SurfaceView2.SoftRecreate();
@@ -907,7 +907,7 @@ namespace PriroRel.PlaybackUI
                 Main.g_IVideoWindow = this;
             UpdateRecordInd();
             if (_Frame == null)
-                ((PanelsLayoutManagerForms)OwnerAppWindow.PanelsLayout).VideoPanelsLayout.SetVideoPanelIndex(_RootLayout, _Index, this);
+                ((PanelsLayoutManagerForms)OwnerAppWindow.PanelsLayout).VideoPanelsLayout.SetVideoPanelIndex(_RootLayout, _Index, this, false);
             else
             {
                 // The border thickness and colour depend on the index, so they are refreshed
@@ -918,7 +918,7 @@ namespace PriroRel.PlaybackUI
 					// destroy the native surface.
 					if (_SurfaceView2 != null)
 						_SurfaceView2.SetChaningParentMode(true);
-					((PanelsLayoutManagerForms)OwnerAppWindow.PanelsLayout).VideoPanelsLayout.SetVideoPanelIndex(_Frame, _Index, this);
+					((PanelsLayoutManagerForms)OwnerAppWindow.PanelsLayout).VideoPanelsLayout.SetVideoPanelIndex(_Frame, _Index, this, false);
 					if (_SurfaceView2 != null)
 						_SurfaceView2.SetChaningParentMode(false);
             }

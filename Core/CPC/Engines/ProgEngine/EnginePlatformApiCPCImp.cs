@@ -25,13 +25,28 @@ namespace CPC.Engines.ProgEngine
         public void UpdateDynamicUrl_RemoveEvent(Action<GraphID, Channel> h) { m_UpdateDynamicUrl -= h; }
         public void RequestDownloadClipInPlaceOfRecord_AddEvent(Action<GraphID, bool> h) { m_RequestDownloadClipInPlaceOfRecord += h; }
         public void RequestDownloadClipInPlaceOfRecord_RemoveEvent(Action<GraphID, bool> h) { m_RequestDownloadClipInPlaceOfRecord -= h; }
+
+        /// <summary>
+        /// (graph, width, height, ratio, not possible double resize): the graph's picture size.
+        /// </summary>
+        public delegate void VideoSizeChangedHandler(GraphID graphID, int w, int h, Ratio ratio, bool notPossibleDoubleResize);
+        event Action<GraphID> m_InitRender;
+        event VideoSizeChangedHandler m_VideoSizeChanged;
+
+        public void InitRender_AddEvent(Action<GraphID> h) { m_InitRender += h; }
+        public void InitRender_RemoveEvent(Action<GraphID> h) { m_InitRender -= h; }
+        public void VideoSizeChanged_AddEvent(VideoSizeChangedHandler h) { m_VideoSizeChanged += h; }
+        public void VideoSizeChanged_RemoveEvent(VideoSizeChangedHandler h) { m_VideoSizeChanged -= h; }
+
+        internal void RaiseInitRender(GraphID id) { m_InitRender?.Invoke(id); }
+        internal void RaiseVideoSizeChanged(GraphID id, int w, int h, Ratio r) { m_VideoSizeChanged?.Invoke(id, w, h, r, false); }
     }
 
     /// <summary>
     /// The core's side of the native engine: it starts it once and turns its callbacks into the
     /// core's events, on the platform's sync thread.
     /// </summary>
-    public class EnginePlatformApiCPCImp
+    public class EnginePlatformApiCPCImp : IEnginePlatformApi
     {
         public static EnginePlatformApiCPCImp g_DefaultEnginePlatformApi;
 
@@ -42,7 +57,30 @@ namespace CPC.Engines.ProgEngine
         public EnginePlatformApiCPCImp(IDirectEngineApi api)
         {
             _Api = api;
+            g_EnginePlatformApi = this;
             _Api.OnRecordState += OnRecordState;
+        }
+
+        public override void EnAPI_Graph_Select(GraphID id)
+        {
+            Main.SelectGraph(id);
+        }
+
+        public override void EnAPI_Graph_Close(GraphID id)
+        {
+            Graph g = Main.GetGraph(id);
+            if (g != null)
+                g.Close();
+        }
+
+        /// <summary>
+        /// Gives the graph's panel its picture: the panel gets a surface, then the render starts.
+        /// The engine draws no picture, so it reports no video size.
+        /// </summary>
+        internal void ConnectVideoPanel(GraphID id, IVideoPanelOfPlayer panel)
+        {
+            panel.IVideoPanelOfPlayer_OnPlayerEngineConnect(EVideoPanelOfPlayerType.Any, null);
+            _BackApi.RaiseInitRender(id);
         }
 
         public IEngineOsWrapper OsWrapper

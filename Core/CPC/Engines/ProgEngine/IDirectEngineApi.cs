@@ -48,5 +48,9 @@ namespace CPC.Engines.ProgEngine
     public interface IEngineOsWrapper
     {
         void EnAPI_EnableLog(string path, int enable);
+        /// <summary>
+        /// The size of the window the video is shown in, in pixels.
+        /// </summary>
+        void EnAPI_SetDisplaySize(int width, int height);
     }
 }
