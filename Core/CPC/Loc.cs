@@ -22,6 +22,17 @@ namespace CPC
 
         public static readonly Catalog g = new Catalog();
 
+        /// <summary>
+        /// The user's language changed: texts are taken again.
+        /// </summary>
+        public static event System.Action OnLocalizationChanged;
+
+        public static void SetLanguage(string language)
+        {
+            g_Language = language ?? "";
+            OnLocalizationChanged?.Invoke();
+        }
+
         public class Catalog
         {
             readonly Dictionary<string, string> m_Strings = new Dictionary<string, string>();

@@ -23,6 +23,10 @@ namespace UIC
         /// </summary>
         public static bool RightMenuMode;
         /// <summary>
+        /// Moving past the last item of a list goes on from the first, and back.
+        /// </summary>
+        public static bool bCyclicMoving = true;
+        /// <summary>
         /// The main window stays over the other windows.
         /// </summary>
         public static bool bTopmostWindow;

@@ -2,17 +2,15 @@ using System;
 
 namespace PriroRel.MainForm
 {
-    using ProgDvbNet.UIC.Layouts;
-    using ProgDvbNet.UIC.UIElemetModels.TopButtons;
+    using UIC.Layouts;
+    using UIC.UIElemetModels.TopButtons;
     using H = PriroRel.UIElements;
-    using L = ProgDvbNet.UIC.Layouts;
-    using M = ProgDvbNet.UIC.LeftMenuPages;
-    using MM = ProgDvbNet.UIC.LeftMenuPages.MenuControls;
+    using L = UIC.Layouts;
+    using M = UIC.LeftMenuPages;
     using N = Xamarin.Forms;
     using PriroRel.UIElements;
     using UIC.Helpers;
     using UIC.UIManager.EpgGridPanelTV;
-    using UIC.UIElements.UIButtons;
     using UIC.AppWindows;
 
 

@@ -6,7 +6,6 @@ using UIC.AppWindows;
 using UIC.PlatformDepended;
 using CPC.PlatformDepended;
 using PriroRel.FtvAppWindows;
-using UIC.Layouts.FrameWorkAdapter;
 
 namespace PriroRel.PopupDialogs
 {

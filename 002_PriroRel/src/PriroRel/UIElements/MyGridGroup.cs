@@ -43,6 +43,21 @@ namespace PriroRel.UIElements
             Grid.Children.Clear();
             Grid.ColumnDefinitions.Clear();
         }
+
+        public int GetChildCount()
+        {
+            return Grid.Children.Count;
+        }
+
+        public object IGroup_GetChild(int index)
+        {
+            return Grid.Children[index];
+        }
+
+        public object IGroup_GetParent()
+        {
+            return Grid;
+        }
     }
 
     /// <summary>
@@ -72,6 +87,21 @@ namespace PriroRel.UIElements
         public void ClearChilds()
         {
             Layout.Children.Clear();
+        }
+
+        public int GetChildCount()
+        {
+            return Layout.Children.Count;
+        }
+
+        public object IGroup_GetChild(int index)
+        {
+            return Layout.Children[index];
+        }
+
+        public object IGroup_GetParent()
+        {
+            return Layout;
         }
     }
 }

@@ -49,7 +49,27 @@ namespace UIC.AppWindows
     public class ChannelSearchManager
     {
         bool _bVisible;
+        string _Filter = "";
         public event Action<bool> OnSearchModeChanged;
+
+        /// <summary>
+        /// The text the channel list is filtered by while search is shown.
+        /// </summary>
+        public string Filter { get { return _bVisible ? _Filter : ""; } }
+
+        public void SetFilter(string text)
+        {
+            _Filter = text ?? "";
+        }
+
+        /// <summary>
+        /// Whether the name passes the filter: it holds the text, case aside.
+        /// </summary>
+        public bool IsMatch(string name)
+        {
+            string f = Filter;
+            return f.Length == 0 || (name != null && name.IndexOf(f, StringComparison.OrdinalIgnoreCase) >= 0);
+        }
 
         public bool IsSeachModeVisible()
         {
@@ -192,7 +212,7 @@ namespace UIC.AppWindows
         }
     }
 
-    public abstract partial class AppWindow
+    public abstract partial class AppWindow : Layouts.IMenuCaptionPanelOwner
     {
         public readonly UIChListState UIChListState = new UIChListState();
         public readonly ChannelSearchManager ChannelSearchManager = new ChannelSearchManager();

@@ -291,6 +291,8 @@ namespace UIC.LeftMenuPages
             var current = CPC.Engines.CurrentChannelStore.UI_GetCurrent_ChannelID(GraphID.Current());
             foreach (Node n in OwnerAppWindow.UIChListState.GetCurrentItems(out folder))
             {
+                if (!OwnerAppWindow.ChannelSearchManager.IsMatch(n.Name))
+                    continue;
                 Node node = n;
                 var item = new LeftMenuItem() { Caption = n.Name, Node = n, OnClick = () => OnNodeClick(node) };
                 item.bSelected = n.Channel != null && n.Channel.m_ID.Equals(current);

@@ -12,6 +12,12 @@ namespace UIC.UIElemetModels
         /// </summary>
         void AddStarChild(object view, bool expand);
         void ClearChilds();
+        int GetChildCount();
+        object IGroup_GetChild(int index);
+        /// <summary>
+        /// The platform's layout that holds the children.
+        /// </summary>
+        object IGroup_GetParent();
     }
 
     /// <summary>

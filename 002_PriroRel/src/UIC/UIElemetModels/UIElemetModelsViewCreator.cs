@@ -21,5 +21,6 @@ namespace UIC.UIElemetModels
         /// A row of a menu page that clicks through its item.
         /// </summary>
         public abstract void CreateMenuItemView(IGroup parent, LeftMenuPages.LeftMenuItem item);
+        public abstract Layouts.ICaptionTextView CreateCaptionTextView(IGroup parent, Layouts.CaptionTextModel model);
     }
 }

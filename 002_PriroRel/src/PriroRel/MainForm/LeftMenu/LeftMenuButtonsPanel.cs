@@ -4,68 +4,29 @@ using Xamarin.Forms;
 
 using NoPCL;
 using CPC;
-using CPC.LogManager;
-using CPC.Actions;
 using UIC;
 using UIC.AppWindows;
-using CPC.Generator;
 using CPC.Helpers;
-using UIC.SystemDialogs;
 using ProgSharedRes;
-using PriroRel.MyViews.Menu;
 using UIC.Helpers;
+using UIC.Actions;
 using UIC.LeftMenuPages;
 using PriroRel.MyViews;
 using PriroRel.MyViews.Helpers;
 using UIC.UIElemetModels;
-using UIC.LeftMenu;
 using PriroRel.VideoPanels.SettingsOpt;
-using ProgSharedRes.Generators;
-using UIC.UIElemetModels.ComboBoxModels;
 using UIC.UIManager;
 using CPC.Managers;
-using ProgramtvClient;
 using PriroRel.MainForm;
-using static XamProvDvbC.AdaptersEnums;
-using UIC.UIElemetModels.IpModels;
-using UIC.UIElemetModels.TrashCan;
 using System.Security.Policy;
-using UIC.UIElemetModels.PasswordModels;
-using UIC.UIElemetModels.ProviderModels;
-using ProvDLL;
-using UIC.UIElemetModels.CSA;
-using XamProvDvbC;
-using UIC.UIElemetModels.TvTuningModels;
-using UIC.UIElemetModels.OkBackModels;
 using UIC.Managers;
-using UIC.UIElemetModels.TunerModels;
 
-using CPC.DVB;
-using static ProvDLL.DvbNetProvWrappers;
 
 using PriroRel.VideoPanels;
-using PriroRel.MainForm.LeftMenu.GroupViews;
-using PriroRel.MainForm.LeftMenu.GroupContainers;
-using static PriroRel.MainForm.LeftMenu.LeftMenuGroupContainer;
 using PriroRel.MainForm.LeftCaption;
 
-using PriroRel.ChannelsRelations;
-using PriroRel.FtvTvTuning;
-using PriroRel.UIBookmarks;
-using UIC.UIElemetModels.TimeZoneModels;
 using PriroRel.FtvAppWindows;
-using UIC.Epg;
-using PriroRel.FtvTuners;
-using PriroRel.FtvSystemTuning;
-using UIC.UIElemetModels.LeftItem;
-using UIC.LeftMenuPages.DebugMenu;
-using UIC.SystemDialogs.ColumnsDialogs;
-using PriroRel.VideoPanels.SettingsOpt.FilesConv;
-using CPC.EnBckM.Tasks;
-using PriroRel.FtvOpenTV;
 using PriroRel;
-using PriroRel.MainForm.LeftMenu.YesNoDialog;
-using UIC.UIElemetModels.IVMediaModels;
 
 namespace PriroRel.MainForm.LeftMenu
 {
@@ -102,7 +63,7 @@ namespace PriroRel.MainForm.LeftMenu
 
             // OnDestroy must be called to remove this handler, or the static event keeps this
             // instance alive.
-            UIC.Loc.OnLocalizationChanged += Loc_OnLocalizationChanged;
+            CPC.Loc.OnLocalizationChanged += Loc_OnLocalizationChanged;
         }
 
         void Loc_OnLocalizationChanged()
@@ -164,7 +125,7 @@ namespace PriroRel.MainForm.LeftMenu
 
 		public void OnDestroy()
 		{
-            UIC.Loc.OnLocalizationChanged -= Loc_OnLocalizationChanged;
+            CPC.Loc.OnLocalizationChanged -= Loc_OnLocalizationChanged;
             _ButtonPanelView = null;
 		}
 
@@ -197,7 +158,7 @@ namespace PriroRel.MainForm.LeftMenu
 
         void DownKeyPressProc(object sender, UICKeyEventArgs args, ref bool handled)
         {
-            if (args.Key == MyKeycode.Down)
+            if (args.Key == MyKeycode.DirDown)
             {
                 if (args.bIsDown && this.OwnerAppWindow.BackButton != null)
                 {
@@ -211,10 +172,11 @@ namespace PriroRel.MainForm.LeftMenu
         {
             switch(btn)
             {
+                case EMenuPanelDialogButton.Cancel:
                 case EMenuPanelDialogButton.Back: return _BackButton;
-                case EMenuPanelDialogButton.UserDefined: return _CustomButton;
-                case EMenuPanelDialogButton.SuerDefined2: return _SecondButton;
-                case EMenuPanelDialogButton.OK: return _OKButton;
+                case EMenuPanelDialogButton.CustomButton: return _CustomButton;
+                case EMenuPanelDialogButton.SecondCustomButton: return _SecondButton;
+                case EMenuPanelDialogButton.Ok: return _OKButton;
 
             }
             return null;
@@ -246,32 +208,32 @@ namespace PriroRel.MainForm.LeftMenu
         void okButton_Click()
         {
 			// The default back action runs only if the owner did not handle the click.
-			if (!_Owner.OnDialogButton(EMenuPanelDialogButton.OK, false))
+			if (!_Owner.OnDialogButton(EMenuPanelDialogButton.Ok, false))
 			{
-				OwnerAppWindow.IUIMainApi_Back(EBackType.ByButton, EMenuPanelDialogButton.OK);
+				OwnerAppWindow.IUIMainApi_Back(EBackType.ByButton, EMenuPanelDialogButton.Ok);
 			}
 
         }
 
 		void secondCustomButton_Click()
 		{
-			if (!_Owner.OnDialogButton(EMenuPanelDialogButton.SuerDefined2, false))
+			if (!_Owner.OnDialogButton(EMenuPanelDialogButton.SecondCustomButton, false))
 			{
-				OwnerAppWindow.IUIMainApi_Back(EBackType.ByButton, EMenuPanelDialogButton.SuerDefined2);
+				OwnerAppWindow.IUIMainApi_Back(EBackType.ByButton, EMenuPanelDialogButton.SecondCustomButton);
 			}
         }
 
 		void customButton_Click()
         {
-            if (!_Owner.OnDialogButton(EMenuPanelDialogButton.UserDefined, false))
+            if (!_Owner.OnDialogButton(EMenuPanelDialogButton.CustomButton, false))
             {
-                OwnerAppWindow.IUIMainApi_Back(EBackType.ByButton, EMenuPanelDialogButton.UserDefined);
+                OwnerAppWindow.IUIMainApi_Back(EBackType.ByButton, EMenuPanelDialogButton.CustomButton);
             }
         }
         void backButton_Click()
         {
-            // Both branches give Back, so the result does not depend on the model.
-            var btn = _Owner.Model.IsCancelBackButton() ? EMenuPanelDialogButton.Back : EMenuPanelDialogButton.Back;
+            // A page that cancels gets Cancel, the others Back.
+            var btn = _Owner.Model.IsCancelBackButton() ? EMenuPanelDialogButton.Cancel : EMenuPanelDialogButton.Back;
             if (!_Owner.OnDialogButton(btn, false))
             {
                 // In right-options mode the back button closes the remote-control panel instead of

@@ -20,10 +20,8 @@ using PriroRel.MainWindowModels;
 
 using Xamarin.Forms;
 using System.Windows;
-using CPC.Utils;
 
 using CPC;
-using CPC.UI;
 
 namespace PriroRel.MainForm.LeftMenu
 {
@@ -210,7 +208,7 @@ namespace PriroRel.MainForm.LeftMenu
                 {
 
                      // Only the Main and ControlAndVideo windows get a caption model.
-                     if (OwnerAppWindow.ID == MultiAppWindow.EID.Main || OwnerAppWindow.ID == MultiAppWindow.EID.ControlAndVideo)
+                     if (OwnerAppWindow.ID == MultiAppWindow.EID.MAIN_WINDOW || OwnerAppWindow.ID == MultiAppWindow.EID.ControlAndVideo)
                      {
                         var panelsLayout = (OwnerAppWindow.PanelsLayout as PanelsLayoutManagerForms);
                         LeftPanelMenuCaptionForms captionModel = new LeftPanelMenuCaptionForms(OwnerAppWindow

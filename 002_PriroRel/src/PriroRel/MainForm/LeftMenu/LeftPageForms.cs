@@ -11,14 +11,10 @@ using UIC.Managers;
 using UIC.LeftMenuPages;
 using UIC.UIElemetModels;
 using Xamarin.Forms;
-using CPC.UI.Controls;
 
 
-using CPC.Utils;
 
 using CPC;
-using CPC.UI;
-using UIC.UIElemetModels.UIElemetModelsViewCreator;
  
 namespace PriroRel.MainForm.LeftMenu
 {

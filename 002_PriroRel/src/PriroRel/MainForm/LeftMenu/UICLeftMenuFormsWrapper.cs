@@ -13,16 +13,11 @@ using UIC.LeftMenuPages;
 using UIC.UIElemetModels;
 using PriroRel.LeftMenu;
 using Xamarin.Forms;
-using CPC.UI.Controls;
-using ProtocolsDecode;
-using UIC.UIElemetModels.UIElemetModelsViewCreator;
 
  
  
-using CPC.Utils;
 
 using CPC;
-using CPC.UI;
 
 namespace PriroRel.MainForm.LeftMenu
 {

@@ -1,0 +1,10 @@
+namespace UIC.UIManager.EpgGridPanelTV
+{
+    /// <summary>
+    /// The guide panel's commands that its toolbars give.
+    /// </summary>
+    public interface IEpgPanelCommands
+    {
+        void IEpgPanelCommands_Menu();
+    }
+}
