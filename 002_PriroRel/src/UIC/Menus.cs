@@ -18,12 +18,16 @@ namespace UIC
         }
 
         /// <summary>
-        /// Once the main window is up, it opens with no menu page, the video in front.
+        /// Once the main window is up, it opens with no menu page and the TV picture in front.
         /// </summary>
         public static void OnMainFormInit()
         {
-            if (g_MainMenuWindow != null && g_MainMenuWindow.LeftMenuPanelManager != null)
+            if (g_MainMenuWindow == null)
+                return;
+            if (g_MainMenuWindow.LeftMenuPanelManager != null)
                 g_MainMenuWindow.LeftMenuPanelManager.SetMode(AppWindows.ELeftPanelMode.None, null);
+            if (g_MainMenuWindow.VideoPanelManager != null)
+                g_MainMenuWindow.VideoPanelManager.SetMode(AppWindows.EVideoPanelMode.TVNormal, null);
         }
     }
 }

@@ -109,7 +109,8 @@ namespace UIC
                 return gid;
             }
             Main.RaiseOnPlayback(ch, ch.Url);
-            PlaybackPanelManager._m.ShowGraph(gid, ch.GetChannelType() == EChannelType.ctRadio);
+            var panel = PlaybackPanelManager._m.ShowGraph(gid, ch.GetChannelType() == EChannelType.ctRadio);
+            (panel as IBaseVideoWindow)?.IBaseVideoWindow_NotEngineModes_OnSetChannel(gid, ch);
             return gid;
         }
     }

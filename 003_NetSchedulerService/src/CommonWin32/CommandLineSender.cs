@@ -21,9 +21,26 @@ namespace CommonWin32
                                   [Out]   StringBuilder lpExeName,
                                   [In]    [Out] ref uint lpdwSize);
 
+    static bool IsWindows
+    {
+      get { return Environment.OSVersion.Platform == PlatformID.Win32NT; }
+    }
+
+    /// <summary>
+    /// Names this program for the host's instance stand-in: its start assembly's path.
+    /// </summary>
+    public static string GetInstanceKey()
+    {
+      string path = System.Reflection.Assembly.GetEntryAssembly()?.Location ?? Process.GetCurrentProcess().MainModule.FileName;
+      return "cmdline_" + path.Replace('\\', '_').Replace('/', '_').Replace(':', '_');
+    }
+
     // Try run mutex
     public static bool TryOnStartApp()
     {
+      // Without Windows the host's stand-in keeps the one instance.
+      if (!IsWindows)
+        return WinHost.HostWindows.TryAcquireInstance(GetInstanceKey());
       Process currentproc = Process.GetCurrentProcess();//Returns associated process resource for the operating system process that is running this code.
       // Backslashes and colons become underscores because a backslash after the Global prefix
       // would read as a namespace separator. The Global prefix makes the mutex visible across
@@ -37,6 +54,8 @@ namespace CommonWin32
 
     public static void OnExit()
     {
+      if (!IsWindows)
+        WinHost.HostWindows.ReleaseInstance(GetInstanceKey());
       try
       {
         if (_Mutex != null)
@@ -82,6 +101,11 @@ namespace CommonWin32
 
     public static void SendCommandLineToSecondInstance(string cmdline)
     {
+      if (!IsWindows)
+      {
+        WinHost.HostWindows.SendText(GetInstanceKey(), CMD_LINE_PREFIX + cmdline);
+        return;
+      }
       Process currentproc = Process.GetCurrentProcess();//Returns associated process resource for the operating system process that is running this code.
       string modname = currentproc.MainModule.FileName;
       if (string.IsNullOrEmpty(modname))

@@ -50,8 +50,7 @@ namespace PriroRel.MainLifeCycle
         }
         protected override void FinalStop()
         {
-            // Both handlers are removed here, although StartApp only attaches the
-            // UnhandledException one.
+            // Both handlers that StartApp attaches are removed here.
             AppDomain.CurrentDomain.UnhandledException -= UnhandledExceptionProc;
             TaskScheduler.UnobservedTaskException -= UnobservedTaskExceptionProc;
             
@@ -61,10 +60,11 @@ namespace PriroRel.MainLifeCycle
 		public override bool StartApp(UicCPCMainManager.Parameters p, ProvidersEngine.IInitProgress ip)
 		{
 			Tools.StartupLog.stWriteLine("LC.Start");
-			// The unhandled-exception handler is attached before the engine starts, so start-up
+			// The exception handlers are attached before the engine starts, so start-up
 			// failures are reported.
 			InitPresetsFile();
 			AppDomain.CurrentDomain.UnhandledException += UnhandledExceptionProc;
+			TaskScheduler.UnobservedTaskException += UnobservedTaskExceptionProc;
 			UicCPCMainManager.Start(p, ip);
 			CPCScheduler._m.Init();
 			return base.StartApp(p, ip);
@@ -123,13 +123,14 @@ namespace PriroRel.MainLifeCycle
         public static string[] g_CommandLineArgs;
         /// <summary>
         /// A null value leaves any earlier arguments in place; otherwise the whole string becomes a
-        /// single argument.
+        /// single argument, which also goes to the params processor (a second launch's line).
         /// </summary>
         public static void SetCommandLine(string cmd)
         {
             if (cmd == null)
                 return;
             g_CommandLineArgs = new string[] { cmd };
+            CPC.Helpers.AppParamsProcessor._m.SetParams(g_CommandLineArgs);
         }
 
 		public virtual void PrePreInit()

@@ -70,12 +70,20 @@ namespace UIC.AppWindows
             _LeftPanelMode = mode;
             if (!UIC.AppWindows.LeftPanelMode.IsNone(mode))
             {
+                // The guide shares the window with the video like a list; the other pages sit
+                // beside it.
+                if (OwnerAppWindow.PanelsLayout != null)
+                    OwnerAppWindow.PanelsLayout.SetPlmMode(mode == ELeftPanelMode.Guide ? PanelsLayoutManager.EPLMMode.EpgListHalfWidthMode : PanelsLayoutManager.EPLMMode.HalfWidthMode);
                 DoAnimationBeforeShow(!bWasShown);
                 CreateAndSetPanel(mode, imps);
                 DoAnimationAfterShow(!bWasShown);
             }
             else if (bWasShown)
+            {
                 DoHideWithAnimation(imps);
+                if (OwnerAppWindow.PanelsLayout != null)
+                    OwnerAppWindow.PanelsLayout.SetPlmMode(PanelsLayoutManager.EPLMMode.Fullscreen);
+            }
             OnChangeMenuMode?.Invoke(mode);
         }
 

@@ -80,7 +80,22 @@ namespace CPC.Engines.ProgEngine
         internal void ConnectVideoPanel(GraphID id, IVideoPanelOfPlayer panel)
         {
             panel.IVideoPanelOfPlayer_OnPlayerEngineConnect(EVideoPanelOfPlayerType.Any, null);
-            _BackApi.RaiseInitRender(id);
+            OnRenderStart(id);
+        }
+
+        /// <summary>
+        /// A graph with a panel renders its channel: the render's start comes later, from the
+        /// engine's side, as the engine's events do.
+        /// </summary>
+        internal void OnRenderStart(GraphID id)
+        {
+            if (Main.GetVideoPanelOfPlayer(id) == null)
+                return;
+            Action a = () => _BackApi.RaiseInitRender(id);
+            if (PlatformDepended.PlatformDepended.Sync != null)
+                PlatformDepended.PlatformDepended.Sync.BeginInvoke(a);
+            else
+                a();
         }
 
         public IEngineOsWrapper OsWrapper
@@ -150,6 +165,7 @@ namespace CPC.Engines.ProgEngine
                 return GraphID.Invalid();
             }
             g.m_Channel = ch;
+            EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi.OnRenderStart(g.m_ID);
             return g.m_ID;
         }
     }
