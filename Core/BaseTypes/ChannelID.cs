@@ -37,6 +37,14 @@ namespace BaseTypes
             return c != 0 ? c : m_Number.CompareTo(o.m_Number);
         }
 
+        /// <summary>
+        /// 0 for the same device and number.
+        /// </summary>
+        public int CompareIDstrict(ChannelID o)
+        {
+            return CompareIDes(o);
+        }
+
         public bool IsEmpty()
         {
             return m_Number == 0 && m_DevID.IsEmpty();

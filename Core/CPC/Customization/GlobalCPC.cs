@@ -12,6 +12,14 @@ namespace CPC.Customization
         /// </summary>
         public static bool bScreenShortMode;
         /// <summary>
+        /// Screenshot mode also shows sample captions and guide in place of the real ones.
+        /// </summary>
+        public static bool bScreenShortModeHideCaptions;
+        /// <summary>
+        /// The recording engine is there, so the guide offers planned records.
+        /// </summary>
+        public static bool IsProgDVBEnginePossible = true;
+        /// <summary>
         /// Decoding uses the Windows codecs.
         /// </summary>
         public static bool IsWinCodecsMode;

@@ -35,5 +35,14 @@ namespace CPC.Engines
             Graph g = Main.GetGraph(graph);
             return g == null ? null : g.m_Channel;
         }
+
+        /// <summary>
+        /// What plays now, to play it again; null when nothing plays.
+        /// </summary>
+        public static SetChannelParams GetCurrentPlaybackParams()
+        {
+            Channel ch = UI_GetCurrent_Channel();
+            return ch == null ? null : new SetChannelParams(ch) { utcTime = EPG.ChannelTime.GetTimeForOtt() };
+        }
     }
 }

@@ -167,6 +167,23 @@ namespace CPC.Engines
         }
 
         /// <summary>
+        /// Plays the channel of the parameters in the current graph, live or from its time in the
+        /// archive; false when the engine cannot set it.
+        /// </summary>
+        public static bool SetCurrentChannel(SetChannelParams p)
+        {
+            Channel ch = p == null ? null : p.Channel;
+            if (ch == null || Engines.Current == null)
+                return false;
+            GraphID gid = Engines.Current.Engine_SetChannel(GraphID.Current(), ch, new List<ProviderParams>(), p.utcTime, ESetChildChannelMode.Auto, EPlayerWay.Playback);
+            if (!gid.IsValid())
+                return false;
+            EPG.ChannelTime.OnChangeChannel(p.utcTime);
+            RaiseOnPlayback(ch, ch.Url);
+            return true;
+        }
+
+        /// <summary>
         /// Creates the playback engine of this type through the platform, unless it is already the
         /// current one.
         /// </summary>

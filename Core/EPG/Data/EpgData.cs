@@ -11,6 +11,14 @@ namespace EPG.Data
     {
         public string Name = "";
         public string Description = "";
+
+        /// <summary>
+        /// The title as a caption shows it.
+        /// </summary>
+        public string Caption
+        {
+            get { return Name; }
+        }
     }
 
     /// <summary>
