@@ -84,6 +84,11 @@ namespace BaseEngine
     {
         public readonly GraphID m_ID;
         internal readonly int m_Native;
+
+        public GraphID ID
+        {
+            get { return m_ID; }
+        }
         public Channel m_Channel;
         internal readonly List<RecordProcessID> m_Records = new List<RecordProcessID>();
 

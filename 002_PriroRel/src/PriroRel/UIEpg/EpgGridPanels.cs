@@ -89,7 +89,7 @@ namespace PriroRel.UIEpg
         /// <summary>
         /// The list on the left, the picture's preview on the right.
         /// </summary>
-        public override View CreateView(object instanceState)
+        public override View CreateView(UIC.LeftMenuPages.MyBundle instanceState)
         {
             var root = new DefaultFrameworkGrid("EpgGridPanelTV");
             root.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });

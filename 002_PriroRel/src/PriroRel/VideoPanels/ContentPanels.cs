@@ -43,7 +43,7 @@ namespace PriroRel.VideoPanels
             get { return "Nothing to show"; }
         }
 
-        public virtual View CreateView(object instanceState)
+        public virtual View CreateView(UIC.LeftMenuPages.MyBundle instanceState)
         {
             _Layout = new StackLayout { Spacing = Dimentions.VerticalDivForElements, Padding = new Thickness(Dimentions.LeftRightBorder) };
             Update();

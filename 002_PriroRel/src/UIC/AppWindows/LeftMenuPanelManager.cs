@@ -35,7 +35,7 @@ namespace UIC.AppWindows
         /// <summary>
         /// The state the pages saved, handed to the next page.
         /// </summary>
-        protected object _InstanceState;
+        protected LeftMenuPages.MyBundle _InstanceState;
 
         public event Action<ELeftPanelMode> OnChangeMenuMode;
         /// <summary>

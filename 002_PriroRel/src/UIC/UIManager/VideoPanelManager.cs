@@ -9,7 +9,7 @@ namespace UIC.UIManager
     /// </summary>
     public interface ICreateView
     {
-        Xamarin.Forms.View CreateView(object instanceState);
+        Xamarin.Forms.View CreateView(LeftMenuPages.MyBundle instanceState);
     }
 
     /// <summary>
@@ -47,7 +47,7 @@ namespace UIC.UIManager
         /// <summary>
         /// The state the panels saved, handed to the next panel of the same window.
         /// </summary>
-        protected object _InstanceState;
+        protected LeftMenuPages.MyBundle _InstanceState;
         EVideoPanelMode _VideoPanelMode = EVideoPanelMode.None;
 
         protected VideoPanelManager(AppWindow uicWindows)
