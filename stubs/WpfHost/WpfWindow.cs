@@ -68,5 +68,15 @@ namespace Win32PlatformDependedCode
         {
             ThemeCount++;
         }
+
+        /// <summary>
+        /// WPF's default vertical scroll bar width.
+        /// </summary>
+        public const double SCROLL_BAR_WIDTH = 17;
+
+        public override double ScrollBarWidth()
+        {
+            return SCROLL_BAR_WIDTH;
+        }
     }
 }

@@ -9,5 +9,10 @@ namespace UIC.AppWindows
         /// The native bars take the colours of the theme just applied.
         /// </summary>
         public abstract void OnApplyTheme();
+
+        /// <summary>
+        /// The width of the host's vertical scroll bar, that lists keep free at their right.
+        /// </summary>
+        public abstract double ScrollBarWidth();
     }
 }
