@@ -10,7 +10,6 @@ namespace PriroRel.MainForm
     using N = Xamarin.Forms;
     using PriroRel.UIElements;
     using UIC.Helpers;
-    using UIC.UIManager.EpgGridPanelTV;
     using UIC.AppWindows;
 
 

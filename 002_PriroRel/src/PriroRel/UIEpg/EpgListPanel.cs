@@ -1,27 +1,23 @@
 using System;
-using PriroRel.MyViews.MyListView;
 using PriroRel.MainForm.LeftCaption;
 using UIC;
 using UIC.Actions.Items;
 using UIC.AppWindows;
 using UIC.Helpers;
 using UIC.Layouts;
+using UIC.LeftMenuPages;
 using UIC.OptionsElements;
 using UIC.PlatformDepended;
-using UIC.PopupDialogs;
 using UIC.UIElemetModels;
 using UIC.UIElemetModels.TopButtons;
-using UIC.UicApi;
 using PriroRel.UIElements;
 using CPC;
-using CPC.UI.UIChList;
 using CPC.PlatformDepended;
 using CPC.Customization;
 using CPC.Engines;
 using PriroRel.UIElements.TopPanel;
 using ChList;
 using PriroRel.PopupDialogs;
-using UIC.UIElemetModels.NativeChList;
 using NoPCL;
 using PriroRel.FtvAppWindows;
 using PriroRel.UIElements.TopPanel.Buttons;
@@ -30,6 +26,7 @@ using PriroRel.Code;
 using BaseTypes;
 using EPG.Data;
 using ProgSharedRes;
+using ProgSharedRes.Customization;
 using System.Collections.Generic;
 using PriroRel.MyViews.UIEPG;
 using static CPC.Customization.BaseCustom;
@@ -47,8 +44,8 @@ namespace PriroRel.UIEpg {
         readonly Xamarin.Forms.StackLayout _MainLayout = new Xamarin.Forms.StackLayout();
         Node _ChannelNode;
         /// <summary>
-        /// Checked by the queued first load in AfterCreatePanel so it does nothing if the panel has
-        /// gone away before the UI thread runs it.
+        /// Set when the panel is destroyed; the queued first load in AfterCreatePanel checks it so
+        /// it does nothing if the panel has gone away before the UI thread runs it.
         /// </summary>
         bool _bDestroed = false;
         Xamarin.Forms.View _EpgItemsView;
@@ -210,6 +207,7 @@ namespace PriroRel.UIEpg {
         /// Unsubscribes first so no selection change can reach a panel that is partly torn down.
         /// </summary>
         public override void OnBeforeDestroyView() {
+            _bDestroed = true;
             OwnerAppWindow.UIChListState.SelectedChanged -= OnSelectedChannelChanged;
             BaseEpgOnDestroy();
             if (_Toolbar != null) {
@@ -568,6 +566,7 @@ namespace PriroRel.UIEpg {
             _EpgListPanel = p;
             UIElemetModelsViewCreator creator = new UIElementCreatorForms(_MyMainLayoutGroup, null, null);
             IGroup igr = creator.RootGroup;
+            _SearchEpgPanelHelper = new UIC.Layouts.SearchEpgPanelHelper();
             _SearchEpgPanelHelper.Create(_TopButtons, creator, igr, _ButtonBaseParams, _EpgListPanel);
             _SearchEpgPanelHelper.SearchTextPanelModel.OnSeachModeChange += _SearchTextPanelModel_OnSeachModeChange;
 

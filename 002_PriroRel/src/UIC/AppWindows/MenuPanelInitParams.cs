@@ -3,8 +3,19 @@ namespace UIC.AppWindows
     /// <summary>
     /// How a menu page or content panel is opened.
     /// </summary>
+    /// <summary>
+    /// Which menu a menu page or context menu shows.
+    /// </summary>
+    public enum EMenuMode { FullMenu, GuideMenu, GuideGridMenu }
+
     public class MenuPanelInitParams
     {
+        public EMenuMode MenuMode = EMenuMode.FullMenu;
+        /// <summary>
+        /// The channel the page is about; null: the one playing.
+        /// </summary>
+        public CPC.Engines.SetChannelParams _SetChannelParams;
+
         /// <summary>
         /// How the page or panel comes in.
         /// </summary>
@@ -16,6 +27,11 @@ namespace UIC.AppWindows
 
         public MenuPanelInitParams()
         {
+        }
+
+        public MenuPanelInitParams(EMenuMode mode)
+        {
+            MenuMode = mode;
         }
     }
 }

@@ -3,7 +3,6 @@ using UIC.AppWindows;
 using UIC.Helpers;
 using UIC.UIElemetModels;
 using UIC.UIElemetModels.TopButtons;
-using UIC.UIManager.EpgGridPanelTV;
 
 namespace UIC.Layouts
 {

@@ -1,4 +1,4 @@
-namespace UIC.UIManager.EpgGridPanelTV
+namespace UIC.Layouts
 {
     /// <summary>
     /// The guide panel's commands that its toolbars give.
