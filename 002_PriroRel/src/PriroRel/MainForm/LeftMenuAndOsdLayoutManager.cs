@@ -46,6 +46,8 @@ namespace PriroRel.MainForm
             owner._ResizeDivFrame.WidthRequest = 4;
             FrameworkConverter.GridAdd(_Layout, owner._ResizeDivFrame, 1, 0);
             FrameworkConverter.GridAdd(_Layout, owner._OsdParentPanel.Root2, 2, 0);
+            // A new screen size (a resize or a rotation) reflows the panels.
+            OwnerAppWindow.DisplayState.OnScreenSizeChanged += UpdateSizes;
         }
 
         public AppWindow OwnerAppWindow

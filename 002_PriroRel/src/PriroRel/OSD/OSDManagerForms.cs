@@ -62,12 +62,12 @@ namespace PriroRel.OSD
         }
 
         /// <summary>
-        /// The OSD panels are laid out again for the new size.
+        /// The layer is over the video from the window's first size on; the OSD panels are laid
+        /// out again for each new size.
         /// </summary>
         public override void OnRotate()
         {
-            if (_OsdLayer.Parent != null)
-                FrameworkConverter.ForceLayout(_OsdLayer);
+            FrameworkConverter.ForceLayout(OsdLayer);
         }
     }
 }
