@@ -10,9 +10,29 @@ namespace ChList
     /// <summary>
     /// The channel tree shown to the user.
     /// </summary>
+    /// <summary>
+    /// What a node of the list offers in its menu.
+    /// </summary>
+    [System.Flags]
+    public enum EListCaps { None = 0, Play = 1, Guide = 2, Description = 4, OpenFolder = 8 }
+
     public class ChannelTree
     {
         public Node m_Root = new Node() { Type = Node.EType.Folder };
+
+        /// <summary>
+        /// A channel plays and has its guide and description; a folder opens.
+        /// </summary>
+        public EListCaps GetCaps(Node node, bool bSearchMode)
+        {
+            if (node == null)
+                return EListCaps.None;
+            if (node.Type == Node.EType.Folder)
+                return EListCaps.OpenFolder;
+            if (node.Channel == null)
+                return EListCaps.None;
+            return EListCaps.Play | EListCaps.Guide | EListCaps.Description;
+        }
     }
 
     /// <summary>
@@ -62,7 +82,7 @@ namespace ChList
                     var ch = new Channel() { Name = name ?? line, Url = line };
                     ch.m_ID = new ChannelID(IPTV_DEVICE, m_Channels.Count + 1);
                     m_Channels.Add(ch);
-                    m_Tree.m_Root.Children.Add(new Node() { Type = Node.EType.Channel, Name = ch.Name, Channel = ch });
+                    m_Tree.m_Root.Children.Add(new Node() { Type = Node.EType.Channel, Name = ch.Name, Channel = ch, ParentChannelTree = m_Tree });
                     name = null;
                 }
             }

@@ -19,6 +19,10 @@ namespace ChList
         public Channel Channel;
         public List<Node> Children = new List<Node>();
         /// <summary>
+        /// The tree the node is in; null for a node of no tree.
+        /// </summary>
+        public ChannelTree ParentChannelTree;
+        /// <summary>
         /// Null: no custom logo set. Empty: the user chose no logo at all.
         /// </summary>
         public string CustomLogoID;

@@ -5,8 +5,6 @@ using CPC.Engines;
 using CPC.UI.MenuPanels;
 using PriroRel.MainForm.LeftMenu;
 using UIC.AppWindows;
-using UIC.AppWindows.Panels;
-using UIC.LeftMenuItems.MenuViews;
 using UIC.PlatformDepended;
 
 namespace PriroRel.Code
@@ -49,7 +47,7 @@ namespace PriroRel.Code
         public static void SetVideoContextMenu(object v, GraphID graphID, AppWindow wnd)
         {
             // On Android the video menu is attached only in topmost or miniature mode.
-            if (CPC.Customization.GlobalCPC.CpcPlatform != CPC.Customization.GlobalCPC.EPlatform.Android ||
+            if (CPC.Customization.GlobalCPC.CpcPlatform != CPC.Customization.ECpcPlatform.Android ||
                 (wnd.VideoPanelManager.VideoPanelMode == EVideoPanelMode.TopmostWindow || wnd.VideoPanelManager.VideoPanelMode == EVideoPanelMode.Miniature))
             {
                 Menus.InitContextMenu(
@@ -61,13 +59,13 @@ namespace PriroRel.Code
                 return;
             // The same platform and mode test runs again on open, because the video panel mode can
             // change after the menu is attached.
-            if (CPC.Customization.GlobalCPC.CpcPlatform != CPC.Customization.GlobalCPC.EPlatform.Android ||
+            if (CPC.Customization.GlobalCPC.CpcPlatform != CPC.Customization.ECpcPlatform.Android ||
                 (wnd.VideoPanelManager.VideoPanelMode == EVideoPanelMode.TopmostWindow || wnd.VideoPanelManager.VideoPanelMode == EVideoPanelMode.Miniature))
             {
                 Graph currentPlayedGraph = CPC.Engines.Main.GetCurrentGraph();
                 // The graph counts as a picture-in-picture graph when it is not current and
                 // differs from the graph now playing; it then gets the PIP menu.
-                bool bIsSelectedGraphPip = !graphID.IsCurrent && currentPlayedGraph != null && !currentPlayedGraph.ID.Equals(graphID);
+                bool bIsSelectedGraphPip = !graphID.IsCurrent() && currentPlayedGraph != null && !currentPlayedGraph.ID.Equals(graphID);
 
                 MenuPanelInitParams mp = new UIC.AppWindows.MenuPanelInitParams();
                 mp.GraphID = graphID;

@@ -24,6 +24,24 @@ namespace PriroRel.FtvAppWindows
         /// </summary>
         public View RootView;
 
+        /// <summary>
+        /// The menus open as a list popup of the window; a chosen item runs.
+        /// </summary>
+        static FocusManagerForms()
+        {
+            UIC.PlatformDepended.Menus.ContextMenuPopup = (items, w) =>
+            {
+                var captions = new List<string>();
+                foreach (CPC.UI.MenuPanels.UicMenuItem i in items)
+                    captions.Add(i.IsCheckable ? (i.Checked ? "[x] " : "[ ] ") + i.Caption : i.Caption);
+                PopupDialogs.PopupListDialog.Show(w, captions, -1, items.Caption, index =>
+                {
+                    if (index >= 0)
+                        items[index].Execute();
+                });
+            };
+        }
+
         public FocusManagerForms(AppWindow wnd)
         {
             OwnerAppWindow = wnd;
@@ -138,6 +156,17 @@ namespace PriroRel.FtvAppWindows
                 if (args.bIsDown)
                     ((IButtonController)_Focused).SendClicked();
                 return true;
+            }
+            if (args.UpdatedKey == MyKeycode.ContextMenu)
+            {
+                for (Element e = _Focused; e != null; e = e.Parent)
+                    if (UIC.PlatformDepended.Menus.HasContextMenu(e))
+                    {
+                        if (args.bIsDown)
+                            UIC.PlatformDepended.Menus.OpenContextMenu(e);
+                        return true;
+                    }
+                return false;
             }
             switch (args.UpdatedKey)
             {

@@ -1,7 +1,5 @@
 using CPC.Customization;
-using CPC.Helpers.xaml;
 using CPC.PlatformDepended;
-using CPC.UIElements;
 using PriroRel.MyViews;
 using System;
 using UIC;
@@ -47,6 +45,12 @@ namespace PriroRel.OSD
 				_VolemeLayout.HorizontalOptions = LayoutOptions.CenterAndExpand;
 
 			return _MainLayout;
+		}
+
+		public override void AfterCreate()
+		{
+			base.AfterCreate();
+			_VolumeHelper.AfterCreate();
 		}
 
 		public override void OnDestroy()
@@ -295,6 +299,7 @@ namespace PriroRel.OSD
 					{
 						// Enter resets the zoom to 100%, the same as the 100% touch button.
 						UIC.Actions.Items.ZoomIn.SetZoom(100);
+						UpdateValue();
 					}
 
 					return true;
@@ -306,6 +311,7 @@ namespace PriroRel.OSD
 		void zoom100_Click()
 		{
 			UIC.Actions.Items.ZoomIn.SetZoom(100);
+			UpdateValue();
 		}
 	}
 }

@@ -41,6 +41,31 @@ namespace UIC.OSD
         /// </summary>
         public abstract void IOSDPanelOwner_Close();
 
+        bool _LeftMenuVisible;
+
+        /// <summary>
+        /// The menu showed or hid; the OSD panels make room for it.
+        /// </summary>
+        public event Action<bool> LeftMenuVisibleChanged;
+
+        public bool LeftMenuVisible_LastValue { get { return _LeftMenuVisible; } }
+
+        public void OnLeftMenuVisibleChanged(bool visible)
+        {
+            _LeftMenuVisible = visible;
+            LeftMenuVisibleChanged?.Invoke(visible);
+        }
+
+        /// <summary>
+        /// A swipe over the video changed a value: the OSD shows it for a while.
+        /// </summary>
+        public event Action OnAfterSwipe;
+
+        public void AfterSwipe()
+        {
+            OnAfterSwipe?.Invoke();
+        }
+
         /// <summary>
         /// The OSD panels fit themselves to the new orientation.
         /// </summary>
