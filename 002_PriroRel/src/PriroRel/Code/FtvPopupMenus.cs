@@ -65,7 +65,7 @@ namespace PriroRel.Code
                 Graph currentPlayedGraph = CPC.Engines.Main.GetCurrentGraph();
                 // The graph counts as a picture-in-picture graph when it is not current and
                 // differs from the graph now playing; it then gets the PIP menu.
-                bool bIsSelectedGraphPip = !graphID.IsCurrent() && currentPlayedGraph != null && !currentPlayedGraph.ID.Equals(graphID);
+                bool bIsSelectedGraphPip = !graphID.IsCurrent && currentPlayedGraph != null && !currentPlayedGraph.ID.Equals(graphID);
 
                 MenuPanelInitParams mp = new UIC.AppWindows.MenuPanelInitParams();
                 mp.GraphID = graphID;

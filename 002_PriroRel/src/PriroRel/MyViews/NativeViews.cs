@@ -111,6 +111,15 @@ namespace PriroRel.MyViews
 
         public FormsMyControlHelper FormsMyControlHelper { get { return _FormsMyControlHelper; } }
 
+        /// <summary>
+        /// The box takes the focus.
+        /// </summary>
+        public bool Focusable
+        {
+            get { return _FormsMyControlHelper.IsFocusable; }
+            set { _FormsMyControlHelper.IsFocusable = value; }
+        }
+
         void OnMyKeyPress(object sender, UICKeyEventArgs args, ref bool handled)
         {
             var h = MyKeyPress;

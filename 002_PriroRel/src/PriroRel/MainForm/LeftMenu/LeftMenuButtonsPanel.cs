@@ -6,6 +6,7 @@ using NoPCL;
 using CPC;
 using UIC;
 using UIC.AppWindows;
+using MultiAppWindow = UIC.AppWindows.MultiAppWindow;
 using CPC.Helpers;
 using ProgSharedRes;
 using UIC.Helpers;

@@ -8,6 +8,7 @@ using PriroRel.MyViews;
 using CPC.PlatformDepended;
 using UIC;
 using UIC.AppWindows;
+using MultiAppWindow = UIC.AppWindows.MultiAppWindow;
 using UIC.Managers;
 using UIC.LeftMenuPages;
 using UIC.UIElemetModels;
