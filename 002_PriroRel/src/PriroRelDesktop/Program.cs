@@ -1,0 +1,210 @@
+using System;
+using System.IO;
+using CommonWin32;
+using FormsHeadless;
+using PriroRel;
+using PriroRel.FtvAppWindows;
+using PriroRel.MainLifeCycle;
+using UIC.Actions;
+using UIC.Helpers;
+using Win32PlatformDependedCode;
+using Xamarin.Forms;
+
+namespace PriroRelDesktop
+{
+    /// <summary>
+    /// Does the host window's part for the app on a text screen: it starts the app, passes keys
+    /// and taps to the window, prints the visible views, forwards a second launch's command line
+    /// and closes the app.
+    /// </summary>
+    public class DesktopHost
+    {
+        /// <summary>
+        /// The window's size at start, in device-independent units.
+        /// </summary>
+        public const double WIDTH = 1280, HEIGHT = 720;
+        /// <summary>
+        /// How often the window looks for a command line from a second launch, in ms.
+        /// </summary>
+        public const int COMMAND_LINE_POLL_MS = 300;
+
+        public readonly HeadlessPlatform Platform;
+        public App App { get; private set; }
+        readonly TextWriter _Out;
+        bool _bClosed;
+
+        DesktopHost(HeadlessPlatform platform, TextWriter output)
+        {
+            Platform = platform;
+            _Out = output;
+        }
+
+        public AppWindowForms Window
+        {
+            get { return App.MainWindowPage.MyAppWindow; }
+        }
+
+        /// <summary>
+        /// Fills the platform slots, hands the command line on, starts Forms without a screen and
+        /// the app in a window of the start size.
+        /// </summary>
+        public static DesktopHost Start(string commandLine, TextWriter output)
+        {
+            Win32PlatformDependedCodeManager.PreInit();
+            FormsLoading.SetCommandLine(commandLine);
+            var host = new DesktopHost(HeadlessPlatform.Init("WPF"), output);
+            host.Platform.Invoke(() =>
+            {
+                host.App = new App();
+                HeadlessPlatform.Enable(host.App.MainPage);
+                host.App.MainPage.Layout(new Rectangle(0, 0, WIDTH, HEIGHT));
+                Device.StartTimer(TimeSpan.FromMilliseconds(COMMAND_LINE_POLL_MS), () =>
+                {
+                    host.ReceiveCommandLines();
+                    return !host._bClosed;
+                });
+            });
+            return host;
+        }
+
+        /// <summary>
+        /// The window takes a new size.
+        /// </summary>
+        public void Resize(double width, double height)
+        {
+            Platform.Invoke(() => App.MainPage.Layout(new Rectangle(0, 0, width, height)));
+        }
+
+        /// <summary>
+        /// A key goes to the window's key dispatch; true when it was taken.
+        /// </summary>
+        public bool Key(MyKeycode k)
+        {
+            bool res = false;
+            Platform.Invoke(() => res = Window.DispatchKeyEvent(new UICKeyEventArgs(k, true)));
+            return res;
+        }
+
+        /// <summary>
+        /// A tap on the first visible view with the text: the nearest view up from it that takes
+        /// taps gets it. False when no view has the text or none takes it.
+        /// </summary>
+        public bool Tap(string text)
+        {
+            bool res = false;
+            Platform.Invoke(() =>
+            {
+                for (Element e = TextScreen.Find(App.MainPage, text); e != null && !res; e = e.Parent)
+                {
+                    var v = e as View;
+                    if (v == null)
+                        continue;
+                    if (v is Button b)
+                    {
+                        SetMouse(v);
+                        b.SendClicked();
+                        res = true;
+                    }
+                    foreach (var g in v.GestureRecognizers)
+                        if (g is TapGestureRecognizer t && !res)
+                        {
+                            SetMouse(v);
+                            t.SendTapped(v);
+                            res = true;
+                        }
+                }
+            });
+            return res;
+        }
+
+        static void SetMouse(View v)
+        {
+            double x = v.Width / 2, y = v.Height / 2;
+            for (Element e = v; e is VisualElement ve; e = e.Parent)
+            {
+                x += ve.X;
+                y += ve.Y;
+            }
+            WpfMouse.g_LastPoint = new Point(x, y);
+        }
+
+        /// <summary>
+        /// One input line: a key name, or "tap " and a view's text. False for a line that is
+        /// neither.
+        /// </summary>
+        public bool Input(string line)
+        {
+            line = line.Trim();
+            if (line.StartsWith("tap ", StringComparison.Ordinal))
+                return Tap(line.Substring(4).Trim());
+            MyKeycode k;
+            if (Enum.TryParse(line, true, out k))
+            {
+                Key(k);
+                return true;
+            }
+            return false;
+        }
+
+        public void PrintScreen()
+        {
+            Platform.Invoke(() => TextScreen.Print(App.MainPage, _Out));
+            _Out.WriteLine();
+        }
+
+        /// <summary>
+        /// The window hands a second launch's command line to the app.
+        /// </summary>
+        public void ReceiveCommandLines()
+        {
+            foreach (string s in WinHost.HostWindows.ReceiveTexts(CommandLineSender.GetInstanceKey()))
+                if (s.StartsWith(CommandLineSender.CMD_LINE_PREFIX, StringComparison.Ordinal))
+                    FormsLoading.SetCommandLine(s.Substring(CommandLineSender.CMD_LINE_PREFIX.Length));
+        }
+
+        /// <summary>
+        /// The window closes: the app's window closes and the life cycle ends.
+        /// </summary>
+        public void Close()
+        {
+            if (_bClosed)
+                return;
+            _bClosed = true;
+            Platform.Invoke(() =>
+            {
+                Window.OnClose();
+                UIC.MainLifeCycle._m.OnDestroy();
+            });
+        }
+
+        static int Main(string[] args)
+        {
+            string cmd = string.Join(" ", args);
+            if (!CommandLineSender.TryOnStartApp())
+            {
+                CommandLineSender.SendCommandLineToSecondInstance(cmd);
+                return 0;
+            }
+            try
+            {
+                DesktopHost host = Start(cmd, Console.Out);
+                host.PrintScreen();
+                string line;
+                while ((line = Console.In.ReadLine()) != null)
+                {
+                    if (line.Trim().Length == 0)
+                        continue;
+                    if (!host.Input(line))
+                        Console.WriteLine("? " + line);
+                    host.PrintScreen();
+                }
+                host.Close();
+            }
+            finally
+            {
+                CommandLineSender.OnExit();
+            }
+            return 0;
+        }
+    }
+}

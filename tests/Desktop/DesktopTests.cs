@@ -1,0 +1,175 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using ChList;
+using CPC.Scheduler;
+using PriroRel.MainForm;
+using PriroRel.MyViews;
+using PriroRel.MainLifeCycle;
+using PriroRelDesktop;
+using UIC;
+using UIC.Actions;
+using UIC.AppWindows;
+using UIC.UIManager;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Tests.Desktop
+{
+    /// <summary>
+    /// The desktop start program, started once for these tests on a copy of the sample data,
+    /// with its text screen in a string.
+    /// </summary>
+    static class DesktopApp
+    {
+        static DesktopHost g_Host;
+        static string g_Dir;
+        static readonly StringWriter g_Screen = new StringWriter();
+
+        public static DesktopHost Host
+        {
+            get
+            {
+                if (g_Host == null)
+                {
+                    g_Dir = Path.Combine(Path.GetTempPath(), "tvdesk-" + Guid.NewGuid().ToString("N"));
+                    string sample = AppDomain.CurrentDomain.BaseDirectory;
+                    while (!Directory.Exists(Path.Combine(sample, "sample-data")))
+                        sample = Path.GetDirectoryName(sample);
+                    sample = Path.Combine(sample, "sample-data");
+                    foreach (string f in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
+                    {
+                        string dst = Path.Combine(g_Dir, f.Substring(sample.Length + 1));
+                        Directory.CreateDirectory(Path.GetDirectoryName(dst));
+                        File.Copy(f, dst);
+                    }
+                    File.AppendAllText(Path.Combine(g_Dir, "ProgTV.ini"), "[UI]\nTopmostWindow=1\n");
+                    Environment.SetEnvironmentVariable(Tools.MyFolders.DATA_DIR_VARIABLE, g_Dir);
+                    g_Host = DesktopHost.Start("/first", g_Screen);
+                }
+                Environment.SetEnvironmentVariable(Tools.MyFolders.DATA_DIR_VARIABLE, g_Dir);
+                return g_Host;
+            }
+        }
+
+        public static string Screen()
+        {
+            var h = Host;
+            g_Screen.GetStringBuilder().Clear();
+            h.PrintScreen();
+            return g_Screen.ToString();
+        }
+
+        public static T OnUi<T>(Func<T> f)
+        {
+            T r = default(T);
+            Host.Platform.Invoke(() => r = f());
+            return r;
+        }
+    }
+
+    public class DesktopTests
+    {
+        [Fact]
+        public void StartShowsTheMainWindowPlayingTheFirstChannel()
+        {
+            string screen = DesktopApp.Screen();
+            Assert.True(UicCPCMainManager.IsStarted);
+            Assert.NotEmpty(ChannelList._m.Channels);
+            Assert.NotEmpty(CPCScheduler._m.GetItems());
+            Assert.Equal(ChannelList._m.Channels[0].Name, CPC.Engines.Main.GetCurrentGraph().m_Channel.Name);
+            Assert.True(PlaybackPanelManager._m.IsTvPlayback);
+            Assert.Contains("AppMainWindowContentPage \"Trial, 30 days left\"", screen);
+            Assert.Contains("NativeSurfaceView", screen);
+            Assert.Equal(ProgSharedRes.MyColors.AppBackgroundColor, DesktopApp.OnUi(() => DesktopApp.Host.App.MainPage.BackgroundColor));
+        }
+
+        [Fact]
+        public void WindowEventsReflowTheLayoutAndMoveTheFocusAndBackClosesPopupThenMenu()
+        {
+            var h = DesktopApp.Host;
+            var w = h.Window;
+            Assert.True(((PriroRel.WPF.Code.PlatformDependedCode.WpfAppMainWindow)w.PlatformDependedWindowApi).Topmost);
+            Assert.True(h.Key(MyKeycode.Menu));
+            Assert.True(w.LeftMenuPanelManager.IsMenuShown);
+            var focused = DesktopApp.OnUi(() => w.FocusManager.Focused);
+            h.Key(MyKeycode.DirDown);
+            Assert.NotSame(focused, DesktopApp.OnUi(() => w.FocusManager.Focused));
+            var left = w.FtvPanelsLayout._LeftPanel.Root2;
+            h.Resize(1000, 600);
+            Assert.Equal(1000, w.DisplayState.ScreenWidthDip);
+            Assert.Equal(0, DesktopApp.OnUi(() => Grid.GetRow(left)));
+            h.Resize(600, 1000);
+            Assert.True(w.DisplayState.IsPortret);
+            Assert.Equal(1, DesktopApp.OnUi(() => Grid.GetRow(left)));
+            h.Resize(DesktopHost.WIDTH, DesktopHost.HEIGHT);
+            int choice = 0;
+            DesktopApp.OnUi(() => PriroRel.PopupDialogs.PopupListDialog.Show(w, new System.Collections.Generic.List<string> { "One" }, 0, "Popup", i => choice = i));
+            Assert.True(h.Key(MyKeycode.Back));
+            Assert.Equal(-1, choice);
+            Assert.True(w.LeftMenuPanelManager.IsMenuShown);
+            Assert.True(h.Key(MyKeycode.Back));
+            Assert.False(w.LeftMenuPanelManager.IsMenuShown);
+            Assert.False(DesktopApp.OnUi(() => left.IsVisible));
+        }
+
+        [Fact]
+        public void ThemeGivesTheGradientToThePanelsTheModeNeeds()
+        {
+            var w = DesktopApp.Host.Window;
+            var pl = w.FtvPanelsLayout;
+            Func<Xamarin.Forms.View, NativeGradientBackground.EBackgroundType> bg = v => ((NativeGradientBackground)((Grid)v).Children[0]).BackgroundType;
+            var types = DesktopApp.OnUi(() =>
+            {
+                Options.ColorScheme = Options.EColorScheme.Gray;
+                AppWindowsManager._m.ApplySkinAndTheme();
+                var tv = new[] { bg(pl._LeftPanel.Root2), bg(pl._LeftMenuAndOsdLayoutManager.LeftMenuAndOsdLayout) };
+                w.BackgroudManager_OnChangeMode(EVideoPanelMode.Fullscreen);
+                var full = new[] { bg(pl._LeftPanel.Root2), bg(pl._LeftMenuAndOsdLayoutManager.LeftMenuAndOsdLayout) };
+                w.BackgroudManager_OnChangeMode(EVideoPanelMode.TVNormal);
+                return new[] { tv, full };
+            });
+            Assert.Equal(new[] { NativeGradientBackground.EBackgroundType.None, NativeGradientBackground.EBackgroundType.LeftPanelOnlyLeft }, types[0]);
+            Assert.Equal(new[] { NativeGradientBackground.EBackgroundType.LeftPanelOnlyLeft, NativeGradientBackground.EBackgroundType.None }, types[1]);
+        }
+
+        [Fact]
+        public void CrashReportsGoToTheLogsFolder()
+        {
+            DesktopApp.Screen();
+            string logs = Tools.MyFolders.GetLogsPath().GetPath();
+            typeof(MainLifeCycleForms).GetMethod("UnhandledExceptionProc", BindingFlags.NonPublic | BindingFlags.Static)
+                .Invoke(null, new object[] { null, new UnhandledExceptionEventArgs(new InvalidOperationException("report me"), false) });
+            Assert.Contains(Directory.GetFiles(logs, "ExceptionReport_*.txt"), f => File.ReadAllText(f).Contains("report me"));
+            string unobserved = Path.Combine(logs, "UnobservedTaskException.txt");
+            File.Delete(unobserved);
+            Fault();
+            for (int i = 0; i < 50 && !File.Exists(unobserved); i++)
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                Thread.Sleep(20);
+            }
+            Assert.Contains("lost task", File.ReadAllText(unobserved));
+        }
+
+        static void Fault()
+        {
+            Task.Run(() => { throw new InvalidOperationException("lost task"); }).ContinueWith(t => { }).Wait();
+        }
+
+        [Fact]
+        public void ASecondLaunchHandsItsCommandLineToTheParamsProcessor()
+        {
+            var h = DesktopApp.Host;
+            Assert.Equal(new[] { "/first" }, FormsLoading.g_CommandLineArgs);
+            CommonWin32.CommandLineSender.OnExit();
+            Assert.True(CommonWin32.CommandLineSender.TryOnStartApp());
+            CommonWin32.CommandLineSender.SendCommandLineToSecondInstance("/channel:2");
+            h.ReceiveCommandLines();
+            Assert.Equal(new[] { "/channel:2" }, CPC.Helpers.AppParamsProcessor._m.Params);
+        }
+    }
+}
