@@ -35,7 +35,16 @@ namespace CPC
 
         public class Catalog
         {
-            readonly Dictionary<string, string> m_Strings = new Dictionary<string, string>();
+            /// <summary>
+            /// The texts the code names by key, in English.
+            /// </summary>
+            readonly Dictionary<string, string> m_Strings = new Dictionary<string, string>()
+            {
+                { "Button_OK", "OK" },
+                { "Button_Back", "Back" },
+                { "Button_Cancel", "Cancel" },
+                { "Eq_Presets", "Presets" },
+            };
 
             /// <summary>
             /// The translation of s, or s itself when there is none.

@@ -3,8 +3,9 @@ using Xamarin.Forms;
 namespace PriroRel.MyViews
 {
     /// <summary>
-    /// Holds the root view of a page or panel while it is shown, and takes it off its parent when
-    /// the page is destroyed.
+    /// Holds the view a page is shown in while the page's animations run on it. It is the menu
+    /// panel that all pages share, so a page that goes only stops its animations there and leaves
+    /// the view in place.
     /// </summary>
     class ViewContainer
     {
@@ -17,15 +18,9 @@ namespace PriroRel.MyViews
 
         public void OnDestroy()
         {
-            var layout = Root.Parent as Layout<View>;
-            if (layout != null)
-            {
-                layout.Children.Remove(Root);
-                return;
-            }
-            var cv = Root.Parent as ContentView;
-            if (cv != null && cv.Content == Root)
-                cv.Content = null;
+            ViewExtensions.CancelAnimations(Root);
+            Root.TranslationX = 0;
+            Root.Opacity = 1;
         }
     }
 }

@@ -261,7 +261,7 @@ namespace UIC.AppWindows
         public void IUIMainApi_Back(EBackType type, EMenuPanelDialogButton btn)
         {
             if (LeftMenuPanelManager != null)
-                LeftMenuPanelManager.OnBackKey();
+                LeftMenuPanelManager.GoBack();
         }
 
         public bool IUIMainApi_SendMenuPanelCommand(EMenuPanelCommands cmd)

@@ -42,6 +42,8 @@ namespace UIC.AppWindows
         /// The page shown, or null.
         /// </summary>
         protected UicBaseLeftPage _MenuPanel;
+        readonly System.Collections.Generic.Stack<ELeftPanelMode> _PagesBefore = new System.Collections.Generic.Stack<ELeftPanelMode>();
+        bool _bGoingBack;
         string _MenuCaption = "";
 
         protected LeftMenuPanelManager(AppWindow w)
@@ -67,6 +69,11 @@ namespace UIC.AppWindows
             if (imps == null)
                 imps = new MenuPanelInitParams();
             bool bWasShown = IsMenuShown;
+            // A page opened from another page goes back to it; hiding the menu forgets them.
+            if (UIC.AppWindows.LeftPanelMode.IsNone(mode))
+                _PagesBefore.Clear();
+            else if (bWasShown && mode != _LeftPanelMode && !_bGoingBack)
+                _PagesBefore.Push(_LeftPanelMode);
             _LeftPanelMode = mode;
             if (!UIC.AppWindows.LeftPanelMode.IsNone(mode))
             {
@@ -94,7 +101,27 @@ namespace UIC.AppWindows
         {
             if (!IsMenuShown)
                 return false;
-            SetMode(ELeftPanelMode.None, null);
+            if (_MenuPanel != null && _MenuPanel.DoBackButton(true))
+                return true;
+            return GoBack();
+        }
+
+        /// <summary>
+        /// Back to the page before, or the menu hides at the top.
+        /// </summary>
+        public bool GoBack()
+        {
+            if (!IsMenuShown)
+                return false;
+            _bGoingBack = true;
+            try
+            {
+                SetMode(_PagesBefore.Count > 0 ? _PagesBefore.Pop() : ELeftPanelMode.None, null);
+            }
+            finally
+            {
+                _bGoingBack = false;
+            }
             return true;
         }
 

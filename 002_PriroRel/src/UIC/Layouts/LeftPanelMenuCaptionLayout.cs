@@ -74,6 +74,8 @@ namespace UIC.Layouts
             if (wnd.ChannelSearchManager.IsSeachModeVisible())
                 _SearchTextPanelModel.EnableSearchMode(true);
             _SearchTextPanelModel.OnSeachModeChange += (s, e) => OwnerAppWindow.ChannelSearchManager.SetSearchModeVisible(_SearchTextPanelModel.bSearchMode);
+            if (wnd.LeftMenuPanelManager != null)
+                wnd.LeftMenuPanelManager.OnMenuCaptionChanged += _CaptionModel.SetText;
         }
 
         /// <summary>
@@ -133,6 +135,8 @@ namespace UIC.Layouts
 
         public virtual void OnDestroy()
         {
+            if (OwnerAppWindow.LeftMenuPanelManager != null)
+                OwnerAppWindow.LeftMenuPanelManager.OnMenuCaptionChanged -= _CaptionModel.SetText;
             foreach (TopButtonBase b in _Buttons)
                 b.OnDestroy();
             _Buttons.Clear();
