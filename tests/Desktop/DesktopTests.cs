@@ -20,58 +20,71 @@ namespace Tests.Desktop
 {
     /// <summary>
     /// The desktop start program, started once for these tests on a copy of the sample data,
-    /// with its text screen in a string.
+    /// with its text screen in a string; closed through the app's close path at the end, so the
+    /// engine's graphs do not stay for other tests.
     /// </summary>
-    static class DesktopApp
+    public sealed class DesktopApp : IDisposable
     {
-        static DesktopHost g_Host;
-        static string g_Dir;
-        static readonly StringWriter g_Screen = new StringWriter();
+        public readonly DesktopHost Host;
+        readonly TestData _Data = new TestData();
+        readonly StringWriter _Screen = new StringWriter();
 
-        public static DesktopHost Host
+        public DesktopApp()
         {
-            get
+            string sample = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(sample, "sample-data")))
+                sample = Path.GetDirectoryName(sample);
+            sample = Path.Combine(sample, "sample-data");
+            foreach (string f in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
             {
-                if (g_Host == null)
-                {
-                    g_Dir = Path.Combine(Path.GetTempPath(), "tvdesk-" + Guid.NewGuid().ToString("N"));
-                    string sample = AppDomain.CurrentDomain.BaseDirectory;
-                    while (!Directory.Exists(Path.Combine(sample, "sample-data")))
-                        sample = Path.GetDirectoryName(sample);
-                    sample = Path.Combine(sample, "sample-data");
-                    foreach (string f in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
-                    {
-                        string dst = Path.Combine(g_Dir, f.Substring(sample.Length + 1));
-                        Directory.CreateDirectory(Path.GetDirectoryName(dst));
-                        File.Copy(f, dst);
-                    }
-                    File.AppendAllText(Path.Combine(g_Dir, "ProgTV.ini"), "[UI]\nTopmostWindow=1\n");
-                    Environment.SetEnvironmentVariable(Tools.MyFolders.DATA_DIR_VARIABLE, g_Dir);
-                    g_Host = DesktopHost.Start("/first", g_Screen);
-                }
-                Environment.SetEnvironmentVariable(Tools.MyFolders.DATA_DIR_VARIABLE, g_Dir);
-                return g_Host;
+                string dst = Path.Combine(_Data.Dir, f.Substring(sample.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(dst));
+                File.Copy(f, dst);
             }
+            File.AppendAllText(Path.Combine(_Data.Dir, "ProgTV.ini"), "[UI]\nTopmostWindow=1\n");
+            Host = DesktopHost.Start("/first", _Screen);
         }
 
-        public static string Screen()
+        /// <summary>
+        /// Other tests may have named another data folder since.
+        /// </summary>
+        public void UseData()
         {
-            var h = Host;
-            g_Screen.GetStringBuilder().Clear();
-            h.PrintScreen();
-            return g_Screen.ToString();
+            Environment.SetEnvironmentVariable(Tools.MyFolders.DATA_DIR_VARIABLE, _Data.Dir);
         }
 
-        public static T OnUi<T>(Func<T> f)
+        public string Screen()
+        {
+            _Screen.GetStringBuilder().Clear();
+            Host.PrintScreen();
+            return _Screen.ToString();
+        }
+
+        public T OnUi<T>(Func<T> f)
         {
             T r = default(T);
             Host.Platform.Invoke(() => r = f());
             return r;
         }
+
+        public void Dispose()
+        {
+            UseData();
+            Host.Close();
+            _Data.Dispose();
+        }
     }
 
-    public class DesktopTests
+    public class DesktopTests : IClassFixture<DesktopApp>
     {
+        readonly DesktopApp DesktopApp;
+
+        public DesktopTests(DesktopApp app)
+        {
+            DesktopApp = app;
+            app.UseData();
+        }
+
         [Fact]
         public void StartShowsTheMainWindowPlayingTheFirstChannel()
         {
@@ -166,10 +179,17 @@ namespace Tests.Desktop
             var h = DesktopApp.Host;
             Assert.Equal(new[] { "/first" }, FormsLoading.g_CommandLineArgs);
             CommonWin32.CommandLineSender.OnExit();
-            Assert.True(CommonWin32.CommandLineSender.TryOnStartApp());
-            CommonWin32.CommandLineSender.SendCommandLineToSecondInstance("/channel:2");
-            h.ReceiveCommandLines();
-            Assert.Equal(new[] { "/channel:2" }, CPC.Helpers.AppParamsProcessor._m.Params);
+            try
+            {
+                Assert.True(CommonWin32.CommandLineSender.TryOnStartApp());
+                CommonWin32.CommandLineSender.SendCommandLineToSecondInstance("/channel:2");
+                h.ReceiveCommandLines();
+                Assert.Equal(new[] { "/channel:2" }, CPC.Helpers.AppParamsProcessor._m.Params);
+            }
+            finally
+            {
+                CommonWin32.CommandLineSender.OnExit();
+            }
         }
     }
 }
