@@ -67,6 +67,18 @@ namespace UIC.OSD
         }
 
         /// <summary>
+        /// The screen's brightness changed: the OSD shows it.
+        /// </summary>
+        public event Action BrightnessChanged;
+
+        public void OnBrightnessChanged()
+        {
+            BrightnessChanged?.Invoke();
+        }
+
+        public readonly TimeShiftTimeWindow TimeShiftTimeWindow = new TimeShiftTimeWindow();
+
+        /// <summary>
         /// The OSD panels fit themselves to the new orientation.
         /// </summary>
         public abstract void OnRotate();

@@ -27,6 +27,19 @@ namespace UIC.PlatformDepended
         /// The platform may change the format found from the device idiom.
         /// </summary>
         public abstract void UpdateDisplayFormat(ref EDisplayFormat f);
+        /// <summary>
+        /// The screen's brightness, 0..1; a platform that cannot set it keeps the program's own
+        /// value.
+        /// </summary>
+        public virtual double GetBrightness()
+        {
+            return DisplayPlatformApi.g_Brightness;
+        }
+
+        public virtual void SetBrightness(double v)
+        {
+            DisplayPlatformApi.g_Brightness = v;
+        }
     }
 
     /// <summary>
@@ -99,6 +112,25 @@ namespace UIC.PlatformDepended
 
     public static class DisplayPlatformApi
     {
+        public static double g_Brightness = 1;
+
+        public static double GetBrightness()
+        {
+            return PD.DisplayPlatformApi != null ? PD.DisplayPlatformApi.GetBrightness() : g_Brightness;
+        }
+
+        /// <summary>
+        /// Kept within 0..1.
+        /// </summary>
+        public static void SetBrightness(double v)
+        {
+            v = System.Math.Max(0, System.Math.Min(1, v));
+            if (PD.DisplayPlatformApi != null)
+                PD.DisplayPlatformApi.SetBrightness(v);
+            else
+                g_Brightness = v;
+        }
+
         public static void SetupSafeAreaAndOtherOSParams()
         {
             if (PD.DisplayPlatformApi != null)

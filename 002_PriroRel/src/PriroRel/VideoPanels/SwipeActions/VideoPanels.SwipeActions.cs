@@ -1,4 +1,3 @@
-using CPC.DateTimeExt;
 
 using PriroRel;
 using PriroRel.VideoPanels;
@@ -9,13 +8,11 @@ using UIC.Helpers;
 using UIC.Actions;
 using UIC.Managers;
 using UIC.PlatformDepended;
-using PriroRel.UiOsd;
 using PriroRel.UIEpg;
 
 using Xamarin.Forms;
 using UIC;
 using UIC.UIElemetModels;
-using UIC.Effects;
 
 using PriroRel.MainForm;
 using PriroRel.FtvAppWindows;
@@ -153,13 +150,13 @@ namespace PriroRel.VideoPanels.SwipeActions
         {
             _IsVert = isVert;
             _PrevXY = isVert ? y : x;
-            _PrevValue = DisplayPlatformApi.GetBrightness(); //0..1
+            _PrevValue = _PrevXY;
         }
 
         public override void OnMove(float x, float y)
         {
             float fP = _IsVert ? y : x;
-            // Here _PrevValue holds the previous finger position, not a brightness; the value
+            // _PrevValue holds the previous finger position; the value
             // passed is that step as a fraction of screen width, e.g. 192 dip on a 1920 dip screen
             // gives 0.1.
             double value = (fP - _PrevValue) / AppWindowsManager.CurrentWindow.DisplayState.ScreenWidthDip;

@@ -18,9 +18,9 @@ namespace UIC.Actions.Items
         /// <summary>
         /// Kept within 0..100.
         /// </summary>
-        public static void SetVolume(int volume)
+        public static void SetVolume(double volume)
         {
-            Audio.SetVolume(volume);
+            Audio.SetVolume((int)System.Math.Round(volume));
         }
     }
 
