@@ -146,6 +146,37 @@ namespace PriroRelDesktop
             return false;
         }
 
+        static readonly string[] g_Animations = { "TranslateTo", "FadeTo", "ScaleTo", "RotateTo", "LayoutTo" };
+        /// <summary>
+        /// The longest the screen is waited for after an input, in ms.
+        /// </summary>
+        public const int SETTLE_MAX_MS = 3000;
+
+        /// <summary>
+        /// Waits until no view animates and the UI thread has run what the animations' ends
+        /// posted, as a person sees the screen once it stops moving.
+        /// </summary>
+        public void WaitIdle()
+        {
+            var end = DateTime.UtcNow.AddMilliseconds(SETTLE_MAX_MS);
+            while (DateTime.UtcNow < end)
+            {
+                bool moving = false;
+                Platform.Invoke(() =>
+                {
+                    foreach (Element e in App.MainPage.Descendants())
+                        if (e is VisualElement v)
+                            foreach (string a in g_Animations)
+                                moving |= v.AnimationIsRunning(a);
+                });
+                if (!moving)
+                    break;
+                System.Threading.Thread.Sleep(20);
+            }
+            Platform.Invoke(() => { });
+            Platform.Invoke(() => { });
+        }
+
         public void PrintScreen()
         {
             Platform.Invoke(() => TextScreen.Print(App.MainPage, _Out));
@@ -196,6 +227,7 @@ namespace PriroRelDesktop
                         continue;
                     if (!host.Input(line))
                         Console.WriteLine("? " + line);
+                    host.WaitIdle();
                     host.PrintScreen();
                 }
                 host.Close();

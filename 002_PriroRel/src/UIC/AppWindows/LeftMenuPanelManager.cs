@@ -16,11 +16,12 @@ namespace UIC.AppWindows
     public static class LeftPanelMode
     {
         /// <summary>
-        /// No menu page is shown.
+        /// No menu page is shown; ChannelTop has no page either.
         /// </summary>
         public static bool IsNone(ELeftPanelMode m)
         {
-            return m == ELeftPanelMode.None || m == ELeftPanelMode.NoneWithRecInfo || m == ELeftPanelMode.NoneInFocus || m == ELeftPanelMode.OSD;
+            return m == ELeftPanelMode.None || m == ELeftPanelMode.NoneWithRecInfo || m == ELeftPanelMode.NoneInFocus || m == ELeftPanelMode.OSD
+                || m == ELeftPanelMode.ChannelTop;
         }
     }
 
