@@ -32,7 +32,10 @@ namespace WinHost
                 if (File.Exists(f) && int.TryParse(File.ReadAllText(f).Trim(), out pid) && IsAlive(pid))
                     return false;
                 File.WriteAllText(f, Process.GetCurrentProcess().Id.ToString());
+                // Texts left for a copy that ended are not this copy's.
                 Directory.CreateDirectory(Inbox(key));
+                foreach (string m in Directory.GetFiles(Inbox(key)))
+                    File.Delete(m);
                 return true;
             }
         }
