@@ -82,6 +82,16 @@ namespace BaseEngine
     /// </summary>
     public class Graph
     {
+        /// <summary>
+        /// Turns the engine's sound spectrum on or off.
+        /// </summary>
+        public static void ApSpecterEnable(bool enable)
+        {
+            var api = EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi;
+            if (api != null)
+                api._Api.SetSpectrum(enable);
+        }
+
         public readonly GraphID m_ID;
         internal readonly int m_Native;
 

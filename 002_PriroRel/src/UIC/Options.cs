@@ -40,6 +40,21 @@ namespace UIC
         /// The equalizer's user preset, a value a band.
         /// </summary>
         public static System.Collections.Generic.List<short> UserPresetValues = new System.Collections.Generic.List<short>();
+        /// <summary>
+        /// The equalizer's preset; -1 is the user's own band values.
+        /// </summary>
+        public static short EqualizerPreset;
+        /// <summary>
+        /// The radio screen shows the equalizer's bands, and its timeshift bar.
+        /// </summary>
+        public static bool bShowRadioEqualizer = true;
+        public static bool bShowTimeshiftForRadio;
+        /// <summary>
+        /// The sound's spectrum over the TV video, and on the radio screen in each orientation.
+        /// </summary>
+        public static bool bTvSpectrumVisible;
+        public static bool bRadioPortretSpectrumVisible = true;
+        public static bool bRadioLendscapeSpectrumVisible = true;
 
         /// <summary>
         /// Reads the screens' options from the common settings file ([UI]).

@@ -18,5 +18,23 @@ namespace UIC
         }
 
         public static IOwner Owner;
+
+        /// <summary>
+        /// What the equalizer's bands ask of the panel that holds them.
+        /// </summary>
+        public interface IEqualizerIternalApi
+        {
+            void IEqualizerIternalApi_Select(short presetId);
+            /// <summary>
+            /// OK or Back in a band; false when there was nothing to close.
+            /// </summary>
+            bool IEqualizerIternalApi_OnOkInBand();
+            void IEqualizerIternalApi_OnBandValueChange(short index);
+            void IEqualizerIternalApi_SetEqualizervalue(short index, short value);
+            /// <summary>
+            /// The focus leaves the bands past the first (false) or the last (true).
+            /// </summary>
+            void IEqualizerIternalApi_FocusFromBands(bool isLast);
+        }
     }
 }

@@ -28,6 +28,14 @@ namespace CPC.Customization
         /// The platform the program runs on; the program's start sets it.
         /// </summary>
         public static ECpcPlatform CpcPlatform = ECpcPlatform.Desktop;
+
+        /// <summary>
+        /// The desktop program, which runs on Windows.
+        /// </summary>
+        public static bool IsAnyWindowsCpcPlatform
+        {
+            get { return CpcPlatform == ECpcPlatform.Desktop; }
+        }
         /// <summary>
         /// The guide list and the TV picture share the left-and-OSD container.
         /// </summary>

@@ -163,7 +163,35 @@ namespace CPC.Engines
 
         public static void RaiseOnPlayback(Channel ch, string fname)
         {
+            GraphStatus.SetStatus(BaseEngine.ENetworkConnectionStatus.PLAYBACK_PLAY, null);
             OnPlayback?.Invoke(ch, fname);
+        }
+
+        /// <summary>
+        /// The engine has an equalizer.
+        /// </summary>
+        public static bool IsEqualizerPossible
+        {
+            get { return CPC.Engines.ProgEngine.EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi != null; }
+        }
+
+        /// <summary>
+        /// The engine's equalizer, null without an engine; possible: a channel plays, so a change
+        /// is heard now.
+        /// </summary>
+        public static BaseEngine.IEqualizerImplementation GetEqualizer(bool forUpdate, out bool possible)
+        {
+            var api = CPC.Engines.ProgEngine.EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi;
+            possible = api != null && GetCurrentGraph() != null;
+            return api == null ? null : new BaseEngine.EngineEqualizer(api._Api);
+        }
+
+        /// <summary>
+        /// The engine plays through its own graphs.
+        /// </summary>
+        public static bool IsProgEngineWorking
+        {
+            get { return CPC.Engines.ProgEngine.EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi != null; }
         }
 
         /// <summary>

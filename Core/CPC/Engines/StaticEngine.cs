@@ -69,9 +69,21 @@ namespace CPC.Engines
     /// <summary>
     /// Engine settings from the settings ini files.
     /// </summary>
+    public class TimeShiftSettings
+    {
+        public bool IsTimeshiftEnabled = true;
+    }
+
     public static class EnginesSettings
     {
+        /// <summary>
+        /// The engines the program can play with.
+        /// </summary>
+        public enum EEngine { ProgTv7 }
+
         public static RecordSettings Record = new RecordSettings();
+        public static TimeShiftSettings TimeShift = new TimeShiftSettings();
+        public static EEngine UsedEngine = EEngine.ProgTv7;
         /// <summary>
         /// The last picture of the previous channel stays until the new one shows.
         /// </summary>
@@ -86,6 +98,8 @@ namespace CPC.Engines
             Record = new RecordSettings();
             Record.m_Folder = FullPath(osIni.GetString(prefix + "Record", "Folder", "Records"));
             Record.m_SecondFolder = FullPath(osIni.GetString(prefix + "Record", "SecondFolder", ""));
+            TimeShift = new TimeShiftSettings();
+            TimeShift.IsTimeshiftEnabled = commonIni.GetString(prefix + "TimeShift", "Enabled", "1") != "0";
         }
 
         static string FullPath(string dir)

@@ -27,4 +27,15 @@ namespace CPC.PlatformDepended
             return PlatformDepended.FileSystem.OpenStreamForReadFromContentFile(uri);
         }
     }
+
+    public static class EnginesCreater
+    {
+        /// <summary>
+        /// The program's own engine is up.
+        /// </summary>
+        public static bool IsProgEngineLoaded()
+        {
+            return CPC.Engines.ProgEngine.EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi != null;
+        }
+    }
 }

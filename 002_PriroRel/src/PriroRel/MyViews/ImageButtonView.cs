@@ -1,3 +1,4 @@
+using PriroRel.MyViews.Helpers;
 using UIC;
 using Xamarin.Forms;
 
@@ -6,10 +7,14 @@ namespace PriroRel.MyViews
     /// <summary>
     /// Image button of the toolbars and panels. Only a focusable one takes the keyboard focus.
     /// </summary>
-    class ImageButtonView : ImageButton
+    class ImageButtonView : ImageButton, IFormsMyControl
     {
+        public readonly FormsMyControlHelper _FormsMyControlHelper;
+
         public ImageButtonView(bool focusable)
         {
+            _FormsMyControlHelper = new FormsMyControlHelper(this) { IsFocusable = focusable };
+            Clicked += (s, e) => _FormsMyControlHelper.DoClick();
             IsTabStop = focusable;
             BackgroundColor = Color.Transparent;
             AfterScale2();
@@ -23,9 +28,12 @@ namespace PriroRel.MyViews
             Padding = new Thickness(Dimentions.ToolBarButtonDiv);
         }
 
+        public FormsMyControlHelper FormsMyControlHelper { get { return _FormsMyControlHelper; } }
+
         public void SetFocusable(bool v)
         {
             IsTabStop = v;
+            _FormsMyControlHelper.IsFocusable = v;
         }
 
         /// <summary>

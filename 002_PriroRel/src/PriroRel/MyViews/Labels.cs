@@ -1,3 +1,4 @@
+using PriroRel.MyViews.Helpers;
 using ProgSharedRes;
 using UIC;
 using Xamarin.Forms;
@@ -7,10 +8,15 @@ namespace PriroRel.MyViews
     /// <summary>
     /// Text of a caption: the medium font in the main colour.
     /// </summary>
-    class CaptionLabel : Label
+    class CaptionLabel : Label, IFormsMyControl
     {
+        public readonly FormsMyControlHelper _FormsMyControlHelper;
+
+        public FormsMyControlHelper FormsMyControlHelper { get { return _FormsMyControlHelper; } }
+
         public CaptionLabel()
         {
+            _FormsMyControlHelper = new FormsMyControlHelper(this);
             FontSize = Dimentions.Font_Medium;
             TextColor = MyColors.MainColor;
             VerticalOptions = LayoutOptions.Center;

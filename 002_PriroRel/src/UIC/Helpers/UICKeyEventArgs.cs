@@ -13,6 +13,10 @@ namespace UIC.Helpers
         /// The key as the host gave it, before UpdatedKey was changed.
         /// </summary>
         public readonly MyKeycode Key;
+        /// <summary>
+        /// 0 for the first press of a key, then the repeats of a held key.
+        /// </summary>
+        public int RepeatCount0ForFirst;
 
         public UICKeyEventArgs(MyKeycode key, bool bIsDown)
         {

@@ -91,6 +91,14 @@ namespace UIC.PlatformDepended
     /// </summary>
     public abstract class IAppMainWindow
     {
+        /// <summary>
+        /// A touch drag on a panel moves the native window; a host that places its window itself
+        /// takes no drag.
+        /// </summary>
+        public virtual void IAppMainWindow_DragMove_Action(UIC.Actions.EMyTouchAction act, object source)
+        {
+        }
+
         public abstract void IAppMainWindow_SetTopmost(bool topmost);
         /// <summary>
         /// The video view moves into another Forms view (the guide grid's preview).

@@ -43,6 +43,21 @@ namespace CPC.Engines.ProgEngine
         /// </summary>
         int GetZoom();
         void SetZoom(int percent);
+        /// <summary>
+        /// The equalizer: band frequencies (Hz) and values within min..max; presets by ID with
+        /// their names and values; -1 is the user's own values.
+        /// </summary>
+        List<int> EqGetBandsFreq();
+        List<short> EqGetBandsValues(out short min, out short max);
+        void EqSetBand(short index, short value);
+        List<KeyValuePair<short, string>> EqGetPresets();
+        short EqGetPreset();
+        void EqSetPreset(short id);
+        /// <summary>
+        /// The spectrum of the sound, one level 0..1 a band, while it is on.
+        /// </summary>
+        void SetSpectrum(bool enable);
+        float[] GetSpectrum();
     }
 
     public interface IEngineOsWrapper

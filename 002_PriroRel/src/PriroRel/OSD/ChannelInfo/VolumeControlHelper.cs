@@ -24,7 +24,7 @@ namespace PriroRel.OSD.ChannelInfo
             OwnerAppWindow = wnd;
             _MuteButton.WidthRequest = _MuteButton.HeightRequest = Dimentions.ToolBarButtonSize;
             _MuteButton.VerticalOptions = LayoutOptions.Center;
-            _MuteButton.Clicked += (s, e) => Audio.SetMute(!Audio.IsMute());
+            _MuteButton._FormsMyControlHelper.Click += () => Audio.SetMute(!Audio.IsMute());
             _Slider.HeightRequest = Dimentions.ToolBarVolumeHeight;
             _Slider.VerticalOptions = LayoutOptions.Center;
             _Slider.HorizontalOptions = LayoutOptions.FillAndExpand;

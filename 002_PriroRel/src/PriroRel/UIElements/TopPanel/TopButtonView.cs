@@ -23,7 +23,7 @@ namespace PriroRel.UIElements.TopPanel
 			_Model = model;
 			_ImageButton = new ImageButtonView(true);
 			_ImageButton.VerticalOptions = LayoutOptions.Center;
-			_ImageButton.Clicked += (s, e) => _Model.OnClick();
+			_ImageButton._FormsMyControlHelper.Click += _Model.OnClick;
 			parent.AddChild(_ImageButton);
 			ITopButtonView_UpdateImage(false);
 			ITopButtonView_SetSizeAndMargin();

@@ -1,17 +1,14 @@
-using CPC.DateTimeExt;
-using CPC.Loc;
 using PriroRel.Code;
 using PriroRel.MyViews;
 using PriroRel.MyViews.Helpers;
-using PriroRel.MyViews.MyListView;
 using PriroRel.UIEpg;
 using PriroRel.UiOsd;
 using System.Collections.Generic;
 using System.Linq;
 using UIC;
+using static UIC.UicApi;
 using UIC.Actions;
 using UIC.AppWindows;
-using UIC.Effects;
 using UIC.Helpers;
 using UIC.Managers;
 using UIC.PlatformDepended;
@@ -95,7 +92,9 @@ namespace PriroRel.VideoPanels.Equalizer
 
                     OnLayoutChange();
 
-                    UpdateValues(own);
+                    // Without bands UpdateValues would call Init again, without end.
+                    if (_Bands.Count > 0)
+                        UpdateValues(own);
                 }
             }
         }
@@ -121,7 +120,7 @@ namespace PriroRel.VideoPanels.Equalizer
                 {
                     if (args.bIsDown)
                     {
-                        UiSounds.PlayLeft();
+                        UiSounds.PlayRight();
 
                         _Owner.IEqualizerIternalApi_FocusFromBands(true);
                     }
