@@ -1,6 +1,6 @@
 namespace BaseTypes
 {
-    public enum EChannelType { ctTv, ctRadio }
+    public enum EChannelType { ctTv, ctRadio, ect_ChannelTypeTv = ctTv, ect_ChannelTypeRadio = ctRadio }
 
     /// <summary>
     /// A TV or radio channel of the channel list.

@@ -35,6 +35,24 @@ namespace UIC
         /// </summary>
         public static double g_Density = 1;
 
+        /// <summary>
+        /// The window's size class: a miniature, a small TV window, or a normal one.
+        /// </summary>
+        public enum SIZE_MODE { MINIATURE, SMALL_TV_WINDOW, NORMAL }
+
+        public SIZE_MODE SizeMode
+        {
+            get
+            {
+                double w = Math.Min(ScreenWidthDip, ScreenHeightDip * 16 / 9);
+                if (w < 400)
+                    return SIZE_MODE.MINIATURE;
+                if (w < 700)
+                    return SIZE_MODE.SMALL_TV_WINDOW;
+                return SIZE_MODE.NORMAL;
+            }
+        }
+
         public double ScreenWidthDip { get; private set; }
         public double ScreenHeightDip { get; private set; }
 

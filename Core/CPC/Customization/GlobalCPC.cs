@@ -1,6 +1,10 @@
 namespace CPC.Customization
 {
-    public enum ECpcPlatform { Desktop, Android, iOS, macOS, Pro4 }
+    /// <summary>
+    /// The platform the screens run on; the TV platforms lay out for a remote control. Wpf is the
+    /// Windows desktop.
+    /// </summary>
+    public enum ECpcPlatform { Desktop, Android, iOS, macOS, Pro4, Tizen9, Tizen20, Tizen23, Tizen24, Tizen25, Tizen30, Wpf = Desktop }
 
     /// <summary>
     /// Process-wide flags of the core.

@@ -15,7 +15,7 @@ namespace CPC.Epg
     /// folder: UTF-8, one event a line, '#' comments, fields separated by ';': channel name; start
     /// (yyyy-MM-dd HH:mm:ss, local); duration (hh:mm:ss); title; description.
     /// </summary>
-    public class EpgStorage
+    public class EpgStorage : EpgDataStorage
     {
         public const string GUIDE_FILE_NAME = "guide.txt";
         readonly Dictionary<string, List<EpgEvent>> m_Events = new Dictionary<string, List<EpgEvent>>(StringComparer.OrdinalIgnoreCase);
@@ -73,6 +73,7 @@ namespace CPC.Epg
                     list.Add(ev);
                 }
             }
+            RaiseActiveTelecastChanged();
         }
 
         /// <summary>

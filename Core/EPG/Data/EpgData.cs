@@ -44,6 +44,23 @@ namespace EPG.Data
         }
     }
 
+    public class EpgDataChangedEventArgs : EventArgs
+    {
+    }
+
+    /// <summary>
+    /// A store of guide data that tells when the events on now may have changed.
+    /// </summary>
+    public class EpgDataStorage
+    {
+        public event Action<EpgDataStorage, EpgDataChangedEventArgs> ActiveTelecastChanged;
+
+        protected void RaiseActiveTelecastChanged()
+        {
+            ActiveTelecastChanged?.Invoke(this, new EpgDataChangedEventArgs());
+        }
+    }
+
     /// <summary>
     /// The guide events of one channel, by start time.
     /// </summary>

@@ -27,6 +27,16 @@ namespace UIC.Helpers
         static bool g_bSettingsLoaded;
 
         /// <summary>
+        /// Tunes the channel that plays again, after an error.
+        /// </summary>
+        public static void DoTryChannelAgain()
+        {
+            BaseTypes.Channel ch = CurrentChannelStore.UI_GetCurrent_Channel();
+            if (ch != null)
+                UicCPCMainManager.PlayChannel(BaseEngine.GraphID.Current(), ch);
+        }
+
+        /// <summary>
         /// Reads the two settings files: the engine's settings and the screens' options. Only the
         /// first call reads unless bReload is set.
         /// </summary>

@@ -78,6 +78,31 @@ namespace UIC.OSD
 
         public readonly TimeShiftTimeWindow TimeShiftTimeWindow = new TimeShiftTimeWindow();
 
+        bool _bTimeshiftShown;
+
+        /// <summary>
+        /// The timeshift panel showed or hid.
+        /// </summary>
+        public event Action<bool> TimeshiftShownChanged;
+
+        public bool IsTimeshiftShown { get { return _bTimeshiftShown; } }
+
+        public virtual void ShowTimeshift(bool show)
+        {
+            _bTimeshiftShown = show;
+            TimeshiftShownChanged?.Invoke(show);
+        }
+
+        /// <summary>
+        /// The OSD goes back to nothing over the video, or only the record state.
+        /// </summary>
+        public virtual void ToNoneOrRecordMode()
+        {
+            IOSDPanelOwner_Close();
+            if (_bTimeshiftShown)
+                ShowTimeshift(false);
+        }
+
         /// <summary>
         /// The OSD panels fit themselves to the new orientation.
         /// </summary>

@@ -5,22 +5,16 @@ using CPC.Engines;
 using CPC.PlatformDepended;
 using BaseEngine;
 using BaseTypes;
-using BaseTypes.Epg;
-using UIC.Actions.Conditions;
 using Tools;
 using EPG;
 using EPG.Data;
 using UIC.Actions;
 using UIC.Actions.Items;
-using UIC.OSD.Timeshift;
-using Tizen.ProgControls;
 using UIC.OSD;
-using CPC.Captions;
-using UIC.Actions.Perform;
 using UIC.AppWindows;
-using UIC.Coms;
 using UIC.Helpers;
 using UIC.OSD.ChannelInfo;
+using ETunerTypes = BaseTypes.ETunerType;
 
 namespace PriroRel.OSD.ChannelInfo
 {
@@ -81,7 +75,7 @@ namespace PriroRel.OSD.ChannelInfo
 				);
 		}
 
-		void RootView_SizeChanged(object sender, EventArgs e) {
+		void RootView_SizeChanged() {
 			_State.UpdateSizeMode(_Views.OwnerAppWindow);
 			UpdateSizeMode();
 			UpdateVisibleOfNextAndNextAfterNextPanel();
@@ -92,6 +86,9 @@ namespace PriroRel.OSD.ChannelInfo
 		/// window-wide sources stop calling this instance.
 		/// </summary>
 		public void OnDestroy() {
+			lock (this) {
+				_bWorking = false;
+			}
 			_Views.OwnerAppWindow.DisplayState.OnScreenSizeChanged -= RootView_SizeChanged;
 			UpdateTimeshiftVisibleAfterErrorChange -= _TimeShiftModel._StateManager_UpdateTimeshiftVisibleAfterErrorChange;
 
@@ -205,8 +202,8 @@ namespace PriroRel.OSD.ChannelInfo
 			_Views._TryAgainButton.IsVisible = errorState;
 			_Views._CurrentEpgDescription.bForceHide = _State.bLastErrorState;
 			_Views._CurrentEpgCaption.bForceHide = _State.bLastErrorState;
-			bool bRight = _State.bLastErrorState;
-			// The right panel shows only if the last panel request wanted it;
+			bool bRight = !_State.bLastErrorState;
+			// The right panel shows only without an error and if the last panel request wanted it;
 			// SetNextEpgFrameVisible stores that request in _bNeedNextEpgFrame.
 			_Views.Zones.bRightPanelVisible = bRight && _bNeedNextEpgFrame;
 			// While the timeshift control is tracking, the guide follows the timeshift position

@@ -2,6 +2,7 @@ using BaseEngine;
 using CPC;
 using CPC.Engines;
 using UIC.AppWindows;
+using Customization = CPC.Customization;
 
 namespace PriroRel.OSD.ChannelInfo {
 	class ChannelInfoModelState {
@@ -19,7 +20,7 @@ namespace PriroRel.OSD.ChannelInfo {
 		public enum EMode { TV_Format, TV_State, Record, Error };
 
 		public static bool IsPhoneIndicatorMode(UIC.AppWindows.AppWindow wnd) {
-			float ww = wnd.DisplayState.ScreenWidthDip;
+			float ww = (float)wnd.DisplayState.ScreenWidthDip;
 			// Phone indicator layout: portrait-shaped screen, full-screen display and normal TV
 			// video mode all at once.
 			return wnd.DisplayState.ScreenHeightDip > ww && UIC.DisplayState.DisplayFormat2 == UIC.EDisplayFormat.FullScreen && EVideoPanelMode.TVNormal == wnd.VideoPanelManager.VideoPanelMode;
