@@ -53,6 +53,9 @@ namespace PriroRel.FtvAppWindows
         {
             if (!v.IsVisible || !v.IsEnabled)
                 return false;
+            var mf = v as IMyFocusable;
+            if (mf != null)
+                return mf.IMyFocusable_IsFocusable();
             var c = v as IFormsMyControl;
             if (c != null)
                 return c.FormsMyControlHelper.IsFocusable;
@@ -72,8 +75,33 @@ namespace PriroRel.FtvAppWindows
                 FindFocus(v);
                 return;
             }
+            SetFocused(v);
+        }
+
+        /// <summary>
+        /// The window's focus manager focuses the view.
+        /// </summary>
+        public static void DoRequestFocus(AppWindow wnd, View v)
+        {
+            var w = wnd as AppWindowForms;
+            if (w != null)
+                w.FocusManager.DoRequestFocus(v);
+        }
+
+        /// <summary>
+        /// The focused view, to compare with; null when none.
+        /// </summary>
+        public View CurrentFocusRO { get { return _Focused; } }
+
+        void SetFocused(View v)
+        {
+            View old = _Focused;
             _Focused = v;
+            if (old != v && old is IMyFocusable)
+                ((IMyFocusable)old).IMyFocusable_OnFocus(false);
             v.Focus();
+            if (old != v && v is IMyFocusable)
+                ((IMyFocusable)v).IMyFocusable_OnFocus(true);
         }
 
         public void DoAsyncRequestFocus(View v)
@@ -88,8 +116,7 @@ namespace PriroRel.FtvAppWindows
         {
             foreach (View f in FocusableViews(v))
             {
-                _Focused = f;
-                f.Focus();
+                SetFocused(f);
                 return true;
             }
             return false;
@@ -142,6 +169,9 @@ namespace PriroRel.FtvAppWindows
             forceProcessByMeIfPossible = false;
             if (!IsReallyFocused())
                 _Focused = null;
+            var mf = _Focused as IMyFocusable;
+            if (mf != null && mf.IMyFocusable_OnMyKeyCode(args))
+                return true;
             var c = _Focused as IFormsMyControl;
             if (c != null && c.FormsMyControlHelper.OnKey(args))
                 return true;
@@ -187,8 +217,7 @@ namespace PriroRel.FtvAppWindows
             int n = i < 0 ? (dir > 0 ? 0 : list.Count - 1) : i + dir;
             if (n < 0 || n >= list.Count)
                 return false;
-            _Focused = list[n];
-            _Focused.Focus();
+            SetFocused(list[n]);
             return true;
         }
 

@@ -25,6 +25,10 @@ namespace UIC.PlatformDepended
         public static void PlayRight() { Play(EUiSound.Right); }
         public static void PlayUp() { Play(EUiSound.Up); }
         public static void PlayDown() { Play(EUiSound.Down); }
+        /// <summary>
+        /// The focus cannot move the way the key asks.
+        /// </summary>
+        public static void ImpossibleMove() { Play(EUiSound.Error); }
     }
 
     /// <summary>

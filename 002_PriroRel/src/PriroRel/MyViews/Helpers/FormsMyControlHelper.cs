@@ -22,7 +22,25 @@ namespace PriroRel.MyViews.Helpers
     class FormsMyControlHelper
     {
         public readonly View Owner;
-        public event Action Click;
+        Action _Click;
+        bool _bTapAdded;
+
+        /// <summary>
+        /// The view takes taps from its first Click handler on.
+        /// </summary>
+        public event Action Click
+        {
+            add
+            {
+                _Click += value;
+                if (!_bTapAdded)
+                {
+                    _bTapAdded = true;
+                    Owner.GestureRecognizers.Add(new TapGestureRecognizer() { Command = new Command(DoClick) });
+                }
+            }
+            remove { _Click -= value; }
+        }
         public event MyKeyPressHandler MyKeyPress;
         public bool IsFocusable;
         /// <summary>
@@ -37,14 +55,13 @@ namespace PriroRel.MyViews.Helpers
         public FormsMyControlHelper(View owner)
         {
             Owner = owner;
-            owner.GestureRecognizers.Add(new TapGestureRecognizer() { Command = new Command(DoClick) });
         }
 
-        public bool HasClick { get { return Click != null; } }
+        public bool HasClick { get { return _Click != null; } }
 
         public void DoClick()
         {
-            Click?.Invoke();
+            _Click?.Invoke();
         }
 
         /// <summary>
@@ -56,7 +73,7 @@ namespace PriroRel.MyViews.Helpers
             MyKeyPress?.Invoke(Owner, args, ref handled);
             if (handled)
                 return true;
-            if (args.UpdatedKey == MyKeycode.Enter && Click != null)
+            if (args.UpdatedKey == MyKeycode.Enter && _Click != null)
             {
                 if (args.bIsDown)
                     DoClick();

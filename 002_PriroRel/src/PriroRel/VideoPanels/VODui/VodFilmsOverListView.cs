@@ -1,11 +1,6 @@
-using CPC.DateTimeExt;
-using CPC.Loc;
 using PriroRel.Code;
 using PriroRel.MyViews.Helpers;
-using PriroRel.MyViews.MyListView;
 using PriroRel.UIEpg;
-using PriroRel.UIEpg.BaseDaysGroupedListView;
-using PriroRel.UiOsd;
 using ProgSharedRes;
 using System;
 using System.Collections.Generic;
@@ -26,8 +21,6 @@ using UIC.PlatformDepended;
 using UIC.Managers;
 using UIC.Helpers;
 using UIC.UIElemetModels;
-using UIC.Effects;
-using UIC.Containers.Interfaces;
 using PriroRel.FtvAppWindows;
 
 using PriroRel.VideoPanels.VODui;
@@ -51,7 +44,7 @@ namespace PriroRel.VideoPanels.VODui
 
         public void IVodCollectionModelView_AfterInitPanel()
         {
-            System.Windows.Controls.ListView Element = Platform.GetRenderer(this).GetNativeElement() as System.Windows.Controls.ListView;
+            System.Windows.Controls.ListView Element = Xamarin.Forms.Platform.WPF.Platform.GetRenderer(this).GetNativeElement() as System.Windows.Controls.ListView;
             if (Element != null)
                 Element.Style = (System.Windows.Style)System.Windows.Application.Current.Resources["ListViewForVOD"];
 
@@ -164,7 +157,7 @@ namespace PriroRel.VideoPanels.VODui
             switch (args.UpdatedKey)
             {
                 case MyKeycode.MK_ENTER:
-                    if (args.bIsDown)
+                    if (args.bIsDown && _SelectedVodItem != null)
                     {
                         _Model._Owner.IVodFilmsCollectionViewOwner_OnClick(_SelectedVodItem, true);
                         UiSounds.PlayClick();
@@ -224,8 +217,7 @@ namespace PriroRel.VideoPanels.VODui
                         // films, 7 becomes -18 and then 2.
                         iSelected = i0 - ((args.UpdatedKey == MyKeycode.MK_PAGE_UP) ? PageSteps() : 1) * _ColumnCount;
 
-                        // This loop assumes _ColumnCount is positive; with zero columns it would
-                        // never end.
+                        // _ColumnCount is at least 1, so this loop ends.
                         while (iSelected < 0)
                             iSelected += _ColumnCount;
 
@@ -278,7 +270,7 @@ namespace PriroRel.VideoPanels.VODui
 
         public VodNode IVodContextMenuOwner_GetCurrentItem()
         {
-            return null;
+            return _SelectedVodItem;
         }
         #endregion
 
@@ -317,6 +309,8 @@ namespace PriroRel.VideoPanels.VODui
             int n = (int)((Width) / GetFilmWidth());
             if (n > 8)
                 n = 8;
+            if (n < 1)
+                n = 1;
 
             if (n != _ColumnCount)
             {
@@ -356,7 +350,7 @@ namespace PriroRel.VideoPanels.VODui
         {
             // A change in column count forces a full rebuild, because the existing rows were split
             // with the old count.
-            int cols = Math.Min(8, (int)(Width / GetFilmWidth()));
+            int cols = Math.Max(1, Math.Min(8, (int)(Width / GetFilmWidth())));
             if (cols != _ColumnCount)
                isFirst = true;
 
@@ -497,7 +491,7 @@ namespace PriroRel.VideoPanels.VODui
             if (scroll)
             {
                 // Scroll selected into view
-                IVisualElementRenderer r = Platform.GetRenderer(this);
+                IVisualElementRenderer r = Xamarin.Forms.Platform.WPF.Platform.GetRenderer(this);
                 if (r != null)
                 {
                     System.Windows.Controls.ListView l = r.GetNativeElement() as System.Windows.Controls.ListView;
