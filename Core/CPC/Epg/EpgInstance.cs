@@ -13,7 +13,7 @@ namespace CPC.Epg
     /// <summary>
     /// Guide events kept in memory, by channel name. They come from "guide.txt" of the data
     /// folder: UTF-8, one event a line, '#' comments, fields separated by ';': channel name; start
-    /// (yyyy-MM-dd HH:mm:ss, local); duration (hh:mm:ss); title; description.
+    /// (yyyy-MM-dd HH:mm:ss, local, or HH:mm for today); duration (hh:mm:ss); title; description.
     /// </summary>
     public class EpgStorage : EpgDataStorage
     {
@@ -60,7 +60,7 @@ namespace CPC.Epg
                     DateTime start;
                     TimeSpan duration;
                     if (f.Length < 4
-                        || !DateTime.TryParseExact(f[1].Trim(), "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.AssumeLocal, out start)
+                        || !DateTime.TryParseExact(f[1].Trim(), new[] { "yyyy-MM-dd HH:mm:ss", "HH:mm" }, CultureInfo.InvariantCulture, DateTimeStyles.AssumeLocal, out start)
                         || !TimeSpan.TryParse(f[2].Trim(), CultureInfo.InvariantCulture, out duration))
                         continue;
                     var ev = new EpgEvent() { UtcTime = start.ToUniversalTime(), Duration = duration };

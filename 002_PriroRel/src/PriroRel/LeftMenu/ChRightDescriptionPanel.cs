@@ -49,12 +49,12 @@ namespace PriroRel.LeftMenu
 			return _MainLayout != null && _MainLayout.IsVisible;
 		}
 		/// <summary>
-		/// This detaches the layout from the window, but IsVisible still reads the layout's own
-		/// flag.
+		/// This detaches the layout from the window and hides it, so IsVisible reads false.
 		/// </summary>
 		public override void Hide()
 		{
 			((PanelsLayoutManagerForms)OwnerAppWindow.PanelsLayout).SetRightDesctiptionView(null);
+			_MainLayout.IsVisible = false;
 		}
 
 		public override void Update(Channel ch, EpgChannel epgChannel, ChList.Node node)

@@ -30,6 +30,7 @@ namespace PriroRel.PopupDialogs {
                 return;
             }
             bForceDisableHideAnimation = true;
+            PopupScrollView.SizeChanged += Scrollview_SizeChanged;
             _DelayedCurrentColor = Xamarin.Forms.Color.FromUint(currentColor);
             _OnSelect = ev;
 
