@@ -25,10 +25,18 @@ namespace PriroRel.FtvAppWindows
         public View RootView;
 
         /// <summary>
-        /// The menus open as a list popup of the window; a chosen item runs.
+        /// The menus open as a list popup of the window; a chosen item runs. A guide reminder
+        /// shows its event in the main window.
         /// </summary>
         static FocusManagerForms()
         {
+            UIC.EpgFunctions.OnReminder += (ch, ev) =>
+            {
+                AppWindow w = AppWindowsManager.MainWindow;
+                if (w != null)
+                    PopupDialogs.MessageBox.ShowMessageBox(CPC.Loc.g.GetString("Reminder") + ": " + ch.OrigenalChannel.Name,
+                        UIC.EpgFunctions.GetEventFullDesriptionForList(ev, ev.Text), null, w);
+            };
             UIC.PlatformDepended.Menus.ContextMenuPopup = (items, w) =>
             {
                 var captions = new List<string>();
