@@ -9,21 +9,6 @@ using Xamarin.Forms;
 namespace PriroRel.MyViews
 {
     /// <summary>
-    /// A grid without spacing; the name tells the layouts apart in the log.
-    /// </summary>
-    class DefaultFrameworkGrid : Grid
-    {
-        public readonly string DebugName;
-
-        public DefaultFrameworkGrid(string name)
-        {
-            DebugName = name;
-            RowSpacing = 0;
-            ColumnSpacing = 0;
-        }
-    }
-
-    /// <summary>
     /// A stack that clicks and may take the focus through its helper.
     /// </summary>
     class NativeStackLayout : StackLayout, IFormsMyControl

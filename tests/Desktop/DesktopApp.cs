@@ -1,0 +1,87 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using ChList;
+using CPC.Scheduler;
+using PriroRel.MainForm;
+using PriroRel.MyViews;
+using PriroRel.MainLifeCycle;
+using PriroRelDesktop;
+using UIC;
+using UIC.Actions;
+using UIC.AppWindows;
+using UIC.UIManager;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Tests.Desktop
+{
+    /// <summary>
+    /// The desktop start program, started once for the desktop tests on a copy of the sample data,
+    /// with its text screen in a string; closed through the app's close path at the end, so the
+    /// engine's graphs do not stay for other tests.
+    /// </summary>
+    public sealed class DesktopApp : IDisposable
+    {
+        public const string COLLECTION = "Desktop";
+
+        public readonly DesktopHost Host;
+        readonly TestData _Data = new TestData();
+        readonly StringWriter _Screen = new StringWriter();
+
+        public DesktopApp()
+        {
+            string sample = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(sample, "sample-data")))
+                sample = Path.GetDirectoryName(sample);
+            sample = Path.Combine(sample, "sample-data");
+            foreach (string f in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
+            {
+                string dst = Path.Combine(_Data.Dir, f.Substring(sample.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(dst));
+                File.Copy(f, dst);
+            }
+            File.AppendAllText(Path.Combine(_Data.Dir, "ProgTV.ini"), "[UI]\nTopmostWindow=1\n");
+            Host = DesktopHost.Start("/first", _Screen);
+        }
+
+        /// <summary>
+        /// Other tests may have named another data folder since.
+        /// </summary>
+        public void UseData()
+        {
+            Environment.SetEnvironmentVariable(Tools.MyFolders.DATA_DIR_VARIABLE, _Data.Dir);
+        }
+
+        public string Screen()
+        {
+            _Screen.GetStringBuilder().Clear();
+            Host.PrintScreen();
+            return _Screen.ToString();
+        }
+
+        public T OnUi<T>(Func<T> f)
+        {
+            T r = default(T);
+            Host.Platform.Invoke(() => r = f());
+            return r;
+        }
+
+        public void Dispose()
+        {
+            UseData();
+            Host.Close();
+            _Data.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// Every desktop test class joins this collection: one app for them all.
+    /// </summary>
+    [CollectionDefinition(DesktopApp.COLLECTION)]
+    public class DesktopCollection : ICollectionFixture<DesktopApp>
+    {
+    }
+}
