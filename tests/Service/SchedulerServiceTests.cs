@@ -50,7 +50,7 @@ namespace Tests.Service
         {
             using (var d = new ServiceData())
             {
-                d.Data.Write("SchedulerTasks.txt", ServiceData.Task(1, "News 24", 1, "Shutdown"));
+                d.Data.Write("SchedulerTasks.txt", ServiceData.Task(1, "News 24", 5, "Shutdown"));
                 var m = new ServiceSchedulerManager();
                 m.Start(true);
                 Assert.True(m.IsEngineStarted, File.ReadAllText(Tools.Log.g_Log.FileName));
@@ -86,7 +86,7 @@ namespace Tests.Service
         {
             using (var d = new ServiceData())
             {
-                d.Data.Write("SchedulerTasks.txt", ServiceData.Task(1, "News 24", 1, "Standby") + ServiceData.Task(2, "Music Radio", 40, "Nothing"));
+                d.Data.Write("SchedulerTasks.txt", ServiceData.Task(1, "News 24", 5, "Standby") + ServiceData.Task(2, "Music Radio", 40, "Nothing"));
                 var m = new ServiceSchedulerManager();
                 m.Start(true);
                 Assert.True(ServiceData.Until(m, () => d.Tasks.Contains("1;Task 1") && d.Tasks.Contains(";Standby;Done")));
