@@ -117,6 +117,24 @@ namespace PriroRelDesktop
             return res;
         }
 
+        /// <summary>
+        /// Typing: the text goes after the text of the focused text box. False when no text box
+        /// has the focus.
+        /// </summary>
+        public bool Type(string text)
+        {
+            bool res = false;
+            Platform.Invoke(() =>
+            {
+                if (Window.FocusManager.Focused is Entry e && !e.IsReadOnly)
+                {
+                    e.Text = (e.Text ?? "") + text;
+                    res = true;
+                }
+            });
+            return res;
+        }
+
         static void SetMouse(View v)
         {
             double x = v.Width / 2, y = v.Height / 2;
@@ -129,14 +147,16 @@ namespace PriroRelDesktop
         }
 
         /// <summary>
-        /// One input line: a key name, or "tap " and a view's text. False for a line that is
-        /// neither.
+        /// One input line: a key name, "tap " and a view's text, or "type " and text for the
+        /// focused text box. False for a line that is none of these.
         /// </summary>
         public bool Input(string line)
         {
             line = line.Trim();
             if (line.StartsWith("tap ", StringComparison.Ordinal))
                 return Tap(line.Substring(4).Trim());
+            if (line.StartsWith("type ", StringComparison.Ordinal))
+                return Type(line.Substring(5));
             MyKeycode k;
             if (Enum.TryParse(line, true, out k))
             {

@@ -73,6 +73,7 @@ namespace UIC
             list.Add(item);
             SchedulerFile.Save(fname, list);
             CPCScheduler._m.GetItems();
+            CPCScheduler._m.OnChanged();
             return item;
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace CPC.Scheduler
@@ -18,6 +19,16 @@ namespace CPC.Scheduler
         {
             FileName = SchedulerProcessor.GetDefaultTasksPath(global::Tools.MyFolders.GetDataPath());
             SchedulerProcessor.LoadIfChanged(FileName);
+        }
+
+        /// <summary>
+        /// Raised after the desktop program changed the task file.
+        /// </summary>
+        public event EventHandler Changed;
+
+        public void OnChanged()
+        {
+            Changed?.Invoke(this, EventArgs.Empty);
         }
 
         public List<SchedulerItem> GetItems()

@@ -43,12 +43,12 @@ namespace PriroRel.UIEpg
         /// <summary>
         /// True when the panel took Back.
         /// </summary>
-        public virtual bool OnBackPressed(EBackType bt, bool isHardwareKey)
+        public override bool OnBackPressed(EBackType bt, bool isHardwareKey)
         {
             return false;
         }
 
-        public virtual bool OnMenuButton()
+        public override bool OnMenuButton()
         {
             return false;
         }
@@ -72,11 +72,18 @@ namespace PriroRel.UIEpg
                 _Timer.Elapsed += (s, e) => OnTimer(s, e);
                 _Timer.Start();
             }
+            CPC.Scheduler.CPCScheduler._m.Changed += OnSchedulerChanged;
             Sync.UIRunAsync(AfterCreatePanel);
+        }
+
+        void OnSchedulerChanged(object sender, EventArgs ar)
+        {
+            Sync.UIRunAsync(() => UpdateSchedulerList(sender, ar));
         }
 
         protected void BaseEpgOnDestroy()
         {
+            CPC.Scheduler.CPCScheduler._m.Changed -= OnSchedulerChanged;
             if (_Timer != null)
             {
                 _Timer.Stop();

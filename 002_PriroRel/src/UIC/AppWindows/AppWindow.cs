@@ -75,9 +75,10 @@ namespace UIC.AppWindows
         public abstract void AsyncClose();
 
         /// <summary>
-        /// A key from the host. Back and Escape close the top popup first, then the menu; while a
-        /// text box has the focus only the navigation keys go past it; the rest goes to the focused
-        /// view, and Left and Right that it does not take move the focus between panels.
+        /// A key from the host. Back and Escape close the top popup first, then what the video panel
+        /// takes (the guide's search), then the menu; while a text box has the focus only the
+        /// navigation keys go past it; the rest goes to the focused view, and Left and Right that it
+        /// does not take move the focus between panels.
         /// </summary>
         public bool DispatchKeyEvent(UICKeyEventArgs args)
         {
@@ -89,12 +90,18 @@ namespace UIC.AppWindows
             {
                 if (DispatchKeyEventBack.DispatchKeyEvent_TryCloseTopDialog())
                     return true;
+                if (VideoPanelManager != null && VideoPanelManager.VideoPanel != null && VideoPanelManager.VideoPanel.OnBackPressed(EBackType.ByKey, true))
+                    return true;
                 if (!DispatchKeyEventBack.DispatchKeyEvent_IsAnyPopupDialog() && LeftMenuPanelManager != null && LeftMenuPanelManager.OnBackKey())
                     return true;
             }
             if (DispatchKeyEventBack.DispatchKeyEvent_IsTextInFocus() && !args.IsNavigationKey())
                 return false;
             if (DispatchKeyEventBack.MyKeyProcessor2(args))
+                return true;
+            // With no menu shown the video panel may take Menu (the guide opens its menu).
+            if (k == MyKeycode.Menu && LeftMenuPanelManager != null && !LeftMenuPanelManager.IsMenuShown
+                && VideoPanelManager != null && VideoPanelManager.VideoPanel != null && VideoPanelManager.VideoPanel.OnMenuButton())
                 return true;
             if (k == MyKeycode.Menu && LeftMenuPanelManager != null)
                 return LeftMenuPanelManager.OnMenuKey();

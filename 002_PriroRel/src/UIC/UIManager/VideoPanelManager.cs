@@ -34,6 +34,22 @@ namespace UIC.UIManager
         public virtual void SendVideoPanelCommand(EVideoPanelsCommands cmd)
         {
         }
+
+        /// <summary>
+        /// True when the panel took Back.
+        /// </summary>
+        public virtual bool OnBackPressed(EBackType bt, bool isHardwareKey)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// True when the panel took the Menu key.
+        /// </summary>
+        public virtual bool OnMenuButton()
+        {
+            return false;
+        }
     }
 
     /// <summary>
