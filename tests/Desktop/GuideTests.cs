@@ -98,6 +98,7 @@ namespace Tests.Desktop
         [Fact]
         public void EachContentPanelShowsItsDataAndLocksOrientationAsTheModeSays()
         {
+            EpgEvent now = Current(EpgInstance.MainStorage.FindGlobal(ChannelList._m.Channels[0].m_ID));
             var cases = new[]
             {
                 Tuple.Create(EVideoPanelMode.Teletext, "No teletext on this channel", ELockOrientation.None),
@@ -105,10 +106,10 @@ namespace Tests.Desktop
                 Tuple.Create(EVideoPanelMode.ChannelList, "Music Radio", ELockOrientation.Landscape),
                 Tuple.Create(EVideoPanelMode.ChannelRelList, "News 24 - ", ELockOrientation.None),
                 Tuple.Create(EVideoPanelMode.SchedulerTasks, "2030-01-01 20:00 Evening news (News 24, 00:00:10) Waiting", ELockOrientation.None),
-                Tuple.Create(EVideoPanelMode.RadioList, "Radio", ELockOrientation.None),
-                Tuple.Create(EVideoPanelMode.FullTvList, "TV", ELockOrientation.None),
+                Tuple.Create(EVideoPanelMode.RadioList, "Music Radio", ELockOrientation.None),
+                Tuple.Create(EVideoPanelMode.FullTvList, "News 24 (now: ", ELockOrientation.None),
                 Tuple.Create(EVideoPanelMode.RcContentList, "Remote control", ELockOrientation.Landscape),
-                Tuple.Create(EVideoPanelMode.ExtWidthAddition, "News 24", ELockOrientation.None),
+                Tuple.Create(EVideoPanelMode.ExtWidthAddition, now.UtcTime.ToLocalTime().ToString("HH:mm") + " " + now.Text.Name, ELockOrientation.None),
             };
             EVideoPanelMode mode = W.IUIMainApi_VideoPanel_GetMode();
             try
