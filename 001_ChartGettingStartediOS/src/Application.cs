@@ -11,6 +11,7 @@ namespace ChartGettingStarted.iOS
         // This is the main entry point of the application.
         static void Main(string[] args)
         {
+            UIApplication.Main(args, null, "AppDelegate");
         }
     }
 }

@@ -149,9 +149,11 @@ namespace PriroRel.MainLifeCycle
                 case Xamarin.Forms.Device.iOS:
                     GlobalCPC.CpcPlatform = ECpcPlatform.iOS;
                     break;
+                default:
+                    // Any other platform (WPF) is the desktop.
+                    GlobalCPC.CpcPlatform = ECpcPlatform.Desktop;
+                    break;
             }
-            // This assignment runs after the switch, so the platform always ends up as Desktop.
-            GlobalCPC.CpcPlatform = ECpcPlatform.Desktop;
             CPC.Helpers.AppParamsProcessor._m.SetParams(g_CommandLineArgs);
 
             PrePreInit(info);
