@@ -44,6 +44,7 @@ namespace CPC
                 { "Button_Back", "Back" },
                 { "Button_Cancel", "Cancel" },
                 { "Eq_Presets", "Presets" },
+                { "Eq_UserPreset", "User" },
             };
 
             /// <summary>

@@ -38,7 +38,7 @@ namespace ChList
     /// <summary>
     /// The channel list: an M3U file ("#EXTINF:-1,name" then the source line). A source is an
     /// address or a file path, relative to the list's folder or absolute. Its channels are on the
-    /// device "IPTV", numbered from 1.
+    /// device "IPTV", numbered from 1. An EXTINF with radio="true" is a radio channel.
     /// </summary>
     public class ChannelList
     {
@@ -72,18 +72,23 @@ namespace ChList
             if (!File.Exists(m_FileName))
                 return;
             string name = null;
+            bool radio = false;
             foreach (string l in File.ReadAllLines(m_FileName, Encoding.UTF8))
             {
                 string line = l.Trim();
                 if (line.StartsWith("#EXTINF"))
+                {
                     name = line.Substring(line.IndexOf(',') + 1).Trim();
+                    radio = line.Substring(0, line.IndexOf(',') + 1).Contains("radio=\"true\"");
+                }
                 else if (line.Length > 0 && !line.StartsWith("#"))
                 {
-                    var ch = new Channel() { Name = name ?? line, Url = line };
+                    var ch = new Channel() { Name = name ?? line, Url = line, m_ChannelType = radio ? EChannelType.ctRadio : EChannelType.ctTv };
                     ch.m_ID = new ChannelID(IPTV_DEVICE, m_Channels.Count + 1);
                     m_Channels.Add(ch);
                     m_Tree.m_Root.Children.Add(new Node() { Type = Node.EType.Channel, Name = ch.Name, Channel = ch, ParentChannelTree = m_Tree });
                     name = null;
+                    radio = false;
                 }
             }
         }

@@ -24,6 +24,7 @@ namespace PriroRel.PlaybackUI
 
         Grid _RadioLayout;
         Label _ChannelLabel;
+        VideoPanels.Equalizer.EqualizerPanel _EqualizerPanel;
 
         internal RadioPlaybackPanel(AppWindow o)
         {
@@ -63,6 +64,16 @@ namespace PriroRel.PlaybackUI
             _ChannelLabel.Text = ch == null ? "" : ch.Name;
             ((PanelsLayoutManagerForms)OwnerAppWindow.PanelsLayout).VideoPanelsLayout.SetupVideoPanel(_RadioLayout, _Index, this);
             Main.Engine_SetVideoPanelOfPlayer(_GraphID, this);
+            if (!IsTV())
+            {
+                // The radio screen's equalizer, under the name, in the screen's orientation.
+                _EqualizerPanel = new VideoPanels.Equalizer.EqualizerPanel(OwnerAppWindow, OwnerAppWindow.DisplayState.IsPortret ?
+                    VideoPanels.Equalizer.EqualizerPanel.EEqLayoutMode.PortretRadio : VideoPanels.Equalizer.EqualizerPanel.EEqLayoutMode.LandscapeRadio);
+                View v = _EqualizerPanel.CreateView4(0.4);
+                v.VerticalOptions = LayoutOptions.End;
+                _RadioLayout.Children.Add(v);
+                _EqualizerPanel.AfterCreate();
+            }
         }
 
         public virtual bool IsTV()
@@ -85,6 +96,11 @@ namespace PriroRel.PlaybackUI
             m_bDestroing = true;
             if (Main.GetVideoPanelOfPlayer(_GraphID) == this)
                 Main.Engine_SetVideoPanelOfPlayer(_GraphID, null);
+            if (_EqualizerPanel != null)
+            {
+                _EqualizerPanel.OnDestroy();
+                _EqualizerPanel = null;
+            }
             if (_RadioLayout != null)
             {
                 RemoveVideoPanel();

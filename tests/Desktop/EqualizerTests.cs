@@ -1,0 +1,135 @@
+using System.Collections.Generic;
+using System.Linq;
+using PriroRel.FtvAppWindows;
+using PriroRel.MyViews;
+using PriroRel.UiOsd;
+using PriroRel.VideoPanels.Equalizer;
+using UIC;
+using UIC.Actions;
+using UIC.PlatformDepended;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Tests.Desktop
+{
+    [Collection(DesktopApp.COLLECTION)]
+    public class EqualizerTests
+    {
+        readonly DesktopApp App;
+
+        public EqualizerTests(DesktopApp app)
+        {
+            App = app;
+            app.UseData();
+        }
+
+        void Play(string channel)
+        {
+            var h = App.Host;
+            // A menu's hiding ends off the page, where WaitIdle does not see it.
+            System.Threading.Thread.Sleep(2 * (int)UIC.Managers.AnimationManager.ANIMATION_MS);
+            // The menu opens where it was left: the channel list, or a page above it.
+            int i = 0;
+            for (; i < 5 && !h.Tap(channel); i++)
+            {
+                if (!h.Window.LeftMenuPanelManager.IsMenuShown)
+                    h.Key(MyKeycode.Menu);
+                else if (!h.Tap("Channels"))
+                    h.Key(MyKeycode.Back);
+                h.WaitIdle();
+            }
+            Assert.True(i < 5, App.Screen());
+            h.WaitIdle();
+            while (h.Window.LeftMenuPanelManager.IsMenuShown)
+                h.Key(MyKeycode.Back);
+            System.Threading.Thread.Sleep(2 * (int)UIC.Managers.AnimationManager.ANIMATION_MS);
+            h.WaitIdle();
+        }
+
+        List<T> Views<T>() where T : Element
+        {
+            return App.OnUi(() => App.Host.App.MainPage.Descendants().OfType<T>().ToList());
+        }
+
+        List<short> EngineValues()
+        {
+            short min, max;
+            return CPC.Engines.Main.GetEqualizer(false, out bool p).GetBandsValues(out min, out max);
+        }
+
+        string PresetText()
+        {
+            return App.OnUi(() => App.Host.App.MainPage.Descendants().OfType<EqualizerBandsPanel>().First().Parent
+                .Descendants().OfType<CaptionLabel>().First().Text);
+        }
+
+        [Fact]
+        public void RadioScreenPresetSetsAllBandsAndBandKeysMakeTheUserPreset()
+        {
+            var h = App.Host;
+            Play("Music Radio");
+            try
+            {
+                Assert.NotEmpty(Views<SpectrumView>());
+                Assert.Equal(10, Views<EqBandView>().Count);
+                Assert.True(h.Tap(PresetText()));
+                Assert.True(h.Tap("Rock"));
+                h.WaitIdle();
+                Assert.Equal("Rock", PresetText());
+                Assert.Equal(EngineValues(), Views<EqBandView>().Select(b => b.GetValue()).ToList());
+                Assert.NotEqual(new short[10], EngineValues());
+
+                var bands = Views<EqBandView>();
+                App.OnUi(() => { h.Window.FocusManager.DoRequestFocus(bands[8]); return 0; });
+                short v = bands[8].GetValue();
+                h.Key(MyKeycode.DirUp);
+                Assert.Equal(v + 1, EngineValues()[8]);
+                Assert.Equal(EngineValues(), Options.UserPresetValues);
+                Assert.Equal("User", PresetText());
+                h.Key(MyKeycode.DirDown);
+                Assert.Equal(v, EngineValues()[8]);
+                h.Key(MyKeycode.DirRight);
+                Assert.Same(bands[9], App.OnUi(() => h.Window.FocusManager.Focused));
+                h.Key(MyKeycode.DirLeft);
+                Assert.Same(bands[8], App.OnUi(() => h.Window.FocusManager.Focused));
+                Assert.Equal(EUiSound.Left, UiSounds.g_LastSound);
+            }
+            finally
+            {
+                Play("News 24");
+            }
+            Assert.Empty(Views<EqualizerBandsPanel>());
+        }
+
+        [Fact]
+        public void RightOnTheLastBandSoundsRightAndBackClosesBandsThenSpectrum()
+        {
+            var h = App.Host;
+            bool rc = UIC.Managers.InputTypeManager.bRcPressent;
+            Play("Music Radio");
+            try
+            {
+                UIC.Managers.InputTypeManager.bRcPressent = true;
+                var bands = Views<EqBandView>();
+                App.OnUi(() => { h.Window.FocusManager.DoRequestFocus(bands[9]); return 0; });
+                h.Key(MyKeycode.DirRight);
+                Assert.Equal(EUiSound.Right, UiSounds.g_LastSound);
+                Assert.IsType<CaptionLabel>(App.OnUi(() => h.Window.FocusManager.Focused));
+                App.OnUi(() => { h.Window.FocusManager.DoRequestFocus(bands[0]); return 0; });
+                Assert.True(h.Key(MyKeycode.Back));
+                Assert.Empty(Views<EqualizerBandsPanel>());
+                Assert.False(Options.bShowRadioEqualizer);
+                Assert.NotEmpty(Views<SpectrumView>());
+                App.OnUi(() => { h.Window.FocusManager.DoRequestFocus(Views<SpectrumView>()[0].Parent.Descendants().OfType<CaptionLabel>().First()); return 0; });
+                Assert.True(h.Key(MyKeycode.Back));
+                Assert.Empty(Views<SpectrumView>());
+            }
+            finally
+            {
+                Options.bShowRadioEqualizer = true;
+                UIC.Managers.InputTypeManager.bRcPressent = rc;
+                Play("News 24");
+            }
+        }
+    }
+}
