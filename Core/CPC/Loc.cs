@@ -45,6 +45,7 @@ namespace CPC
                 { "Button_Cancel", "Cancel" },
                 { "Eq_Presets", "Presets" },
                 { "Eq_UserPreset", "User" },
+                { "VOD_Empty", "No films" },
             };
 
             /// <summary>

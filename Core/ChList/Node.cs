@@ -4,11 +4,12 @@ using BaseTypes;
 namespace ChList
 {
     /// <summary>
-    /// An entry of the channel tree: a folder, a channel or a playlist file.
+    /// An entry of the channel tree: a folder, a channel, a playlist file or a VOD catalogue
+    /// (its file in Url).
     /// </summary>
     public class Node
     {
-        public enum EType { Folder, Channel, PlaylistFile }
+        public enum EType { Folder, Channel, PlaylistFile, Vod }
 
         public EType Type;
         public string Name;

@@ -16,8 +16,18 @@ namespace FormsHeadless
                 return;
             string text = TextOf(e);
             w.WriteLine(new string(' ', depth * 2) + e.GetType().Name + (string.IsNullOrEmpty(text) ? "" : " \"" + text + "\""));
-            foreach (Element c in e.LogicalChildren)
+            foreach (Element c in Children(e))
                 Print(c, w, depth + 1);
+        }
+
+        /// <summary>
+        /// A list shows all its rows: the screen has no scrolling, so each row's cell is made.
+        /// </summary>
+        static System.Collections.Generic.IEnumerable<Element> Children(Element e)
+        {
+            if (e is ListView lv)
+                return ((ITemplatedItemsView<Cell>)lv).TemplatedItems.OfType<ViewCell>().Where(c => c.View != null).Select(c => (Element)c.View);
+            return e.LogicalChildren;
         }
 
         public static string TextOf(Element e)
@@ -41,7 +51,7 @@ namespace FormsHeadless
                 return null;
             if (root is VisualElement rv && TextOf(root) == text)
                 return rv;
-            foreach (Element c in root.LogicalChildren)
+            foreach (Element c in Children(root))
             {
                 var f = Find(c, text);
                 if (f != null)

@@ -69,6 +69,32 @@ namespace Tests.Desktop
             return r;
         }
 
+        /// <summary>
+        /// Taps a node of the channel list (a channel plays, VOD opens), then closes the menu.
+        /// </summary>
+        public void TapInChannelList(string text)
+        {
+            var h = Host;
+            // A menu's hiding ends off the page, where WaitIdle does not see it.
+            Thread.Sleep(2 * (int)UIC.Managers.AnimationManager.ANIMATION_MS);
+            // The menu opens where it was left: the channel list, or a page above it.
+            int i = 0;
+            for (; i < 5 && !h.Tap(text); i++)
+            {
+                if (!h.Window.LeftMenuPanelManager.IsMenuShown)
+                    h.Key(MyKeycode.Menu);
+                else if (!h.Tap("Channels"))
+                    h.Key(MyKeycode.Back);
+                h.WaitIdle();
+            }
+            Assert.True(i < 5, Screen());
+            h.WaitIdle();
+            while (h.Window.LeftMenuPanelManager.IsMenuShown)
+                h.Key(MyKeycode.Back);
+            Thread.Sleep(2 * (int)UIC.Managers.AnimationManager.ANIMATION_MS);
+            h.WaitIdle();
+        }
+
         public void Dispose()
         {
             UseData();

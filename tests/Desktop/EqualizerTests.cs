@@ -23,29 +23,6 @@ namespace Tests.Desktop
             app.UseData();
         }
 
-        void Play(string channel)
-        {
-            var h = App.Host;
-            // A menu's hiding ends off the page, where WaitIdle does not see it.
-            System.Threading.Thread.Sleep(2 * (int)UIC.Managers.AnimationManager.ANIMATION_MS);
-            // The menu opens where it was left: the channel list, or a page above it.
-            int i = 0;
-            for (; i < 5 && !h.Tap(channel); i++)
-            {
-                if (!h.Window.LeftMenuPanelManager.IsMenuShown)
-                    h.Key(MyKeycode.Menu);
-                else if (!h.Tap("Channels"))
-                    h.Key(MyKeycode.Back);
-                h.WaitIdle();
-            }
-            Assert.True(i < 5, App.Screen());
-            h.WaitIdle();
-            while (h.Window.LeftMenuPanelManager.IsMenuShown)
-                h.Key(MyKeycode.Back);
-            System.Threading.Thread.Sleep(2 * (int)UIC.Managers.AnimationManager.ANIMATION_MS);
-            h.WaitIdle();
-        }
-
         List<T> Views<T>() where T : Element
         {
             return App.OnUi(() => App.Host.App.MainPage.Descendants().OfType<T>().ToList());
@@ -67,7 +44,7 @@ namespace Tests.Desktop
         public void RadioScreenPresetSetsAllBandsAndBandKeysMakeTheUserPreset()
         {
             var h = App.Host;
-            Play("Music Radio");
+            App.TapInChannelList("Music Radio");
             try
             {
                 Assert.NotEmpty(Views<SpectrumView>());
@@ -96,7 +73,7 @@ namespace Tests.Desktop
             }
             finally
             {
-                Play("News 24");
+                App.TapInChannelList("News 24");
             }
             Assert.Empty(Views<EqualizerBandsPanel>());
         }
@@ -106,7 +83,7 @@ namespace Tests.Desktop
         {
             var h = App.Host;
             bool rc = UIC.Managers.InputTypeManager.bRcPressent;
-            Play("Music Radio");
+            App.TapInChannelList("Music Radio");
             try
             {
                 UIC.Managers.InputTypeManager.bRcPressent = true;
@@ -128,7 +105,7 @@ namespace Tests.Desktop
             {
                 Options.bShowRadioEqualizer = true;
                 UIC.Managers.InputTypeManager.bRcPressent = rc;
-                Play("News 24");
+                App.TapInChannelList("News 24");
             }
         }
     }

@@ -58,6 +58,12 @@ namespace UIC
             ip?.OnInitProgress("Channels");
             var ipp = new InitParameters();
             ipp.ChannelList = new ChannelList(ChannelList.GetDefaultChannelsPath2(MyFolders.GetDataPath()));
+            // The VOD catalogue that [VOD] Catalogue names (relative to the data folder) is a node
+            // of the list.
+            string vod = ShortFunctions.CommonIni.GetString("VOD", "Catalogue", "");
+            if (vod.Length > 0)
+                ipp.ChannelList.m_Tree.m_Root.Children.Add(new Node() { Type = Node.EType.Vod, Name = "VOD", ParentChannelTree = ipp.ChannelList.m_Tree,
+                    Url = System.IO.Path.Combine(MyFolders.GetDataPath().GetPath(), vod) });
             ipp.LogsPath = MyFolders.GetLogsPath();
             ipp.ApplicationDataPath = MyFolders.GetDataPath();
             ipp.ApplicationRootPath = MyFolders.GetApplicationPath();

@@ -128,6 +128,10 @@ namespace PriroRel.MainForm
                     SetVideoPanel2(null);
                     break;
 
+                case EVideoPanelMode.Vod:
+                    SetVideoPanel2(new PriroRel.VideoPanels.VODui.VodPanel(OwnerAppWindow, imps.Url));
+                    break;
+
                 case EVideoPanelMode.ExtWidthAddition:///image scrubing
                     // This panel is shown only in landscape and when the display allows it;
                     // otherwise the panel is cleared.

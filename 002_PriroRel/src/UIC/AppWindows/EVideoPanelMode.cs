@@ -12,5 +12,6 @@ namespace UIC.AppWindows
         ChannelList, ChannelRelList,
         EpgList, EpgListVideoMixMode, EpgGrid, EpgGridVideoMixMode, OverEpgPanel,
         SchedulerTasks, Teletext, SatelliteScan, RcContentList, ExtWidthAddition,
+        Vod,
     }
 }

@@ -24,6 +24,10 @@ namespace UIC.AppWindows
         /// The video the page is about; the current one unless set.
         /// </summary>
         public BaseEngine.GraphID GraphID = BaseEngine.GraphID.Current();
+        /// <summary>
+        /// The file the panel shows: a VOD catalogue.
+        /// </summary>
+        public string Url;
 
         public MenuPanelInitParams()
         {

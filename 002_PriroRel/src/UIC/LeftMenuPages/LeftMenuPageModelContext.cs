@@ -305,6 +305,8 @@ namespace UIC.LeftMenuPages
             OwnerAppWindow.UIChListState.Set(n, true, Mode != ELeftPanelMode.Guide);
             if (n.Type == Node.EType.Channel && Mode != ELeftPanelMode.Guide)
                 UicCPCMainManager.PlayChannel(GraphID.Current(), n.Channel);
+            if (n.Type == Node.EType.Vod)
+                OwnerAppWindow.VideoPanelManager.SetMode(EVideoPanelMode.Vod, new MenuPanelInitParams() { Url = n.Url });
         }
 
         public override Node GetCurrentNodeIfChannelList()

@@ -34,6 +34,14 @@ namespace UIC.UIManager
         public virtual void SendVideoPanelCommand(EVideoPanelsCommands cmd)
         {
         }
+
+        /// <summary>
+        /// Back with the menu hidden; true when the panel took it.
+        /// </summary>
+        public virtual bool OnBackKey()
+        {
+            return false;
+        }
     }
 
     /// <summary>

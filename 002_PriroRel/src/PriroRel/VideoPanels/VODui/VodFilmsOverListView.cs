@@ -398,6 +398,7 @@ namespace PriroRel.VideoPanels.VODui
                 this.ItemTemplate = new DataTemplate(typeof(EmptyItemCell));
                 lock (_csVodItems)
                 {
+                    _SelectedVodItem = null;
                     _MouseOverVodItem = null;
                     _MousePressVodItem = null;
                     _ItemsModels = new ObservableCollection<VodFilmsListViewItemsRawModel>();

@@ -1,0 +1,145 @@
+using System.Collections.Generic;
+using System.Linq;
+using PriroRel.VideoPanels.VODui;
+using PriroRelDesktop;
+using UIC;
+using UIC.Actions;
+using UIC.AppWindows;
+using VOD;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Tests.Desktop
+{
+    [Collection(DesktopApp.COLLECTION)]
+    public class VodTests
+    {
+        readonly DesktopApp App;
+
+        public VodTests(DesktopApp app)
+        {
+            App = app;
+            app.UseData();
+        }
+
+        VodFilmsOverListView Grid
+        {
+            get { return App.OnUi(() => (App.Host.Window.VideoPanelManager.VideoPanel as VodPanel)?.View); }
+        }
+
+        /// <summary>
+        /// Opens the VOD node with the first film selected and the grid in focus; the test runs,
+        /// then the first channel plays again with no VOD panel.
+        /// </summary>
+        void WithGrid(System.Action<VodFilmsOverListView> test)
+        {
+            App.TapInChannelList("VOD");
+            try
+            {
+                var g = Grid;
+                App.OnUi(() => { g.IVodCollectionModelView_SetFocusItem(0); g.IVodCollectionModelView_RequestFucus(); return 0; });
+                test(g);
+            }
+            finally
+            {
+                Options.bCyclicMoving = false;
+                App.OnUi(() => { App.Host.Window.VideoPanelManager.SetMode(EVideoPanelMode.None, null); return 0; });
+                App.TapInChannelList("News 24");
+                App.OnUi(() => { App.Host.Window.VideoPanelManager.SetMode(EVideoPanelMode.TVNormal, null); return 0; });
+            }
+        }
+
+        int Selected(VodFilmsOverListView g)
+        {
+            return App.OnUi(() => g.IVodCollectionModelView_GetFocusIndex());
+        }
+
+        [Fact]
+        public void VodNodeShowsTheFilmsInRowsAndAnEmptyListItsPlaceholder()
+        {
+            WithGrid(g =>
+            {
+                int cols = VodFilmsListViewItemsRawView.g_ColumnsCount, n = g.IVodCollectionModelView_GetCount();
+                Assert.Equal(10, n);
+                Assert.InRange(cols, 1, 8);
+                var rows = App.OnUi(() => ((ITemplatedItemsView<Cell>)g).TemplatedItems.Cast<ViewCell>().Select(c => ((StackLayout)c.View).Children.Select(v => ((PriroRel.MyViews.NativeStackLayout)v).Children.OfType<Label>().First().Text).ToList()).ToList());
+                Assert.Equal((n + cols - 1) / cols, rows.Count);
+                for (int i = 0; i < n; i++)
+                    Assert.Equal(g.IVodCollectionModelView_GetItem(i).Name, rows[i / cols][i % cols]);
+                Assert.Contains("CaptionLabel \"Harbour\"", App.Screen());
+                App.OnUi(() => { g.IVodCollectionModelView_ApplyList(true, new List<VodNode>(), 0); return 0; });
+                Assert.Contains("DescriptionLabel \"No films\"", App.Screen());
+                // Enter with nothing selected plays nothing.
+                var ch = CPC.Engines.Main.GetCurrentGraph().m_Channel;
+                App.Host.Key(MyKeycode.Enter);
+                Assert.Same(ch, CPC.Engines.Main.GetCurrentGraph().m_Channel);
+            });
+        }
+
+        [Fact]
+        public void ArrowsAndPagesMoveThroughTheFilmsWrappingWhenCyclicAndBackLeaves()
+        {
+            var h = App.Host;
+            WithGrid(g =>
+            {
+                h.Resize(2000, DesktopHost.HEIGHT);
+                h.WaitIdle();
+                int cols = VodFilmsListViewItemsRawView.g_ColumnsCount;
+                Assert.True(cols >= 3, cols.ToString());
+                h.Key(MyKeycode.DirLeft);
+                Assert.Equal(0, Selected(g));
+                h.Key(MyKeycode.DirRight);
+                Assert.Equal(1, Selected(g));
+                h.Key(MyKeycode.DirDown);
+                Assert.Equal(1 + cols, Selected(g));
+                h.Key(MyKeycode.PageUp);
+                Assert.Equal(1, Selected(g));
+                // A page down past the end comes back row by row to the last row with this column.
+                h.Key(MyKeycode.PageDown);
+                Assert.Equal(1 + (9 - 1) / cols * cols, Selected(g));
+                Options.bCyclicMoving = true;
+                h.Key(MyKeycode.PageUp);
+                h.Key(MyKeycode.DirLeft);
+                h.Key(MyKeycode.DirLeft);
+                Assert.Equal(cols - 1, Selected(g));
+                h.Key(MyKeycode.DirRight);
+                Assert.Equal(0, Selected(g));
+                // A narrow window still has one column: Down moves a film at a time.
+                h.Resize(50, DesktopHost.HEIGHT);
+                h.WaitIdle();
+                Assert.Equal(1, VodFilmsListViewItemsRawView.g_ColumnsCount);
+                h.Key(MyKeycode.DirDown);
+                Assert.Equal(1, Selected(g));
+                h.Resize(DesktopHost.WIDTH, DesktopHost.HEIGHT);
+                Assert.True(h.Key(MyKeycode.Back));
+                Assert.Null(Grid);
+            });
+        }
+
+        [Fact]
+        public void EnterOrATapPlaysTheFilmAndTheContextMenuLocksTheSelectedOne()
+        {
+            var h = App.Host;
+            WithGrid(g =>
+            {
+                h.Key(MyKeycode.DirRight);
+                VodNode film = App.OnUi(() => g.IVodContextMenuOwner_GetCurrentItem());
+                Assert.True(h.Key(MyKeycode.ContextMenu));
+                Assert.Contains("CaptionLabel \"" + film.Name + "\"", App.Screen());
+                Assert.True(h.Tap("[ ] Lock"));
+                Assert.True(film.bLocked);
+                h.Key(MyKeycode.Enter);
+                Assert.NotEqual(film.Url, CPC.Engines.Main.GetCurrentGraph().m_Channel.Url);
+                film.bLocked = false;
+                h.Key(MyKeycode.Enter);
+                Assert.Equal(film.Url, CPC.Engines.Main.GetCurrentGraph().m_Channel.Url);
+                Assert.Null(Grid);
+            });
+            WithGrid(g =>
+            {
+                Assert.True(h.Tap("Sea"));
+                Assert.Equal("Sea", CPC.Engines.Main.GetCurrentGraph().m_Channel.Name);
+            });
+        }
+    }
+}
