@@ -44,6 +44,8 @@ namespace CPC
                 { "Button_Back", "Back" },
                 { "Button_Cancel", "Cancel" },
                 { "Eq_Presets", "Presets" },
+                { "Eq_UserPreset", "User" },
+                { "VOD_Empty", "No films" },
             };
 
             /// <summary>

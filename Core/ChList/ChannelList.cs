@@ -37,9 +37,8 @@ namespace ChList
 
     /// <summary>
     /// The channel list: an M3U file ("#EXTINF:-1,name" then the source line; radio="true" before
-    /// the comma marks a radio channel). A source is an
-    /// address or a file path, relative to the list's folder or absolute. Its channels are on the
-    /// device "IPTV", numbered from 1.
+    /// the comma marks a radio channel). A source is an address or a file path, relative to the
+    /// list's folder or absolute. Its channels are on the device "IPTV", numbered from 1.
     /// </summary>
     public class ChannelList
     {

@@ -103,6 +103,8 @@ namespace UIC.AppWindows
             if (k == MyKeycode.Menu && LeftMenuPanelManager != null && !LeftMenuPanelManager.IsMenuShown
                 && VideoPanelManager != null && VideoPanelManager.VideoPanel != null && VideoPanelManager.VideoPanel.OnMenuButton())
                 return true;
+            if (bBack && VideoPanelManager != null && VideoPanelManager.VideoPanel != null && VideoPanelManager.VideoPanel.OnBackKey())
+                return true;
             if (k == MyKeycode.Menu && LeftMenuPanelManager != null)
                 return LeftMenuPanelManager.OnMenuKey();
             if (k == MyKeycode.DirLeft || k == MyKeycode.DirRight)

@@ -36,7 +36,7 @@ namespace UIC.UIManager
         }
 
         /// <summary>
-        /// True when the panel took Back.
+        /// True when the panel took Back, before the menu does.
         /// </summary>
         public virtual bool OnBackPressed(EBackType bt, bool isHardwareKey)
         {
@@ -47,6 +47,14 @@ namespace UIC.UIManager
         /// True when the panel took the Menu key.
         /// </summary>
         public virtual bool OnMenuButton()
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Back with the menu hidden; true when the panel took it.
+        /// </summary>
+        public virtual bool OnBackKey()
         {
             return false;
         }
