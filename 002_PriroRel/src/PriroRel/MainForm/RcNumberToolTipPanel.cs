@@ -42,10 +42,11 @@ namespace PriroRel.MainForm
                 buttgrid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(Dimentions.TextBoxShortWidth) });
          
 
-            // For i from 0 to 9: col = i % 3 and row = i / 3. Only 9 reaches row 3, where col++
-            // moves it from column 0 to the middle column 1.
+            // For i from 0 to 9: col = i % 3 and row = i / 3, digits 1 to 9 in the three rows.
+            // Only i = 9, the digit 0, reaches row 3, where col++ moves it to the middle column 1.
             for (int i = 0; i < 10; i++)
             {
+                int digit = (i + 1) % 10;
                 int col = i % 3;
                 int row = i / 3;
                 if(row == 3)
@@ -73,13 +74,13 @@ namespace PriroRel.MainForm
                 l.Orientation = StackOrientation.Horizontal;
                 l.HorizontalOptions = LayoutOptions.Center;
 
-                var n = new CaptionLabel() { Text = i.ToString() };
+                var n = new CaptionLabel() { Text = digit.ToString() };
                 l.Children.Add(n);
 
                 var d = new DescriptionLabel();
                 d.TextColor = MyColors.MainColor;
                 d.VerticalOptions = LayoutOptions.End;
-                string s = RcNumberTextBoxHelper.g_DigitKeyLetters[(MyKeycode)((int)MyKeycode.D0 + i)];
+                string s = RcNumberTextBoxHelper.g_DigitKeyLetters[(MyKeycode)((int)MyKeycode.D0 + digit)];
                 // On the last-row key the first character is dropped and spaces become
                 // underscores. This requires the letters string to be non-empty.
                 if (row == 3) s = s.Substring(1).Replace(' ', '_');

@@ -258,7 +258,8 @@ namespace PriroRel.MainForm
 
         /// <summary>
         /// Uses the child position in the grid as the index, so the lowest panel (position 0) fills
-        /// the screen. Children that are not panels, such as the menu layout, are skipped.
+        /// the screen. Children that are not panels, such as the menu layout, are skipped; positions
+        /// above 1 count one less, as in SetVideoPanelIndex.
         /// </summary>
         public override void UpdatePaddingForAllVideoPanels()
         {
@@ -268,7 +269,7 @@ namespace PriroRel.MainForm
                 var c = vparent.Children[i];
                 var panelIndex = _VideoPanels.IndexOf(c);
                 if (panelIndex >= 0)
-                    UpdateVideoPanelPadding(c, i);
+                    UpdateVideoPanelPadding(c, i > 1 ? i - 1 : i);
             }
         }
         /// <summary>

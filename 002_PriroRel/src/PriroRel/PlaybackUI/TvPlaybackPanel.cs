@@ -471,7 +471,7 @@ namespace PriroRel.PlaybackUI
             {
                 if (formsView == _VideoView)
                 {
-                    _RootLayout.Children.Remove(_VideoView);
+                    _PlaybackViewPlace.Children.Remove(_VideoView);
                     _VideoView = null;
                 }
             }
@@ -519,7 +519,7 @@ namespace PriroRel.PlaybackUI
 
             if (_VideoView != null)
             {
-                _RootLayout.Children.Remove(_VideoView);
+                _PlaybackViewPlace.Children.Remove(_VideoView);
                 _SurfaceView2.DestoryOldSurface(false);
             }
             _SurfaceView2 = null;
@@ -716,7 +716,7 @@ namespace PriroRel.PlaybackUI
                     Log.WriteLine("sur: ManualUpdateLayout width=0");
                     BaseEngine.MyLayoutInterfaceLayoutParams p = new MyLayoutInterfaceLayoutParams();
                      p.Left= p.Top = 0;
-                    p.bNeedToForegroundInWPF = _Index >= 0;
+                    p.bNeedToForegroundInWPF = _Index > 0;
                         p.Width = p.Height = 1;
                     _SurfaceAPI.MyLayout2(p);
                 }
