@@ -129,14 +129,35 @@ namespace PriroRelDesktop
         }
 
         /// <summary>
-        /// One input line: a key name, or "tap " and a view's text. False for a line that is
-        /// neither.
+        /// A finger or mouse drag over the window from x, y to x2, y2 (dip), in ten moves, as the
+        /// host passes its pointer events to the window's OSD; same points give a tap; cancel
+        /// ends it as the host does when it loses the pointer.
+        /// </summary>
+        public bool Drag(float x, float y, float x2, float y2, bool cancel = false)
+        {
+            var osd = Window.OSD as PriroRel.OSD.OSDManagerForms;
+            if (osd == null)
+                return false;
+            Platform.Invoke(() => osd.OnTouch(EMyTouchAction.ACTION_DOWN, x, y));
+            for (int i = 1; i <= 10 && (x != x2 || y != y2); i++)
+                Platform.Invoke(() => osd.OnTouch(EMyTouchAction.ACTION_MOVE, x + (x2 - x) * i / 10, y + (y2 - y) * i / 10));
+            Platform.Invoke(() => osd.OnTouch(cancel ? EMyTouchAction.ACTION_CANCEL : EMyTouchAction.ACTION_UP, x2, y2));
+            return true;
+        }
+
+        /// <summary>
+        /// One input line: a key name, "tap " and a view's text, or "drag x y x2 y2" with an optional
+        /// "cancel". False for a line that is none of them.
         /// </summary>
         public bool Input(string line)
         {
             line = line.Trim();
             if (line.StartsWith("tap ", StringComparison.Ordinal))
                 return Tap(line.Substring(4).Trim());
+            string[] d = line.Split(' ');
+            float[] p = new float[4];
+            if (d.Length >= 5 && d[0] == "drag" && float.TryParse(d[1], out p[0]) && float.TryParse(d[2], out p[1]) && float.TryParse(d[3], out p[2]) && float.TryParse(d[4], out p[3]))
+                return Drag(p[0], p[1], p[2], p[3], d.Length > 5 && d[5] == "cancel");
             MyKeycode k;
             if (Enum.TryParse(line, true, out k))
             {

@@ -14,8 +14,9 @@ namespace PriroRel.MyViews
 
         public ZoomCustomView()
         {
-            Minimum = UIC.Actions.Items.ZoomIn.ZoomMin;
+            // Maximum first: a minimum above the slider's default maximum of 1 throws.
             Maximum = UIC.Actions.Items.ZoomIn.ZoomMax;
+            Minimum = UIC.Actions.Items.ZoomIn.ZoomMin;
             Value = 100;
             ValueChanged += (s, e) =>
             {

@@ -96,6 +96,8 @@ namespace UIC.AppWindows
                 return false;
             if (DispatchKeyEventBack.MyKeyProcessor2(args))
                 return true;
+            if (OSD != null && OSD.OnKey(args))
+                return true;
             if (k == MyKeycode.Menu && LeftMenuPanelManager != null)
                 return LeftMenuPanelManager.OnMenuKey();
             if (k == MyKeycode.DirLeft || k == MyKeycode.DirRight)

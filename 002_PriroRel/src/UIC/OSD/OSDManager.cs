@@ -107,5 +107,13 @@ namespace UIC.OSD
         /// The OSD panels fit themselves to the new orientation.
         /// </summary>
         public abstract void OnRotate();
+
+        /// <summary>
+        /// A key the focused view left; true when the OSD took it.
+        /// </summary>
+        public virtual bool OnKey(Helpers.UICKeyEventArgs args)
+        {
+            return false;
+        }
     }
 }
