@@ -128,7 +128,7 @@ namespace PriroRel.OSD
                     _HideTime = DateTime.Now + g_ShowTime;
                 }
             }
-            else if ((k == MyKeycode.Escape || k == MyKeycode.Back) && (_OpenPanel != null || _Toolbar != null))
+            else if ((k == MyKeycode.Escape || k == MyKeycode.Back) && (_OpenPanel != null || _Toolbar != null || IsTimeshiftShown))
             {
                 if (args.bIsDown)
                     ToNoneOrRecordMode();
