@@ -148,7 +148,13 @@ namespace CPC.Engines
                 if (g_Current.m_ID == g.m_ID.m_ID)
                     g_Current = g_Graphs.Count > 0 ? g_Graphs[g_Graphs.Count - 1].m_ID : GraphID.Invalid();
             }
+            OnCloseGraph?.Invoke(g.m_ID);
         }
+
+        /// <summary>
+        /// A graph closed: its panel goes.
+        /// </summary>
+        public static event Action<GraphID> OnCloseGraph;
 
         public static List<Graph> GetGraphs()
         {

@@ -100,8 +100,8 @@ namespace PriroRel.OSD
 
         /// <summary>
         /// The open panel takes the key first; the volume keys change the volume, the channel keys
-        /// switch the current graph's channel, digits show the remote's keypad, Escape and Back
-        /// close the OSD.
+        /// switch the current graph's channel, digits show the remote's keypad, the context menu key
+        /// opens the menu of the picture last touched, Escape and Back close the OSD.
         /// </summary>
         public override bool OnKey(UICKeyEventArgs args)
         {
@@ -127,6 +127,11 @@ namespace PriroRel.OSD
                     ShowPanel(new RcNumberToolTipPanel().Create());
                     _HideTime = DateTime.Now + g_ShowTime;
                 }
+            }
+            else if (k == MyKeycode.ContextMenu && VideoLayout != null)
+            {
+                if (args.bIsDown)
+                    VideoLayout.TryOpenContextMenu(_TouchX, _TouchY);
             }
             else if ((k == MyKeycode.Escape || k == MyKeycode.Back) && (_OpenPanel != null || _Toolbar != null || IsTimeshiftShown))
             {
@@ -158,7 +163,8 @@ namespace PriroRel.OSD
         /// <summary>
         /// The window's touch path, x and y in the main layout: a drag on the menu's edge resizes the
         /// menu; a drag over the video sets the volume (right third), zoom (middle) or brightness
-        /// (left third) when vertical, the timeshift when horizontal; a tap shows or hides the OSD.
+        /// (left third) when vertical, the timeshift when horizontal; a tap selects the
+        /// picture-in-picture under it, else shows or hides the OSD.
         /// </summary>
         public bool OnTouch(EMyTouchAction a, float x, float y)
         {
@@ -202,8 +208,11 @@ namespace PriroRel.OSD
                     if (!_bTouch)
                         return false;
                     _bTouch = false;
+                    var vl = VideoLayout;
                     if (_Swipe != null)
                         _Swipe.OnFinish();
+                    else if (vl != null && vl.TryTouchToPip(x, y))
+                        return true;
                     else if (_Toolbar != null)
                         ToNoneOrRecordMode();
                     else
@@ -216,6 +225,15 @@ namespace PriroRel.OSD
                     if (_Swipe != null)
                         _Swipe.OnCancel();
                     return true;
+            }
+        }
+
+        VideoPanelsLayoutManagerWithLowChild VideoLayout
+        {
+            get
+            {
+                var pl = OwnerAppWindow.PanelsLayout as PanelsLayoutManagerForms;
+                return pl == null ? null : pl.VideoPanelsLayout as VideoPanelsLayoutManagerWithLowChild;
             }
         }
 

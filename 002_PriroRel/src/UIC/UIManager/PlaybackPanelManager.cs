@@ -28,6 +28,16 @@ namespace UIC.UIManager
 
         readonly List<IPlaybackPanelBase> m_Panels = new List<IPlaybackPanelBase>();
 
+        public PlaybackPanelManager()
+        {
+            CPC.Engines.Main.OnCloseGraph += id =>
+            {
+                foreach (var p in m_Panels.ToArray())
+                    if (p.GetGraphID().m_ID == id.m_ID)
+                        ClosePanel(p);
+            };
+        }
+
         public IPlaybackPanelBase MainPanel
         {
             get { return m_Panels.Count > 0 ? m_Panels[0] : null; }

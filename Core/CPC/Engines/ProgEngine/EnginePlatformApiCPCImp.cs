@@ -74,8 +74,8 @@ namespace CPC.Engines.ProgEngine
         }
 
         /// <summary>
-        /// Gives the graph's panel its picture: the panel gets a surface, then the render starts.
-        /// The engine draws no picture, so it reports no video size.
+        /// Gives the graph's panel its picture: the panel gets a surface, then the render starts and
+        /// the engine reports the picture's size.
         /// </summary>
         internal void ConnectVideoPanel(GraphID id, IVideoPanelOfPlayer panel)
         {
@@ -91,7 +91,15 @@ namespace CPC.Engines.ProgEngine
         {
             if (Main.GetVideoPanelOfPlayer(id) == null)
                 return;
-            Action a = () => _BackApi.RaiseInitRender(id);
+            // The picture's size follows the render's start, square pixels.
+            Action a = () =>
+            {
+                _BackApi.RaiseInitRender(id);
+                Graph g = Main.GetGraph(id);
+                int w, h;
+                if (g != null && _Api.GetVideoSize(g.m_Native, out w, out h))
+                    _BackApi.RaiseVideoSizeChanged(id, w, h, new Ratio(w, h));
+            };
             if (PlatformDepended.PlatformDepended.Sync != null)
                 PlatformDepended.PlatformDepended.Sync.BeginInvoke(a);
             else

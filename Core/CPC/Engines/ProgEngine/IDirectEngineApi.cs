@@ -44,6 +44,10 @@ namespace CPC.Engines.ProgEngine
         int GetZoom();
         void SetZoom(int percent);
         /// <summary>
+        /// The size of the graph's picture; false while it has none.
+        /// </summary>
+        bool GetVideoSize(int graph, out int width, out int height);
+        /// <summary>
         /// The equalizer: band frequencies (Hz) and values within min..max; presets by ID with
         /// their names and values; -1 is the user's own values.
         /// </summary>

@@ -42,8 +42,12 @@ namespace UIC.Actions.Items
         public static void SetZoom(int percent)
         {
             var api = EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi;
+            percent = System.Math.Max(ZoomMin, System.Math.Min(ZoomMax, percent));
             if (api != null)
-                api._Api.SetZoom(System.Math.Max(ZoomMin, System.Math.Min(ZoomMax, percent)));
+                api._Api.SetZoom(percent);
+            // The main picture fits itself to the zoom.
+            if (Main.g_IVideoWindow != null)
+                Main.g_IVideoWindow.IVideoWindow_SetZoom(percent);
         }
     }
 }

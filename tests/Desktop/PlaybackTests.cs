@@ -1,0 +1,137 @@
+using System.Linq;
+using System.Reflection;
+using BaseEngine;
+using ChList;
+using CPC.Engines;
+using PriroRel.MainForm;
+using PriroRel.MyViews;
+using PriroRel.PlaybackUI;
+using UIC;
+using UIC.Actions;
+using UIC.Actions.Items;
+using UIC.UIManager;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Tests.Desktop
+{
+    [Collection(DesktopApp.COLLECTION)]
+    public class PlaybackTests
+    {
+        readonly DesktopApp App;
+
+        public PlaybackTests(DesktopApp app)
+        {
+            App = app;
+            app.UseData();
+        }
+
+        T Field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        }
+
+        MyLayoutInterfaceLayoutParams Layout(NativeSurfaceView v)
+        {
+            return App.OnUi(() => ((NativeSurfaceView.SurfaceApi)v.GetAPI()).LastLayout);
+        }
+
+        [Fact]
+        public void MainPanelHostsTheGraphsSurfaceAndFitsRatioLetterboxAndZoomAndRebuildsTheSurface()
+        {
+            var h = App.Host;
+            h.WaitIdle();
+            var panel = (TvPlaybackPanel)PlaybackPanelManager._m.MainPanel;
+            var place = Field<Grid>(panel, "_PlaybackViewPlace");
+            var surface = App.OnUi(() => place.Children.OfType<NativeSurfaceView>().Single());
+            Assert.Equal(Main.GetCurrentGraph().ID.m_ID, surface.GraphID.m_ID);
+            // The engine's 1280x720 picture fits the panel at 16:9.
+            var p = Layout(surface);
+            Assert.True(p.Width > 1);
+            Assert.Equal(16.0 / 9, (double)p.Width / p.Height, 1);
+            int w169 = p.Width;
+
+            App.OnUi(() => { panel.IVideoWindow_SetRatioManual(new BaseTypes.Ratio(4, 3)); return 0; });
+            p = Layout(surface);
+            Assert.Equal(4.0 / 3, (double)p.Width / p.Height, 1);
+            App.OnUi(() => { panel.IVideoWindow_SetRatioManual(new BaseTypes.Ratio(16, 9)); return 0; });
+
+            App.OnUi(() => { ZoomIn.SetZoom(150); return 0; });
+            Assert.Equal(w169 * 1.5, Layout(surface).Width, 0);
+            App.OnUi(() => { ZoomIn.SetZoom(100); return 0; });
+            Assert.Equal(w169, Layout(surface).Width);
+
+            App.OnUi(() => { panel.IVideoWindow_LetterBox(BaseTypes.ELetterBox.LB_16_9); return 0; });
+            Assert.True(Layout(surface).ChannelZoom > 1);
+            App.OnUi(() => { panel.IVideoWindow_LetterBox(BaseTypes.ELetterBox.None); return 0; });
+            Assert.Equal(1, Layout(surface).ChannelZoom, 2);
+
+            // A new receiver rebuilds the surface in the playback grid.
+            App.OnUi(() => { panel.IVideoPanelOfPlayer_OnPlayerEngineConnect(EVideoPanelOfPlayerType.View, null); return 0; });
+            var surface2 = App.OnUi(() => place.Children.OfType<NativeSurfaceView>().Single());
+            Assert.NotSame(surface, surface2);
+        }
+
+        [Fact]
+        public void PipIsPlacedKeepsItsSlotOnResizeTapSelectsAndStopClosesIt()
+        {
+            var h = App.Host;
+            var w = h.Window;
+            var main = Main.GetCurrentGraph().ID;
+            GraphID pip = App.OnUi(() => UicCPCMainManager.PlayChannel(GraphID.Invalid(), ChannelList._m.Channels[1]));
+            h.WaitIdle();
+            Assert.Equal(2, PlaybackPanelManager._m.Count);
+            var panel = (TvPlaybackPanel)PlaybackPanelManager._m.ShowGraph(pip, false);
+            var frame = Field<View>(panel, "_Frame");
+            var margin = App.OnUi(() => frame.Margin);
+            Assert.True(margin.Left > DesktopHostWidth / 2 && margin.Top > 0);
+            h.Resize(1000, 600);
+            h.Resize(PriroRelDesktop.DesktopHost.WIDTH, PriroRelDesktop.DesktopHost.HEIGHT);
+            h.WaitIdle();
+            Assert.Equal(margin, App.OnUi(() => frame.Margin));
+
+            App.OnUi(() => { Main.GetGraph(main).Select(); return 0; });
+            var b = App.OnUi(() => frame.Bounds);
+            h.Input("drag " + (int)b.Center.X + " " + (int)b.Center.Y + " " + (int)b.Center.X + " " + (int)b.Center.Y);
+            h.WaitIdle();
+            Assert.Equal(pip.m_ID, Main.GetCurrentGraph().ID.m_ID);
+
+            // Over the picture that is not current, the context menu swaps it in or closes it.
+            h.Key(MyKeycode.ContextMenu);
+            Assert.True(h.Tap("Make main"));
+            h.WaitIdle();
+            Assert.Equal(main.m_ID, Main.GetCurrentGraph().ID.m_ID);
+            h.Key(MyKeycode.ContextMenu);
+            Assert.True(h.Tap("Close"));
+            h.WaitIdle();
+            Assert.Null(Main.GetGraph(pip));
+            Assert.Equal(1, PlaybackPanelManager._m.Count);
+            Assert.Equal(main.m_ID, Main.GetCurrentGraph().ID.m_ID);
+        }
+
+        const double DesktopHostWidth = PriroRelDesktop.DesktopHost.WIDTH;
+
+        [Fact]
+        public void ChoiceInTheChannelListSwitchesTheCurrentGraph()
+        {
+            var h = App.Host;
+            var w = h.Window;
+            h.WaitIdle();
+            h.Key(MyKeycode.Menu);
+            h.WaitIdle();
+            Assert.True(h.Tap("Channels"));
+            h.WaitIdle();
+            var ch = ChannelList._m.Channels[1];
+            Assert.True(h.Tap(ch.Name));
+            h.WaitIdle();
+            Assert.Equal(ch.Name, Main.GetCurrentGraph().m_Channel.Name);
+            Assert.Equal(ch.Name, ((PriroRel.WPF.Code.PlatformDependedCode.WpfAppMainWindow)w.PlatformDependedWindowApi).Caption);
+            Assert.Contains("InfoLabel \"2 " + ch.Name + "\"", App.Screen());
+            for (; w.LeftMenuPanelManager.IsMenuShown; h.WaitIdle())
+                h.Key(MyKeycode.Back);
+            App.OnUi(() => UicCPCMainManager.PlayChannel(GraphID.Current(), ChannelList._m.Channels[0]));
+            h.Key(MyKeycode.Escape);
+            h.WaitIdle();
+        }
+    }
+}
