@@ -90,6 +90,12 @@ namespace Tests.Desktop
             h.WaitIdle();
             Assert.Equal(margin, App.OnUi(() => frame.Margin));
 
+            var border = (Frame)frame;
+            Assert.NotEqual(ProgSharedRes.MyColors.Red, App.OnUi(() => border.BorderColor));
+            Assert.NotNull(App.OnUi(() => Main.GetGraph(pip).StartRecord(System.IO.Path.Combine(Tools.MyFolders.GetDataPath().GetPath(), "Records", "pip.ts"), System.TimeSpan.FromMinutes(1), CPC.Scheduler.ESchedulerCommand.Nothing)));
+            h.WaitIdle();
+            Assert.Equal(ProgSharedRes.MyColors.Red, App.OnUi(() => border.BorderColor));
+
             App.OnUi(() => { Main.GetGraph(main).Select(); return 0; });
             var b = App.OnUi(() => frame.Bounds);
             h.Input("drag " + (int)b.Center.X + " " + (int)b.Center.Y + " " + (int)b.Center.X + " " + (int)b.Center.Y);

@@ -384,6 +384,13 @@ namespace PriroRel.PlaybackUI
         {
             EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi._BackApi.InitRender_AddEvent(AsyncThread_InitPlayer);
             EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi._BackApi.VideoSizeChanged_AddEvent(OnVideoSize);
+            StaticEngineEvents.UpdateRecordState_AddEvent(OnRecordState);
+        }
+
+        // A recording started or ended: the mark and border follow.
+        void OnRecordState(RecordProcessID id, ERecordUpdateType t, string fname, CPC.Scheduler.ESchedulerCommand cmd)
+        {
+            Sync.UIRunAsync(() => { if (!m_bDestroing) UpdateRecordInd(); });
         }
 
         //--------------------------------------------------------------------
@@ -391,6 +398,7 @@ namespace PriroRel.PlaybackUI
         public virtual void DoneEvents()
         {
             EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi._BackApi.VideoSizeChanged_RemoveEvent(OnVideoSize);
+            StaticEngineEvents.UpdateRecordState_RemoveEvent(OnRecordState);
             EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi._BackApi.InitRender_RemoveEvent(AsyncThread_InitPlayer);
         }
 
@@ -987,9 +995,8 @@ namespace PriroRel.PlaybackUI
             {
                 BaseEngine.IBaseEngine gr = Main.Engines.GetEngineByIDOrCurrent(_GraphID);
 
-                // True when the graph reports any recording object; with no engine the result is
-                // null and the mark is hidden.
-                needAdd = gr?.Engine_GetGraphOrCurrent(_GraphID).IsAnyRecordingInGraph() != null;
+                // True when the graph records; with no engine or graph the mark is hidden.
+                needAdd = gr?.Engine_GetGraphOrCurrent(_GraphID)?.IsAnyRecordingInGraph() == true;
 
             }
                 // The mark is added or removed only when its presence differs from what is needed,
