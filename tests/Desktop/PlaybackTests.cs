@@ -115,6 +115,19 @@ namespace Tests.Desktop
             Assert.Equal(main.m_ID, Main.GetCurrentGraph().ID.m_ID);
         }
 
+        [Fact]
+        public void ChannelListModeShowsThePictureInItsPreview()
+        {
+            var w = App.Host.Window;
+            var tv = (View)((TvPlaybackPanel)PlaybackPanelManager._m.MainPanel).GetType().GetProperty("RealRootView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(PlaybackPanelManager._m.MainPanel);
+            App.OnUi(() => { w.VideoPanelManager.SetMode(UIC.AppWindows.EVideoPanelMode.ChannelList, null); return 0; });
+            App.Host.WaitIdle();
+            Assert.Equal("TvPreview", App.OnUi(() => ((Element)tv.Parent).StyleId));
+            App.OnUi(() => { w.VideoPanelManager.SetMode(UIC.AppWindows.EVideoPanelMode.TVNormal, null); return 0; });
+            App.Host.WaitIdle();
+            Assert.NotEqual("TvPreview", App.OnUi(() => ((Element)tv.Parent).StyleId));
+        }
+
         const double DesktopHostWidth = PriroRelDesktop.DesktopHost.WIDTH;
 
         [Fact]

@@ -124,6 +124,8 @@ namespace PriroRel.MainForm
                         new MenuPanelInitParams()));
                     break;
 
+                // The TV picture alone: the content panel goes, and the picture with it.
+                case EVideoPanelMode.TVNormal:
                 case EVideoPanelMode.None:
                     SetVideoPanel2(null);
                     break;
