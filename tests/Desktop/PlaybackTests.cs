@@ -54,6 +54,9 @@ namespace Tests.Desktop
             App.OnUi(() => { panel.IVideoWindow_SetRatioManual(new BaseTypes.Ratio(4, 3)); return 0; });
             p = Layout(surface);
             Assert.Equal(4.0 / 3, (double)p.Width / p.Height, 1);
+            // The subtitles keep to the picture: the 4:3 picture leaves bars at the sides.
+            var sub = App.OnUi(() => Field<Grid>(panel, "_RootLayout").Children.OfType<SubtitlesView>().Single());
+            Assert.True(App.OnUi(() => sub.Margin.Left) > 0);
             App.OnUi(() => { panel.IVideoWindow_SetRatioManual(new BaseTypes.Ratio(16, 9)); return 0; });
 
             App.OnUi(() => { ZoomIn.SetZoom(150); return 0; });

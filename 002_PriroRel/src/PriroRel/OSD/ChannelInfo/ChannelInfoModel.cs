@@ -405,7 +405,6 @@ namespace PriroRel.OSD.ChannelInfo
 				return;
 			}
 			bool IsFile = IsFileMode;
-			Console.WriteLine("UpdateGuide " + IsFile);
 
 			ChannelInfoFunctions.PrepareGuide(utcNow, ev, IsFile, out var currentStruct, out var next, out var nextAfterNext, out bool bHasExpDurationinfo, out var sCurrentEvCaptionForOnState, out var sCurrentEvDescription);
 
