@@ -69,6 +69,16 @@ namespace Tests.Desktop
             App.OnUi(() => { panel.IVideoWindow_LetterBox(BaseTypes.ELetterBox.None); return 0; });
             Assert.Equal(1, Layout(surface).ChannelZoom, 2);
 
+            // A source without a picture shrinks the main surface to a point, kept behind.
+            App.OnUi(() => UicCPCMainManager.PlayChannel(GraphID.Current(), new BaseTypes.Channel() { Name = "None", Url = "Media/none.ts" }));
+            App.Host.WaitIdle();
+            p = Layout(surface);
+            Assert.Equal(1, p.Width);
+            Assert.False(p.bNeedToForegroundInWPF);
+            App.OnUi(() => UicCPCMainManager.PlayChannel(GraphID.Current(), ChannelList._m.Channels[0]));
+            App.Host.WaitIdle();
+            Assert.Equal(w169, Layout(surface).Width);
+
             // A new receiver rebuilds the surface in the playback grid.
             App.OnUi(() => { panel.IVideoPanelOfPlayer_OnPlayerEngineConnect(EVideoPanelOfPlayerType.View, null); return 0; });
             var surface2 = App.OnUi(() => place.Children.OfType<NativeSurfaceView>().Single());
