@@ -105,6 +105,8 @@ namespace UIC.AppWindows
                 return true;
             if (bBack && VideoPanelManager != null && VideoPanelManager.VideoPanel != null && VideoPanelManager.VideoPanel.OnBackKey())
                 return true;
+            if (OSD != null && OSD.OnKey(args))
+                return true;
             if (k == MyKeycode.Menu && LeftMenuPanelManager != null)
                 return LeftMenuPanelManager.OnMenuKey();
             if (k == MyKeycode.DirLeft || k == MyKeycode.DirRight)
