@@ -197,22 +197,22 @@ namespace UIC.LeftMenuPages
             return true;
         }
 
-        public string GetOKButtomCaptionOrNull()
+        public virtual string GetOKButtomCaptionOrNull()
         {
             return NO_OK_BUTTON;
         }
 
-        public string GetCustomButtonCaptionOrNull()
+        public virtual string GetCustomButtonCaptionOrNull()
         {
             return null;
         }
 
-        public string GetSecondCustomButtomCaptionOrNull()
+        public virtual string GetSecondCustomButtomCaptionOrNull()
         {
             return null;
         }
 
-        public bool IsCancelBackButton()
+        public virtual bool IsCancelBackButton()
         {
             return false;
         }

@@ -267,9 +267,10 @@ namespace PriroRel.MainForm.LeftMenu
         {
             GradientStackLayout2 panel = (OwnerAppWindow.PanelsLayout as PanelsLayoutManagerForms)._LeftPanel;
 
+            // A mode without a page (the OSD, ChannelTop) has nothing to animate.
+            if (!(_MenuPanel is LeftPageForms)) { DoSetMenuPanel(null); return; }
             (_MenuPanel as LeftPageForms).ViewContainer = new ViewContainer(panel.Root2);
 
-            // Assumes _MenuPanel is a LeftPageForms when the hide starts.
             AnimationManagerForms._m.Do((_MenuPanel as LeftPageForms).ViewContainer,GetAnimationDirection(),
                                             AnimationManager.EAction.Hide,
                                             imps != null ? imps.AnimationEffect : AnimationManager.EEffect.None,

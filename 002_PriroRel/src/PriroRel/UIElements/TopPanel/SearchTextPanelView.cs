@@ -246,6 +246,7 @@ namespace PriroRel.UIElements.TopPanel
 					UiSounds.PlayClick();
 					_Owner.ISearchTextPanelOwner_OnEnterKey(_SearchTextBox.Text);
 				}
+				args2.Handled = true;
 				return;
 			// Vertical and channel keys are passed on to the owner unchanged.
 			case MyKeycode.DirDown:
@@ -259,6 +260,7 @@ namespace PriroRel.UIElements.TopPanel
 					UiSounds.PlayClick();
 					_Owner.ISearchTextPanelOwner_OnMenu();
 				}
+				args2.Handled = true;
 				return;
 			}
 			_Owner.ISearchTextPanelOwner_OnKeyPress(args2.UicArgs, ref args2.Handled);

@@ -1,0 +1,199 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using BaseEngine;
+using ChList;
+using PriroRel.FtvAppWindows;
+using PriroRel.MainForm.LeftMenu;
+using PriroRel.MyViews;
+using PriroRel.PopupDialogs;
+using UIC;
+using UIC.Actions;
+using UIC.AppWindows;
+using UIC.LeftMenuPages;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Tests.Desktop
+{
+    /// <summary>
+    /// Issue 4: left menu, its caption and buttons, toolbar items, right description panel,
+    /// context menus, popups and channel logos.
+    /// </summary>
+    [Collection(DesktopApp.COLLECTION)]
+    public class LeftMenuTests
+    {
+        readonly DesktopApp App;
+
+        public LeftMenuTests(DesktopApp app)
+        {
+            App = app;
+            app.UseData();
+            CloseAll();
+        }
+
+        AppWindowForms W { get { return App.Host.Window; } }
+
+        static IEnumerable<T> All<T>(Element root) where T : Element
+        {
+            foreach (Element e in ((IElementController)root).LogicalChildren)
+            {
+                if (e is T t)
+                    yield return t;
+                foreach (T c in All<T>(e))
+                    yield return c;
+            }
+        }
+
+        static bool Shown(VisualElement v)
+        {
+            for (Element e = v; e is VisualElement ve; e = e.Parent)
+                if (!ve.IsVisible)
+                    return false;
+            return true;
+        }
+
+        void CloseAll()
+        {
+            App.OnUi(() => { PopupDialogsManager.CloseAll(); return 0; });
+            for (int i = 0; i < 5 && W.LeftMenuPanelManager.IsMenuShown; i++)
+                App.Host.Key(MyKeycode.Back);
+            App.OnUi(() => { UicCPCMainManager.PlayChannel(GraphID.Current(), ChannelList._m.Channels[0]); return 0; });
+            App.Host.WaitIdle();
+        }
+
+        [Fact]
+        public void MenuKeyOpensPagesWithTheirCaptionsAndAChosenChannelPlays()
+        {
+            var h = App.Host;
+            var left = W.FtvPanelsLayout._LeftPanel.Root2;
+            try
+            {
+                h.Key(MyKeycode.Menu);
+                Assert.Contains("CaptionTextView \"Menu\"", App.Screen());
+                Assert.True(App.OnUi(() => left.IsVisible));
+                h.Key(MyKeycode.Enter);
+                Assert.Equal(ELeftPanelMode.TV, W.LeftMenuPanelManager.LeftPanelMode);
+                Assert.Contains("CaptionTextView \"Channels\"", App.Screen());
+                h.Key(MyKeycode.DirDown);
+                h.Key(MyKeycode.Enter);
+                Assert.Equal("Music Radio", CPC.Engines.Main.GetCurrentGraph().m_Channel.Name);
+                h.Key(MyKeycode.Back);
+                Assert.Equal("Menu", W.LeftMenuPanelManager.MenuCaption);
+                Assert.True(h.Tap("Guide"));
+                Assert.Equal(ELeftPanelMode.Guide, W.LeftMenuPanelManager.LeftPanelMode);
+                Assert.Contains("CaptionTextView \"Guide\"", App.Screen());
+                h.Key(MyKeycode.Back);
+                h.Key(MyKeycode.Back);
+                Assert.False(W.LeftMenuPanelManager.IsMenuShown);
+                Assert.False(App.OnUi(() => left.IsVisible));
+            }
+            finally
+            {
+                CloseAll();
+            }
+        }
+
+        /// <summary>
+        /// A page with OK, Cancel and two custom buttons, as a settings page gives them.
+        /// </summary>
+        class ButtonsPage : LeftMenuPageModelContext
+        {
+            public readonly List<string> Calls = new List<string>();
+            public ButtonsPage(AppWindow w) : base(ELeftPanelMode.MainMenu, null, null, new MenuPanelInitParams(), w) { }
+            public override string GetOKButtomCaptionOrNull() { return "Save"; }
+            public override string GetCustomButtonCaptionOrNull() { return "Reset"; }
+            public override string GetSecondCustomButtomCaptionOrNull() { return "Defaults"; }
+            public override bool IsCancelBackButton() { return true; }
+            public override EResult DoSelfOK(bool hw) { Calls.Add("ok"); return EResult.Succsess; }
+            public bool Holds = true;
+            public override bool OnCancel() { Calls.Add("cancel"); return Holds; }
+            public override bool DoCustomButton() { Calls.Add("custom"); return true; }
+            public override bool DoSecondCustomButton() { Calls.Add("second"); return true; }
+        }
+
+        [Fact]
+        public void PageButtonsShowThePageCaptionsAndReachThePage()
+        {
+            var h = App.Host;
+            try
+            {
+                h.Key(MyKeycode.Menu);
+                var page = new ButtonsPage(W);
+                var wrapper = (UICLeftMenuFormsWrapper)typeof(LeftPageForms).GetField("_UICLeftMenuFormsWrapper", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(W.LeftMenuPanelManager.MenuPanel);
+                App.OnUi(() =>
+                {
+                    var t = typeof(UICLeftMenuFormsWrapper);
+                    t.GetField("_Model", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(wrapper, page);
+                    wrapper.ButtonsPanel.ButtonPanelView.IsVisible = false;
+                    t.GetMethod("AddButtonsPanelToViewIfNeed", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(wrapper, new object[] { page, t.GetField("_Parent", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(wrapper) });
+                    return 0;
+                });
+                string screen = App.Screen();
+                foreach (string c in new[] { "Save", "Cancel", "Reset", "Defaults" })
+                    Assert.Contains("TextButtonView \"" + c + "\"", screen);
+                foreach (string c in new[] { "Save", "Cancel", "Reset", "Defaults" })
+                    Assert.True(h.Tap(c));
+                Assert.Equal(new[] { "ok", "cancel", "custom", "second" }, page.Calls);
+                Assert.True(W.LeftMenuPanelManager.IsMenuShown);
+                // Down on a button goes to the window's back button when there is one.
+                var back = W.BackButton;
+                bool toBack = false;
+                W.BackButton = new BackSpy(() => toBack = true);
+                try
+                {
+                    App.OnUi(() => { W.FocusManager.DoRequestFocus(All<TextButtonView>(App.Host.App.MainPage).First(b => b.Text == "Reset")); return 0; });
+                    h.Key(MyKeycode.DirDown);
+                }
+                finally
+                {
+                    W.BackButton = back;
+                }
+                Assert.True(toBack);
+                page.Holds = false;
+            }
+            finally
+            {
+                CloseAll();
+            }
+        }
+
+        class BackSpy : IBackButton
+        {
+            readonly Action _On;
+            public BackSpy(Action on) { _On = on; }
+            public void FocusToBackButton() { _On(); }
+        }
+
+        [Fact]
+        public void SearchHidesTheTitleAndFiltersTheChannelListLive()
+        {
+            var h = App.Host;
+            try
+            {
+                h.Key(MyKeycode.Menu);
+                h.Key(MyKeycode.Enter);
+                var page = App.Host.App.MainPage;
+                App.OnUi(() => { All<ImageButtonView>(page).First(Shown)._FormsMyControlHelper.DoClick(); return 0; });
+                Assert.DoesNotContain("CaptionTextView \"Channels\"", App.Screen());
+                var entry = App.OnUi(() => All<NativeEntry>(page).First(Shown));
+                App.OnUi(() => entry.Text = "Radio");
+                string screen = App.Screen();
+                Assert.Contains("\"Music Radio\"", screen);
+                Assert.DoesNotContain("\"News 24\"", screen);
+                App.OnUi(() => entry.Text = "");
+                Assert.Contains("\"News 24\"", App.Screen());
+                App.OnUi(() => { W.FocusManager.DoRequestFocus(entry); return 0; });
+                h.Key(MyKeycode.Menu);
+                Assert.False(W.ChannelSearchManager.IsSeachModeVisible());
+                Assert.Contains("CaptionTextView \"Channels\"", App.Screen());
+            }
+            finally
+            {
+                CloseAll();
+            }
+        }
+    }
+}
