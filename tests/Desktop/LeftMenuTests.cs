@@ -81,7 +81,7 @@ namespace Tests.Desktop
                 Assert.Equal("Music Radio", CPC.Engines.Main.GetCurrentGraph().m_Channel.Name);
                 h.Key(MyKeycode.Back);
                 Assert.Equal("Menu", W.LeftMenuPanelManager.MenuCaption);
-                Assert.True(h.Tap("Guide"));
+                Assert.True(h.Tap("Guide"), App.Screen());
                 Assert.Equal(ELeftPanelMode.Guide, W.LeftMenuPanelManager.LeftPanelMode);
                 Assert.Contains("CaptionTextView \"Guide\"", App.Screen());
                 h.Key(MyKeycode.Back);
@@ -189,6 +189,132 @@ namespace Tests.Desktop
                 h.Key(MyKeycode.Menu);
                 Assert.False(W.ChannelSearchManager.IsSeachModeVisible());
                 Assert.Contains("CaptionTextView \"Channels\"", App.Screen());
+            }
+            finally
+            {
+                CloseAll();
+            }
+        }
+
+        View WithMenu(Func<View, bool> pick)
+        {
+            return App.OnUi(() => All<View>(App.Host.App.MainPage).First(v => UIC.PlatformDepended.Menus.HasContextMenu(v) && pick(v)));
+        }
+
+        void OpenMenu(View v)
+        {
+            App.OnUi(() => UIC.PlatformDepended.Menus.OpenContextMenu(v));
+        }
+
+        [Fact]
+        public void ContextMenusOfTheVideoAChannelRowAndTheGuideShowTheirActions()
+        {
+            var h = App.Host;
+            try
+            {
+                OpenMenu(WithMenu(v => All<NativeSurfaceView>(v).Any()));
+                string screen = App.Screen();
+                foreach (string c in new[] { "Channels", "Guide", "Zoom 100%", "Channel description" })
+                    Assert.Contains("TextButtonView \"" + c + "\"", screen);
+                Assert.True(h.Tap("Channels"));
+                Assert.Equal(ELeftPanelMode.TV, W.LeftMenuPanelManager.LeftPanelMode);
+                Assert.Null(PopupDialogsManager.IsAnyDialogOpened());
+                h.WaitIdle();
+                h.Key(MyKeycode.DirDown);
+                h.Key(MyKeycode.ContextMenu);
+                screen = App.Screen();
+                Assert.Contains("CaptionLabel \"Music Radio\"", screen.Substring(screen.IndexOf("PopupListDialog")));
+                Assert.True(h.Tap("Play"));
+                Assert.Equal("Music Radio", CPC.Engines.Main.GetCurrentGraph().m_Channel.Name);
+                h.Key(MyKeycode.Back);
+                h.WaitIdle();
+                h.Key(MyKeycode.Menu);
+                Assert.True(h.Tap("Guide"));
+                OpenMenu(WithMenu(v => v.GetType() == typeof(StackLayout)));
+                screen = App.Screen();
+                foreach (string c in new[] { "Guide list", "Guide grid", "Search" })
+                    Assert.Contains("TextButtonView \"" + c + "\"", screen);
+            }
+            finally
+            {
+                CloseAll();
+            }
+        }
+
+        [Fact]
+        public void RightPanelShowsTheChannelEventsAndAClickRemindsRecordsOrPlays()
+        {
+            var h = App.Host;
+            var ch = ChannelList._m.Channels[1];
+            DateTime later = DateTime.Now.AddHours(1);
+            string guide = CPC.Epg.EpgStorage.GetDefaultGuidePath(), guideText = System.IO.File.ReadAllText(guide);
+            string tasks = System.IO.File.ReadAllText(CPC.Scheduler.CPCScheduler._m.FileName);
+            try
+            {
+                System.IO.File.AppendAllText(guide, ch.Name + ";" + later.ToString("yyyy-MM-dd HH:mm:ss") + ";00:30:00;Later show;Soon.\n");
+                EPG.EpgInstance.MainStorage.Unload();
+                var epg = EPG.EpgInstance.MainStorage.FindGlobal(ch.m_ID);
+                h.Key(MyKeycode.Menu);
+                h.Key(MyKeycode.Enter);
+                h.Key(MyKeycode.DirDown);
+                h.Key(MyKeycode.ContextMenu);
+                Assert.True(h.Tap("Channel description"));
+                Assert.True(W.ChRightDescriptionPanelManager.IsVisible());
+                string row = later.ToString("HH:mm") + "  Later show";
+                Assert.Contains("CaptionLabel \"" + row + "\"", App.Screen());
+                int reminders = UIC.EpgFunctions.PendingReminders;
+                Assert.True(h.Tap(row));
+                Assert.True(h.Tap("Set a reminder"));
+                Assert.Equal(reminders + 1, UIC.EpgFunctions.PendingReminders);
+                Assert.True(h.Tap(row));
+                Assert.True(h.Tap("Planned record"));
+                Assert.Contains(CPC.Scheduler.CPCScheduler._m.GetItems(), t => t.m_Name == "Later show" && t.m_ChannelName == ch.Name);
+                Assert.True(h.Tap(epg.Events[0].UtcTime.ToLocalTime().ToString("HH:mm") + "  " + epg.Events[0].Text.Name));
+                Assert.True(h.Key(MyKeycode.Enter));
+                Assert.Equal(ch.Name, CPC.Engines.Main.GetCurrentGraph().m_Channel.Name);
+                App.OnUi(() => { W.ChRightDescriptionPanelManager.Hide(false); return 0; });
+                Assert.False(W.ChRightDescriptionPanelManager.IsVisible());
+                Assert.DoesNotContain("Later show", App.Screen());
+            }
+            finally
+            {
+                System.IO.File.WriteAllText(guide, guideText);
+                EPG.EpgInstance.MainStorage.Unload();
+                System.IO.File.WriteAllText(CPC.Scheduler.CPCScheduler._m.FileName, tasks);
+                CloseAll();
+            }
+        }
+
+        [Fact]
+        public void ColorPopupFocusesTheCurrentSwatchAPickReturnsItAndBackClosesTheTopPopup()
+        {
+            var h = App.Host;
+            try
+            {
+                h.Key(MyKeycode.Menu);
+                var before = App.OnUi(() => W.FocusManager.Focused);
+                uint picked = 0;
+                var dlg = App.OnUi(() =>
+                {
+                    var d = new PopupColorSelectionDialog(W);
+                    d.ShowHelper(0xFF7F7F7F, "color", c => picked = c);
+                    return d;
+                });
+                h.WaitIdle();
+                var swatches = App.OnUi(() => All<NativeStackLayout>(dlg.Content).ToList());
+                Assert.Equal(27, swatches.Count);
+                Assert.Same(swatches[13], App.OnUi(() => W.FocusManager.Focused));
+                Assert.True(App.OnUi(() => All<ScrollView>(dlg.Content).First().Height <= W.DisplayState.ScreenHeightDip * 2 / 3 + 1));
+                int listChoice = 0;
+                App.OnUi(() => PopupListDialog.Show(W, new List<string> { "Top" }, 0, "Second", i => listChoice = i));
+                Assert.True(h.Key(MyKeycode.Back));
+                Assert.Equal(-1, listChoice);
+                Assert.Same(dlg.Content, PopupDialogsManager.IsAnyDialogOpened());
+                App.OnUi(() => { swatches[26]._FormsMyControlHelper.DoClick(); return 0; });
+                Assert.Equal(0xFF000000u, picked);
+                Assert.Null(PopupDialogsManager.IsAnyDialogOpened());
+                h.WaitIdle();
+                Assert.Same(before, App.OnUi(() => W.FocusManager.Focused));
             }
             finally
             {

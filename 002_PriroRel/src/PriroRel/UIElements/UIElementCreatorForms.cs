@@ -84,7 +84,28 @@ namespace PriroRel.UIElements
             row._FormsMyControlHelper.IsFocusable = true;
             if (item.OnClick != null)
                 row._FormsMyControlHelper.Click += item.OnClick;
+            var page = PageOwner as MainForm.LeftMenu.UICLeftMenuFormsWrapper;
+            if (item.Node != null && page != null)
+                Code.FtvPopupMenus.SetChannelListContextMenu(row, new RowNode(item.Node), page.ButtonsPanel.OwnerAppWindow);
             (parent ?? RootGroup).AddChild(row);
+        }
+
+        /// <summary>
+        /// The node of a channel-list row, for its context menu.
+        /// </summary>
+        class RowNode : Code.FtvPopupMenus.IChannelListContextMenuOwner
+        {
+            readonly ChList.Node _Node;
+
+            public RowNode(ChList.Node node)
+            {
+                _Node = node;
+            }
+
+            public ChList.Node IChannelListContextMenuOwner_GetCurrentNode()
+            {
+                return _Node;
+            }
         }
     }
 }
