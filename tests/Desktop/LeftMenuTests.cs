@@ -321,5 +321,94 @@ namespace Tests.Desktop
                 CloseAll();
             }
         }
+
+        class Battery : IBatteryLevel
+        {
+            public override bool IsNeedBattery() { return true; }
+            public override float GetBatteryLevelF() { return 0.57f; }
+        }
+
+        [Fact]
+        public void ToolbarItemsClockOpensTheGuideOrShootsBatteryShowsThePercentVolumeGrowsAndSets()
+        {
+            var h = App.Host;
+            var battery = FtvPlatformDepended.BatteryLevel;
+            int volume = UIC.Actions.Items.VolumeDown.GetVolume();
+            try
+            {
+                h.Key(MyKeycode.Menu);
+                Assert.True(h.Tap("Guide"));
+                h.Key(MyKeycode.Back);
+                Assert.Equal(ELeftPanelMode.MainMenu, W.LeftMenuPanelManager.LeftPanelMode);
+                var clock = App.OnUi(() => All<ClockView>(App.Host.App.MainPage).First(Shown));
+                var fake = App.OnUi(() => All<PriroRel.MainForm.LeftCaption.Elements.FakeTopButtonForFixHeight>(clock.Parent).Single());
+                Assert.True(App.OnUi(() => fake.Width + fake.Margin.Left) <= 0);
+                Assert.Equal(App.OnUi(() => fake.HeightRequest), App.OnUi(() => fake.Height));
+                CPC.Customization.GlobalCPC.bScreenShortMode = true;
+                string shots = System.IO.Path.Combine(Tools.MyFolders.GetDataPath().GetPath(), "Screenshots");
+                App.OnUi(() => { clock._FormsMyControlHelper.DoClick(); return 0; });
+                CPC.Customization.GlobalCPC.bScreenShortMode = false;
+                Assert.NotEmpty(System.IO.Directory.GetFiles(shots, "*.png"));
+                Assert.Equal(ELeftPanelMode.MainMenu, W.LeftMenuPanelManager.LeftPanelMode);
+                App.OnUi(() => { clock._FormsMyControlHelper.DoClick(); return 0; });
+                Assert.Equal(ELeftPanelMode.Guide, W.LeftMenuPanelManager.LeftPanelMode);
+
+                FtvPlatformDepended.BatteryLevel = new Battery();
+                var group = new PriroRel.UIElements.MyGridGroupHor(new Grid());
+                var bat = App.OnUi(() => new PriroRel.UIElements.TopPanel.TopPanelBattaryLevelView(group, W));
+                App.OnUi(() => { bat.OnTimer(); ((TapGestureRecognizer)All<View>(group.IGroup_GetParent() as Element).First().GestureRecognizers[0]).Command.Execute(null); return 0; });
+                Assert.Equal(57, W.OSD.ClockPercent);
+                System.Threading.Thread.Sleep(3100);
+                App.OnUi(() => { bat.OnTimer(); return 0; });
+                Assert.Equal(-1, W.OSD.ClockPercent);
+
+                var vol = App.OnUi(() => new PriroRel.UIElements.TopPanel.TopPanelVolumeView(W, group));
+                double spare = 1000;
+                var widths = App.OnUi(() =>
+                {
+                    vol.AfterCreate();
+                    vol.ITopPanelItem_UpdateWidthPull(ref spare);
+                    vol.ApplyWidth(20);
+                    var slider = All<Slider>(group.IGroup_GetParent() as Element).Single();
+                    double w20 = slider.Parent is View p ? ((View)p).WidthRequest : 0;
+                    vol.ApplyWidth(spare);
+                    double wMax = ((View)slider.Parent).WidthRequest;
+                    slider.Value = 33;
+                    vol.OnDestroy();
+                    return new[] { w20, wMax };
+                });
+                Assert.Equal(1000 - PriroRel.UIElements.TopPanel.TopPanelVolumeView.MinWidthConst, spare);
+                Assert.Equal(new[] { PriroRel.UIElements.TopPanel.TopPanelVolumeView.MinWidthConst + 20, PriroRel.UIElements.TopPanel.TopPanelVolumeView.MaxWidthConst }, widths);
+                Assert.Equal(33, UIC.Actions.Items.VolumeDown.GetVolume());
+            }
+            finally
+            {
+                FtvPlatformDepended.BatteryLevel = battery;
+                App.OnUi(() => { UIC.Actions.Items.VolumeDown.SetVolume(volume); W.OSD.DoClockViewSetPercent(-1); return 0; });
+                CloseAll();
+            }
+        }
+
+        [Fact]
+        public void ChannelLogoIsTheLogoFileElseTheTvOrRadioIcon()
+        {
+            var news = new Node() { Type = Node.EType.Channel, Channel = ChannelList._m.Channels[0] };
+            string logo = System.IO.Path.Combine(Tools.MyFolders.GetDataPath().GetPath(), "Logos", news.Channel.Name + ".png");
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(logo));
+            System.IO.File.WriteAllBytes(logo, new byte[] { 1, 2, 3 });
+            try
+            {
+                Assert.Equal(logo, ((FileImageSource)PriroRel.Code.ChListImages.UpdateLogoImage(news)).File);
+                using (var s = PriroRel.Code.ChListImages.GetLogoImageStream(news))
+                    Assert.Equal(3, s.Length);
+                System.IO.File.Delete(logo);
+                Assert.EndsWith("/list_tv.png", ((FileImageSource)PriroRel.Code.ChListImages.UpdateLogoImage(news)).File);
+                Assert.Null(PriroRel.Code.ChListImages.GetLogoImageStream(news));
+            }
+            finally
+            {
+                System.IO.File.Delete(logo);
+            }
+        }
     }
 }
