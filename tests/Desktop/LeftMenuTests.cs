@@ -71,8 +71,10 @@ namespace Tests.Desktop
             try
             {
                 h.Key(MyKeycode.Menu);
+                // The menu fades in.
+                Assert.True(App.OnUi(() => left.Opacity) < 1);
                 Assert.Contains("CaptionTextView \"Menu\"", App.Screen());
-                Assert.True(App.OnUi(() => left.IsVisible));
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => App.OnUi(() => left.IsVisible && left.Opacity == 1), 3000));
                 h.Key(MyKeycode.Enter);
                 Assert.Equal(ELeftPanelMode.TV, W.LeftMenuPanelManager.LeftPanelMode);
                 Assert.Contains("CaptionTextView \"Channels\"", App.Screen());
