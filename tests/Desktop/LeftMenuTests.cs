@@ -274,8 +274,9 @@ namespace Tests.Desktop
                 Assert.True(h.Tap(epg.Events[0].UtcTime.ToLocalTime().ToString("HH:mm") + "  " + epg.Events[0].Text.Name));
                 Assert.True(h.Key(MyKeycode.Enter));
                 Assert.Equal(ch.Name, CPC.Engines.Main.GetCurrentGraph().m_Channel.Name);
+                var panel = (ChRightDescriptionPanelBase)typeof(ChRightDescriptionPanelManager).GetField("_Panel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(W.ChRightDescriptionPanelManager);
                 App.OnUi(() => { W.ChRightDescriptionPanelManager.Hide(false); return 0; });
-                Assert.False(W.ChRightDescriptionPanelManager.IsVisible());
+                Assert.False(panel.IsVisible());
                 Assert.DoesNotContain("Later show", App.Screen());
             }
             finally
