@@ -209,7 +209,7 @@ namespace Tests.Desktop
         }
 
         [Fact]
-        public void ContextMenusOfTheVideoAChannelRowAndTheGuideShowTheirActions()
+        public void ContextMenusOfTheVideoAChannelRowTheGuideAndAFilmShowTheirActions()
         {
             var h = App.Host;
             try
@@ -236,11 +236,26 @@ namespace Tests.Desktop
                 screen = App.Screen();
                 foreach (string c in new[] { "Guide list", "Guide grid", "Search" })
                     Assert.Contains("TextButtonView \"" + c + "\"", screen);
+                App.OnUi(() => { PopupDialogsManager.CloseAll(); return 0; });
+                var film = new VOD.VodNode() { Name = "Film", Url = "Media/news24.ts" };
+                var item = new Label();
+                PriroRel.Code.FtvPopupMenus.SetVodItemContextMenu(item, new Vod(film), W);
+                OpenMenu(item);
+                Assert.Contains("TextButtonView \"Play\"", App.Screen());
+                Assert.True(h.Tap("[ ] Lock"));
+                Assert.True(film.bLocked);
             }
             finally
             {
                 CloseAll();
             }
+        }
+
+        class Vod : PriroRel.Code.FtvPopupMenus.IVodContextMenuOwner
+        {
+            readonly VOD.VodNode _Node;
+            public Vod(VOD.VodNode n) { _Node = n; }
+            public VOD.VodNode IVodContextMenuOwner_GetCurrentItem() { return _Node; }
         }
 
         [Fact]
