@@ -54,11 +54,21 @@ namespace Tests.Desktop
             return true;
         }
 
+        /// <summary>
+        /// A key, then the screen settles as the start program waits before it prints.
+        /// </summary>
+        bool Key(MyKeycode k)
+        {
+            bool r = App.Host.Key(k);
+            App.Host.WaitIdle();
+            return r;
+        }
+
         void CloseAll()
         {
             App.OnUi(() => { PopupDialogsManager.CloseAll(); return 0; });
             for (int i = 0; i < 5 && W.LeftMenuPanelManager.IsMenuShown; i++)
-                App.Host.Key(MyKeycode.Back);
+                Key(MyKeycode.Back);
             App.OnUi(() => { UicCPCMainManager.PlayChannel(GraphID.Current(), ChannelList._m.Channels[0]); return 0; });
             App.Host.WaitIdle();
         }
@@ -75,19 +85,19 @@ namespace Tests.Desktop
                 Assert.True(App.OnUi(() => left.Opacity) < 1);
                 Assert.Contains("CaptionTextView \"Menu\"", App.Screen());
                 Assert.True(System.Threading.SpinWait.SpinUntil(() => App.OnUi(() => left.IsVisible && left.Opacity == 1), 3000));
-                h.Key(MyKeycode.Enter);
+                Key(MyKeycode.Enter);
                 Assert.Equal(ELeftPanelMode.TV, W.LeftMenuPanelManager.LeftPanelMode);
                 Assert.Contains("CaptionTextView \"Channels\"", App.Screen());
-                h.Key(MyKeycode.DirDown);
-                h.Key(MyKeycode.Enter);
+                Key(MyKeycode.DirDown);
+                Key(MyKeycode.Enter);
                 Assert.Equal("Music Radio", CPC.Engines.Main.GetCurrentGraph().m_Channel.Name);
-                h.Key(MyKeycode.Back);
+                Key(MyKeycode.Back);
                 Assert.Equal("Menu", W.LeftMenuPanelManager.MenuCaption);
                 Assert.True(h.Tap("Guide"), App.Screen());
                 Assert.Equal(ELeftPanelMode.Guide, W.LeftMenuPanelManager.LeftPanelMode);
                 Assert.Contains("CaptionTextView \"Guide\"", App.Screen());
-                h.Key(MyKeycode.Back);
-                h.Key(MyKeycode.Back);
+                Key(MyKeycode.Back);
+                Key(MyKeycode.Back);
                 Assert.False(W.LeftMenuPanelManager.IsMenuShown);
                 Assert.False(App.OnUi(() => left.IsVisible));
             }
@@ -121,7 +131,7 @@ namespace Tests.Desktop
             var h = App.Host;
             try
             {
-                h.Key(MyKeycode.Menu);
+                Key(MyKeycode.Menu);
                 var page = new ButtonsPage(W);
                 var wrapper = (UICLeftMenuFormsWrapper)typeof(LeftPageForms).GetField("_UICLeftMenuFormsWrapper", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(W.LeftMenuPanelManager.MenuPanel);
                 App.OnUi(() =>
@@ -147,7 +157,7 @@ namespace Tests.Desktop
                 try
                 {
                     App.OnUi(() => { W.FocusManager.DoRequestFocus(All<TextButtonView>(App.Host.App.MainPage).First(b => b.Text == "Reset")); return 0; });
-                    h.Key(MyKeycode.DirDown);
+                    Key(MyKeycode.DirDown);
                 }
                 finally
                 {
@@ -175,8 +185,8 @@ namespace Tests.Desktop
             var h = App.Host;
             try
             {
-                h.Key(MyKeycode.Menu);
-                h.Key(MyKeycode.Enter);
+                Key(MyKeycode.Menu);
+                Key(MyKeycode.Enter);
                 var page = App.Host.App.MainPage;
                 App.OnUi(() => { All<ImageButtonView>(page).First(Shown)._FormsMyControlHelper.DoClick(); return 0; });
                 Assert.DoesNotContain("CaptionTextView \"Channels\"", App.Screen());
@@ -185,10 +195,16 @@ namespace Tests.Desktop
                 string screen = App.Screen();
                 Assert.Contains("\"Music Radio\"", screen);
                 Assert.DoesNotContain("\"News 24\"", screen);
+                // Enter goes to the found channels.
+                App.OnUi(() => { W.FocusManager.DoRequestFocus(entry); return 0; });
+                Key(MyKeycode.Enter);
+                h.WaitIdle();
+                Assert.Equal("Music Radio", App.OnUi(() => All<Label>(W.FocusManager.Focused).First().Text));
+                Assert.True(W.LeftMenuPanelManager.IsMenuShown);
                 App.OnUi(() => entry.Text = "");
                 Assert.Contains("\"News 24\"", App.Screen());
                 App.OnUi(() => { W.FocusManager.DoRequestFocus(entry); return 0; });
-                h.Key(MyKeycode.Menu);
+                Key(MyKeycode.Menu);
                 Assert.False(W.ChannelSearchManager.IsSeachModeVisible());
                 Assert.Contains("CaptionTextView \"Channels\"", App.Screen());
             }
@@ -222,15 +238,15 @@ namespace Tests.Desktop
                 Assert.Equal(ELeftPanelMode.TV, W.LeftMenuPanelManager.LeftPanelMode);
                 Assert.Null(PopupDialogsManager.IsAnyDialogOpened());
                 h.WaitIdle();
-                h.Key(MyKeycode.DirDown);
-                h.Key(MyKeycode.ContextMenu);
+                Key(MyKeycode.DirDown);
+                Key(MyKeycode.ContextMenu);
                 screen = App.Screen();
                 Assert.Contains("CaptionLabel \"Music Radio\"", screen.Substring(screen.IndexOf("PopupListDialog")));
                 Assert.True(h.Tap("Play"));
                 Assert.Equal("Music Radio", CPC.Engines.Main.GetCurrentGraph().m_Channel.Name);
-                h.Key(MyKeycode.Back);
+                Key(MyKeycode.Back);
                 h.WaitIdle();
-                h.Key(MyKeycode.Menu);
+                Key(MyKeycode.Menu);
                 Assert.True(h.Tap("Guide"));
                 OpenMenu(WithMenu(v => v.GetType() == typeof(StackLayout)));
                 screen = App.Screen();
@@ -271,10 +287,10 @@ namespace Tests.Desktop
                 System.IO.File.AppendAllText(guide, ch.Name + ";" + later.ToString("yyyy-MM-dd HH:mm:ss") + ";00:30:00;Later show;Soon.\n");
                 EPG.EpgInstance.MainStorage.Unload();
                 var epg = EPG.EpgInstance.MainStorage.FindGlobal(ch.m_ID);
-                h.Key(MyKeycode.Menu);
-                h.Key(MyKeycode.Enter);
-                h.Key(MyKeycode.DirDown);
-                h.Key(MyKeycode.ContextMenu);
+                Key(MyKeycode.Menu);
+                Key(MyKeycode.Enter);
+                Key(MyKeycode.DirDown);
+                Key(MyKeycode.ContextMenu);
                 Assert.True(h.Tap("Channel description"));
                 Assert.True(W.ChRightDescriptionPanelManager.IsVisible());
                 string row = later.ToString("HH:mm") + "  Later show";
@@ -287,7 +303,7 @@ namespace Tests.Desktop
                 Assert.True(h.Tap("Planned record"));
                 Assert.Contains(CPC.Scheduler.CPCScheduler._m.GetItems(), t => t.m_Name == "Later show" && t.m_ChannelName == ch.Name);
                 Assert.True(h.Tap(epg.Events[0].UtcTime.ToLocalTime().ToString("HH:mm") + "  " + epg.Events[0].Text.Name));
-                Assert.True(h.Key(MyKeycode.Enter));
+                Assert.True(Key(MyKeycode.Enter));
                 Assert.Equal(ch.Name, CPC.Engines.Main.GetCurrentGraph().m_Channel.Name);
                 var panel = (ChRightDescriptionPanelBase)typeof(ChRightDescriptionPanelManager).GetField("_Panel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(W.ChRightDescriptionPanelManager);
                 App.OnUi(() => { W.ChRightDescriptionPanelManager.Hide(false); return 0; });
@@ -309,7 +325,7 @@ namespace Tests.Desktop
             var h = App.Host;
             try
             {
-                h.Key(MyKeycode.Menu);
+                Key(MyKeycode.Menu);
                 var before = App.OnUi(() => W.FocusManager.Focused);
                 uint picked = 0;
                 var dlg = App.OnUi(() =>
@@ -325,7 +341,7 @@ namespace Tests.Desktop
                 Assert.True(App.OnUi(() => All<ScrollView>(dlg.Content).First().Height <= W.DisplayState.ScreenHeightDip * 2 / 3 + 1));
                 int listChoice = 0;
                 App.OnUi(() => PopupListDialog.Show(W, new List<string> { "Top" }, 0, "Second", i => listChoice = i));
-                Assert.True(h.Key(MyKeycode.Back));
+                Assert.True(Key(MyKeycode.Back));
                 Assert.Equal(-1, listChoice);
                 Assert.Same(dlg.Content, PopupDialogsManager.IsAnyDialogOpened());
                 App.OnUi(() => { swatches[26]._FormsMyControlHelper.DoClick(); return 0; });
@@ -354,9 +370,9 @@ namespace Tests.Desktop
             int volume = UIC.Actions.Items.VolumeDown.GetVolume();
             try
             {
-                h.Key(MyKeycode.Menu);
+                Key(MyKeycode.Menu);
                 Assert.True(h.Tap("Guide"));
-                h.Key(MyKeycode.Back);
+                Key(MyKeycode.Back);
                 Assert.Equal(ELeftPanelMode.MainMenu, W.LeftMenuPanelManager.LeftPanelMode);
                 var clock = App.OnUi(() => All<ClockView>(App.Host.App.MainPage).First(Shown));
                 var fake = App.OnUi(() => All<PriroRel.MainForm.LeftCaption.Elements.FakeTopButtonForFixHeight>(clock.Parent).Single());
