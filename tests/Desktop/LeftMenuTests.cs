@@ -93,10 +93,15 @@ namespace Tests.Desktop
                 Assert.Equal("Music Radio", CPC.Engines.Main.GetCurrentGraph().m_Channel.Name);
                 Key(MyKeycode.Back);
                 Assert.Equal("Menu", W.LeftMenuPanelManager.MenuCaption);
-                Assert.True(h.Tap("Guide"), App.Screen());
+                Assert.True(h.Tap("Guide"));
                 Assert.Equal(ELeftPanelMode.Guide, W.LeftMenuPanelManager.LeftPanelMode);
                 Assert.Contains("CaptionTextView \"Guide\"", App.Screen());
                 Key(MyKeycode.Back);
+                // Menu at once after Back at the top: the menu that hides does not take the new page.
+                h.Key(MyKeycode.Back);
+                h.Key(MyKeycode.Menu);
+                System.Threading.Thread.Sleep(1000);
+                Assert.Contains("CaptionLabel \"Scheduler\"", App.Screen());
                 Key(MyKeycode.Back);
                 Assert.False(W.LeftMenuPanelManager.IsMenuShown);
                 Assert.False(App.OnUi(() => left.IsVisible));

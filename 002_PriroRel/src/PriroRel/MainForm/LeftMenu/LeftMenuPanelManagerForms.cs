@@ -278,7 +278,9 @@ namespace PriroRel.MainForm.LeftMenu
                                             {
                                                 try
                                                 {
-                                                    DoSetMenuPanel(null);
+                                                    // The menu may have opened again while it hid.
+                                                    if (!IsMenuShown)
+                                                        DoSetMenuPanel(null);
                                                     AnimationManagerForms.RestoreParentViewAfterHide2(panel.Root2);
                                                 }
                                                 catch
