@@ -69,7 +69,7 @@ namespace Tests.Desktop
             App.OnUi(() => { PopupDialogsManager.CloseAll(); return 0; });
             for (int i = 0; i < 5 && W.LeftMenuPanelManager.IsMenuShown; i++)
                 Key(MyKeycode.Back);
-            App.OnUi(() => { UicCPCMainManager.PlayChannel(GraphID.Current(), ChannelList._m.Channels[0]); return 0; });
+            App.OnUi(() => { if (W.VideoPanelManager.VideoPanelMode != EVideoPanelMode.TVNormal) W.VideoPanelManager.SetMode(EVideoPanelMode.TVNormal, new MenuPanelInitParams()); UicCPCMainManager.PlayChannel(GraphID.Current(), ChannelList._m.Channels[0]); return 0; });
             App.Host.WaitIdle();
         }
 
@@ -93,15 +93,15 @@ namespace Tests.Desktop
                 Assert.Equal("Music Radio", CPC.Engines.Main.GetCurrentGraph().m_Channel.Name);
                 Key(MyKeycode.Back);
                 Assert.Equal("Menu", W.LeftMenuPanelManager.MenuCaption);
-                Assert.True(h.Tap("Guide"));
-                Assert.Equal(ELeftPanelMode.Guide, W.LeftMenuPanelManager.LeftPanelMode);
-                Assert.Contains("CaptionTextView \"Guide\"", App.Screen());
-                Key(MyKeycode.Back);
                 // Menu at once after Back at the top: the menu that hides does not take the new page.
                 h.Key(MyKeycode.Back);
                 h.Key(MyKeycode.Menu);
                 System.Threading.Thread.Sleep(1000);
                 Assert.Contains("CaptionLabel \"Scheduler\"", App.Screen());
+                Assert.True(h.Tap("Guide"));
+                Assert.Equal(ELeftPanelMode.Guide, W.LeftMenuPanelManager.LeftPanelMode);
+                Assert.Contains("CaptionTextView \"Guide\"", App.Screen());
+                Key(MyKeycode.Back);
                 Key(MyKeycode.Back);
                 Assert.False(W.LeftMenuPanelManager.IsMenuShown);
                 Assert.False(App.OnUi(() => left.IsVisible));
@@ -235,7 +235,8 @@ namespace Tests.Desktop
             var h = App.Host;
             try
             {
-                OpenMenu(WithMenu(v => All<NativeSurfaceView>(v).Any()));
+                // The video panel is the only view with a menu at the start.
+                OpenMenu(WithMenu(v => true));
                 string screen = App.Screen();
                 foreach (string c in new[] { "Channels", "Guide", "Zoom 100%", "Channel description" })
                     Assert.Contains("TextButtonView \"" + c + "\"", screen);
