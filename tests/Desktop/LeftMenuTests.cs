@@ -69,7 +69,15 @@ namespace Tests.Desktop
             App.OnUi(() => { PopupDialogsManager.CloseAll(); return 0; });
             for (int i = 0; i < 5 && W.LeftMenuPanelManager.IsMenuShown; i++)
                 Key(MyKeycode.Back);
-            App.OnUi(() => { if (W.VideoPanelManager.VideoPanelMode != EVideoPanelMode.TVNormal) W.VideoPanelManager.SetMode(EVideoPanelMode.TVNormal, new MenuPanelInitParams()); UicCPCMainManager.PlayChannel(GraphID.Current(), ChannelList._m.Channels[0]); return 0; });
+            App.OnUi(() =>
+            {
+                // The TV mode has no content panel over the video: a guide left there goes.
+                if (W.VideoPanelManager.VideoPanel != null)
+                    W.VideoPanelManager.SetMode(EVideoPanelMode.None, new MenuPanelInitParams());
+                W.VideoPanelManager.SetMode(EVideoPanelMode.TVNormal, new MenuPanelInitParams());
+                UicCPCMainManager.PlayChannel(GraphID.Current(), ChannelList._m.Channels[0]);
+                return 0;
+            });
             App.Host.WaitIdle();
         }
 
