@@ -141,11 +141,11 @@ namespace PriroRel.PlaybackUI
             }
 
             View ViewForAdd = RealRootView;
+            // Every size change of the outer view re-runs layout; the first one also installs the
+            // context menu. Subscribed before the view is placed, which may size it at once.
+            ViewForAdd.SizeChanged += new EventHandler(_BlackRect_SizeChanged);
             ((PanelsLayoutManagerForms)OwnerAppWindow.PanelsLayout).VideoPanelsLayout.SetupVideoPanel(ViewForAdd, _Index, this);
 
-            // Every size change of the outer view re-runs layout; the first one also installs the
-            // context menu.
-            ViewForAdd.SizeChanged += new EventHandler(_BlackRect_SizeChanged);
 
             InitEvents();
 
