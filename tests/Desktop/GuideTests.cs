@@ -96,6 +96,19 @@ namespace Tests.Desktop
         }
 
         [Fact]
+        public void BackClosesTheMenuThenLeavesTheGuideSoMenuOpensTheMainMenu()
+        {
+            InGuide((p, list) =>
+            {
+                Do("Back", "Back");
+                Assert.False(W.LeftMenuPanelManager.IsMenuShown);
+                Assert.Equal(EVideoPanelMode.EpgList, W.IUIMainApi_VideoPanel_GetMode());
+                Assert.Contains("CaptionLabel \"Guide\"", Do("Back", "Menu"));
+                Assert.Equal(EVideoPanelMode.TVNormal, W.IUIMainApi_VideoPanel_GetMode());
+            });
+        }
+
+        [Fact]
         public void EachContentPanelShowsItsDataAndLocksOrientationAsTheModeSays()
         {
             EpgEvent now = Current(EpgInstance.MainStorage.FindGlobal(ChannelList._m.Channels[0].m_ID));

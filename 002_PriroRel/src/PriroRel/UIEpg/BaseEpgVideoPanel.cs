@@ -54,6 +54,15 @@ namespace PriroRel.UIEpg
         }
 
         /// <summary>
+        /// Back with the menu hidden leaves the guide for the TV picture.
+        /// </summary>
+        public override bool OnBackKey()
+        {
+            OwnerAppWindow.VideoPanelManager.SetMode(EVideoPanelMode.TVNormal, null);
+            return true;
+        }
+
+        /// <summary>
         /// The scheduler's tasks changed: the marks of planned records follow.
         /// </summary>
         protected virtual void UpdateSchedulerList(object sender, EventArgs ar)
