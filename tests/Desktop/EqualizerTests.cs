@@ -79,6 +79,30 @@ namespace Tests.Desktop
         }
 
         [Fact]
+        public void SoundSetOutsideLeavesNoBandsAndDimsTheControls()
+        {
+            var h = App.Host;
+            CPC.Engines.Audio.ControlType = CPC.Engines.Audio.EControlType.External;
+            App.TapInChannelList("Music Radio");
+            try
+            {
+                // 0 bands: Init and UpdateValues (a preset) end instead of calling each other.
+                Assert.Single(Views<EqualizerBandsPanel>());
+                Assert.True(h.Tap(PresetText()));
+                Assert.True(h.Tap("Pop"));
+                h.WaitIdle();
+                Assert.Equal("Pop", PresetText());
+                Assert.Empty(Views<EqBandView>());
+                Assert.Equal(0.5, App.OnUi(() => Views<CaptionLabel>().First(l => l.Text == "Pop").Parent is VisualElement p ? p.Opacity : 1));
+            }
+            finally
+            {
+                CPC.Engines.Audio.ControlType = CPC.Engines.Audio.EControlType.Engine;
+                App.TapInChannelList("News 24");
+            }
+        }
+
+        [Fact]
         public void RightOnTheLastBandSoundsRightAndBackClosesBandsThenSpectrum()
         {
             var h = App.Host;

@@ -182,13 +182,13 @@ namespace CPC.Engines
         }
 
         /// <summary>
-        /// The engine's equalizer, null without an engine; possible: a channel plays, so a change
-        /// is heard now.
+        /// The engine's equalizer, null without an engine; possible: a channel plays and the
+        /// equalizer has bands, so a change is heard now.
         /// </summary>
         public static BaseEngine.IEqualizerImplementation GetEqualizer(bool forUpdate, out bool possible)
         {
             var api = CPC.Engines.ProgEngine.EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi;
-            possible = api != null && GetCurrentGraph() != null;
+            possible = api != null && GetCurrentGraph() != null && api._Api.EqGetBandsFreq().Count > 0;
             return api == null ? null : new BaseEngine.EngineEqualizer(api._Api);
         }
 
