@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using PriroRel.FtvAppWindows;
 using PriroRel.MyViews;
+using PriroRel.OSD;
 using PriroRel.UiOsd;
 using PriroRel.VideoPanels.Equalizer;
 using UIC;
@@ -47,6 +48,19 @@ namespace Tests.Desktop
             App.TapInChannelList("Music Radio");
             try
             {
+                // The channel info's timeshift bar shows on the radio screen per its option, which
+                // the equalizer's timeshift button switches.
+                var zone = App.OnUi(() => (VisualElement)Views<PanelTimeShiftBar>().Single().Parent);
+                var tsButton = App.OnUi(() => ((Layout<View>)Views<EqualizerBandsPanel>()[0].Parent.Descendants().OfType<CaptionLabel>().First().Parent).Children.OfType<ImageButtonView>().ElementAt(1));
+                Assert.False(App.OnUi(() => zone.IsVisible));
+                Assert.True(App.OnUi(() => tsButton.IsVisible));
+                App.OnUi(() => { h.Window.FocusManager.DoRequestFocus(tsButton); return 0; });
+                h.Key(MyKeycode.Enter);
+                Assert.True(Options.bShowTimeshiftForRadio);
+                Assert.True(App.OnUi(() => zone.IsVisible));
+                h.Key(MyKeycode.Enter);
+                Assert.False(App.OnUi(() => zone.IsVisible));
+
                 Assert.NotEmpty(Views<SpectrumView>());
                 Assert.Equal(10, Views<EqBandView>().Count);
                 Assert.True(h.Tap(PresetText()));
@@ -73,6 +87,7 @@ namespace Tests.Desktop
             }
             finally
             {
+                Options.bShowTimeshiftForRadio = false;
                 App.TapInChannelList("News 24");
             }
             Assert.Empty(Views<EqualizerBandsPanel>());

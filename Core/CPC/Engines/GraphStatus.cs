@@ -51,7 +51,8 @@ namespace CPC.Engines
 
     /// <summary>
     /// The timeshift of the current graph: pause and seek back within the buffer, or within a
-    /// file that plays. The engine here keeps no buffer, so nothing pauses.
+    /// file that plays. Pause is possible while a channel plays through the engine with
+    /// timeshift on (Main.RaiseOnPlayback).
     /// </summary>
     public class HybridTimeShift
     {

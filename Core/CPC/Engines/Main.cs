@@ -169,6 +169,8 @@ namespace CPC.Engines
 
         public static void RaiseOnPlayback(Channel ch, string fname)
         {
+            // The engine's timeshift buffer starts with each channel, so it can pause.
+            HybridTimeShift._m.IsPausePossible = ch != null && IsProgEngineWorking && EnginesSettings.TimeShift.IsTimeshiftEnabled;
             GraphStatus.SetStatus(BaseEngine.ENetworkConnectionStatus.PLAYBACK_PLAY, null);
             OnPlayback?.Invoke(ch, fname);
         }
