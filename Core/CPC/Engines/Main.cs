@@ -169,6 +169,8 @@ namespace CPC.Engines
 
         public static void RaiseOnPlayback(Channel ch, string fname)
         {
+            // The engine's timeshift buffer starts with each channel, so it can pause.
+            HybridTimeShift._m.IsPausePossible = ch != null && IsProgEngineWorking && EnginesSettings.TimeShift.IsTimeshiftEnabled;
             GraphStatus.SetStatus(BaseEngine.ENetworkConnectionStatus.PLAYBACK_PLAY, null);
             OnPlayback?.Invoke(ch, fname);
         }
@@ -182,13 +184,13 @@ namespace CPC.Engines
         }
 
         /// <summary>
-        /// The engine's equalizer, null without an engine; possible: a channel plays, so a change
-        /// is heard now.
+        /// The engine's equalizer, null without an engine; possible: a channel plays and the
+        /// equalizer has bands, so a change is heard now.
         /// </summary>
         public static BaseEngine.IEqualizerImplementation GetEqualizer(bool forUpdate, out bool possible)
         {
             var api = CPC.Engines.ProgEngine.EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi;
-            possible = api != null && GetCurrentGraph() != null;
+            possible = api != null && GetCurrentGraph() != null && api._Api.EqGetBandsFreq().Count > 0;
             return api == null ? null : new BaseEngine.EngineEqualizer(api._Api);
         }
 
