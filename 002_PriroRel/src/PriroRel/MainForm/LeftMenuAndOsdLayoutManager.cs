@@ -46,6 +46,12 @@ namespace PriroRel.MainForm
             owner._ResizeDivFrame.WidthRequest = 4;
             FrameworkConverter.GridAdd(_Layout, owner._ResizeDivFrame, 1, 0);
             FrameworkConverter.GridAdd(_Layout, owner._OsdParentPanel.Root2, 2, 0);
+            // The content panels' stack sits over the OSD panel's background in the same cell, not
+            // inside it: the video layout's ITvPosition_Set hides that background (Root2), and the
+            // channel list with the picture's preview stays.
+            ((Grid)owner._OsdParentPanel.Root2).Children.Remove(owner._OsdParentPanel);
+            owner._OsdParentPanel.IsClippedToBounds = true;
+            FrameworkConverter.GridAdd(_Layout, owner._OsdParentPanel, 2, 0);
             // A new screen size (a resize or a rotation) reflows the panels.
             OwnerAppWindow.DisplayState.OnScreenSizeChanged += UpdateSizes;
         }
@@ -79,6 +85,7 @@ namespace PriroRel.MainForm
 
             _Owner._LeftPanel.Root2.IsVisible = menu;
             _Owner._OsdParentPanel.Root2.IsVisible = osd;
+            _Owner._OsdParentPanel.IsVisible = osd;
             if (_OsdLayer != null)
                 _OsdLayer.IsVisible = osd;
             if (portret != _bPortretLayout || force)
@@ -88,6 +95,8 @@ namespace PriroRel.MainForm
                 Grid.SetColumnSpan(_Owner._LeftPanel.Root2, portret ? 4 : 1);
                 Grid.SetColumnSpan(_Owner._OsdParentPanel.Root2, portret ? 2 : 1);
                 Grid.SetColumn(_Owner._OsdParentPanel.Root2, portret ? 0 : 2);
+                Grid.SetColumnSpan(_Owner._OsdParentPanel, portret ? 2 : 1);
+                Grid.SetColumn(_Owner._OsdParentPanel, portret ? 0 : 2);
                 if (_OsdLayer != null)
                 {
                     Grid.SetColumn(_OsdLayer, portret ? 0 : 2);

@@ -51,8 +51,7 @@ namespace PriroRel.UIEpg
     }
 
     /// <summary>
-    /// The landscape channel list of TV or radio. The picture keeps its place: the layout's
-    /// ITvPosition_Set hides the OSD panel, which holds this panel too.
+    /// The landscape channel list of TV or radio, with the picture in a preview place beside it.
     /// </summary>
     class EpgGridPanelTV : ContentListPanel
     {
@@ -65,8 +64,12 @@ namespace PriroRel.UIEpg
             void ITvPosition_Reset();
         }
 
+        readonly ITvPosition _TvPosition;
+        Grid _Preview;
+
         public EpgGridPanelTV(ITvPosition tvPosition) : base(AppWindowsManager.CurrentWindow)
         {
+            _TvPosition = tvPosition;
         }
 
         public override string Caption
@@ -81,6 +84,29 @@ namespace PriroRel.UIEpg
                 string nn = NowAndNext(ch);
                 yield return ChannelLine(ch, nn == null ? ch.Name : ch.Name + " (" + nn + ")");
             }
+        }
+
+        /// <summary>
+        /// The list on the left, the picture's preview on the right.
+        /// </summary>
+        public override View CreateView(UIC.LeftMenuPages.MyBundle instanceState)
+        {
+            var root = new DefaultFrameworkGrid("EpgGridPanelTV");
+            root.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+            root.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+            FrameworkConverter.GridAdd(root, base.CreateView(instanceState), 0, 0);
+            _Preview = new DefaultFrameworkGrid("TvPreview");
+            FrameworkConverter.GridAdd(root, _Preview, 1, 0);
+            if (_TvPosition != null)
+                _TvPosition.ITvPosition_Set(_Preview);
+            return root;
+        }
+
+        public override void OnBeforeDestroyView()
+        {
+            if (_TvPosition != null && _Preview != null)
+                _TvPosition.ITvPosition_Reset();
+            _Preview = null;
         }
     }
 }
