@@ -117,7 +117,7 @@ namespace Tests.Desktop
         }
 
         [Fact]
-        public void EnterOrATapPlaysTheFilmAndTheContextMenuLocksTheSelectedOne()
+        public void EnterOrATapPlaysTheFilmAndTheContextMenuOrALongPressLocksIt()
         {
             var h = App.Host;
             WithGrid(g =>
@@ -137,6 +137,13 @@ namespace Tests.Desktop
             });
             WithGrid(g =>
             {
+                // A long press on a film opens its lock menu.
+                VodNode film = App.OnUi(() => g.IVodCollectionModelView_GetItem(1));
+                Assert.True(h.Input("press " + film.Name));
+                Assert.Contains("CaptionLabel \"" + film.Name + "\"", App.Screen());
+                Assert.True(h.Tap("[ ] Lock"));
+                Assert.True(film.bLocked);
+                film.bLocked = false;
                 Assert.True(h.Tap("Sea"));
                 Assert.Equal("Sea", CPC.Engines.Main.GetCurrentGraph().m_Channel.Name);
             });

@@ -118,6 +118,25 @@ namespace PriroRelDesktop
         }
 
         /// <summary>
+        /// A long press on the first visible view with the text: the nearest view up from it that
+        /// takes long presses gets it. False when none does.
+        /// </summary>
+        public bool Press(string text)
+        {
+            bool res = false;
+            Platform.Invoke(() =>
+            {
+                for (Element e = TextScreen.Find(App.MainPage, text); e != null && !res; e = e.Parent)
+                    if (e is PriroRel.MyViews.Helpers.IFormsMyControl c)
+                    {
+                        SetMouse((View)e);
+                        res = c.FormsMyControlHelper.DoLongPress();
+                    }
+            });
+            return res;
+        }
+
+        /// <summary>
         /// Typing: the text goes after the text of the focused text box. False when no text box
         /// has the focus.
         /// </summary>
@@ -164,15 +183,17 @@ namespace PriroRelDesktop
         }
 
         /// <summary>
-        /// One input line: a key name, "tap " and a view's text, "type " and text for the focused
-        /// text box, or "drag x y x2 y2" with an optional "cancel". False for a line that is none
-        /// of them.
+        /// One input line: a key name, "tap " or "press " (long press) and a view's text, "type "
+        /// and text for the focused text box, or "drag x y x2 y2" with an optional "cancel". False
+        /// for a line that is none of them.
         /// </summary>
         public bool Input(string line)
         {
             line = line.Trim();
             if (line.StartsWith("tap ", StringComparison.Ordinal))
                 return Tap(line.Substring(4).Trim());
+            if (line.StartsWith("press ", StringComparison.Ordinal))
+                return Press(line.Substring(6).Trim());
             if (line.StartsWith("type ", StringComparison.Ordinal))
                 return Type(line.Substring(5));
             string[] d = line.Split(' ');

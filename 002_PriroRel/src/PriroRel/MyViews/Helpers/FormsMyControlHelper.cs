@@ -42,6 +42,10 @@ namespace PriroRel.MyViews.Helpers
             remove { _Click -= value; }
         }
         public event MyKeyPressHandler MyKeyPress;
+        /// <summary>
+        /// A long press (touch hold) on the view; the host delivers it.
+        /// </summary>
+        public event Action LongPress;
         public bool IsFocusable;
         /// <summary>
         /// The view is marked while it has the focus.
@@ -62,6 +66,15 @@ namespace PriroRel.MyViews.Helpers
         public void DoClick()
         {
             _Click?.Invoke();
+        }
+
+        /// <summary>
+        /// False when the view takes no long press.
+        /// </summary>
+        public bool DoLongPress()
+        {
+            LongPress?.Invoke();
+            return LongPress != null;
         }
 
         /// <summary>

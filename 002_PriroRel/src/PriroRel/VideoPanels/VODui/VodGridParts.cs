@@ -96,6 +96,7 @@ namespace PriroRel.VideoPanels.VODui
                     cell.Children.Add(new CaptionLabel() { Text = item._Item.Name, LineBreakMode = LineBreakMode.TailTruncation });
                     var it = item;
                     cell._FormsMyControlHelper.Click += () => it.Owner.OnClick(it);
+                    cell._FormsMyControlHelper.LongPress += () => it.Owner.OnItemLongPress(it);
                     l.Children.Add(cell);
                 }
             View = l;
