@@ -20,6 +20,24 @@ namespace Tests
             Environment.SetEnvironmentVariable(Tools.MyFolders.DATA_DIR_VARIABLE, Dir);
         }
 
+        /// <summary>
+        /// Fills the folder with a copy of the repository's sample data folder.
+        /// </summary>
+        public TestData CopySampleData()
+        {
+            string sample = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(sample, "sample-data")))
+                sample = Path.GetDirectoryName(sample.TrimEnd('/', '\\'));
+            sample = Path.Combine(sample, "sample-data");
+            foreach (string f in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
+            {
+                string dst = Path.Combine(Dir, f.Substring(sample.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(dst));
+                File.Copy(f, dst);
+            }
+            return this;
+        }
+
         public string Write(string relName, string text)
         {
             string f = Path.Combine(Dir, relName);

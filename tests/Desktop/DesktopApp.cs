@@ -33,16 +33,7 @@ namespace Tests.Desktop
 
         public DesktopApp()
         {
-            string sample = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(sample, "sample-data")))
-                sample = Path.GetDirectoryName(sample);
-            sample = Path.Combine(sample, "sample-data");
-            foreach (string f in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
-            {
-                string dst = Path.Combine(_Data.Dir, f.Substring(sample.Length + 1));
-                Directory.CreateDirectory(Path.GetDirectoryName(dst));
-                File.Copy(f, dst);
-            }
+            _Data.CopySampleData();
             File.AppendAllText(Path.Combine(_Data.Dir, "ProgTV.ini"), "[UI]\nTopmostWindow=1\n");
             Host = DesktopHost.Start("/first", _Screen);
         }

@@ -19,27 +19,13 @@ namespace Tests.Service
         public ServiceData()
         {
             NoPCLImp.NoPLCImpementation.Init(null);
-            string sample = FindSampleData();
-            foreach (string f in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
-            {
-                string dst = Path.Combine(Data.Dir, f.Substring(sample.Length + 1));
-                Directory.CreateDirectory(Path.GetDirectoryName(dst));
-                File.Copy(f, dst);
-            }
+            Data.CopySampleData();
             var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();
             Port = ((IPEndPoint)l.LocalEndpoint).Port;
             l.Stop();
             Data.Write("ProgTV.ini", "[Service]\nAddress=127.0.0.1\nPort=" + Port + "\n");
             Data.Write("SchedulerTasks.txt", "");
-        }
-
-        static string FindSampleData()
-        {
-            string d = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(d, "sample-data")))
-                d = Path.GetDirectoryName(d.TrimEnd('/', '\\'));
-            return Path.Combine(d, "sample-data");
         }
 
         /// <summary>

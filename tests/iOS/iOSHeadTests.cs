@@ -24,13 +24,8 @@ namespace Tests.iOS
         [Fact]
         public void MainShowsTheAppsMainPageOnIos()
         {
-            using (var data = new TestData())
+            using (var data = new TestData().CopySampleData())
             {
-                string sample = AppDomain.CurrentDomain.BaseDirectory;
-                while (!Directory.Exists(Path.Combine(sample, "sample-data")))
-                    sample = Path.GetDirectoryName(sample);
-                foreach (string f in Directory.GetFiles(Path.Combine(sample, "sample-data"), "*", SearchOption.AllDirectories))
-                    data.Write(f.Substring(sample.Length + "sample-data".Length + 2), File.ReadAllText(f));
                 var setup = new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory };
                 AppDomain d = AppDomain.CreateDomain("iOS", null, setup);
                 try
