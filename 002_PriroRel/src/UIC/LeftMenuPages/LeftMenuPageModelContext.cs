@@ -246,7 +246,7 @@ namespace UIC.LeftMenuPages
     }
 
     /// <summary>
-    /// The main menu: the channel list, the guide and the scheduler's tasks.
+    /// The main menu: the channel list, the guide, the scheduler's tasks and the content panels.
     /// </summary>
     class MainMenuPageModel : LeftMenuPageModelContext
     {
@@ -265,6 +265,20 @@ namespace UIC.LeftMenuPages
             _Items.Add(new LeftMenuItem() { Caption = CPC.Loc.g.GetString("Channels"), OnClick = () => OwnerAppWindow.LeftMenuPanelManager.SetMode(ELeftPanelMode.TV, new MenuPanelInitParams()) });
             _Items.Add(new LeftMenuItem() { Caption = CPC.Loc.g.GetString("Guide"), OnClick = SwitchToGuide.ShowGuide });
             _Items.Add(new LeftMenuItem() { Caption = CPC.Loc.g.GetString("Scheduler"), OnClick = () => OwnerAppWindow.VideoPanelManager.SetMode(EVideoPanelMode.SchedulerTasks, new MenuPanelInitParams()) });
+            AddPanel("Channel list", EVideoPanelMode.ChannelList);
+            AddPanel("TV", EVideoPanelMode.FullTvList);
+            AddPanel("Radio", EVideoPanelMode.RadioList);
+            AddPanel("Teletext", EVideoPanelMode.Teletext);
+            AddPanel("Channel relations", EVideoPanelMode.ChannelRelList);
+            AddPanel("Remote control", EVideoPanelMode.RcContentList);
+        }
+
+        /// <summary>
+        /// A row that shows the content panel of the mode beside the menu.
+        /// </summary>
+        void AddPanel(string caption, EVideoPanelMode mode)
+        {
+            _Items.Add(new LeftMenuItem() { Caption = CPC.Loc.g.GetString(caption), OnClick = () => OwnerAppWindow.VideoPanelManager.SetMode(mode, new MenuPanelInitParams()) });
         }
     }
 
