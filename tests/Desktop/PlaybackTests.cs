@@ -131,6 +131,27 @@ namespace Tests.Desktop
         const double DesktopHostWidth = PriroRelDesktop.DesktopHost.WIDTH;
 
         [Fact]
+        public void SubtitlesOfTheChannelShowInTimeOverThePictureAndGoWithIt()
+        {
+            var h = App.Host;
+            // News 24 plays again: the lines of Media/news24.srt from its start, the next after 3 s.
+            h.Key(MyKeycode.ChDown);
+            h.Key(MyKeycode.ChUp);
+            h.WaitIdle();
+            Assert.Contains("SubtitlesView \"Good evening, this is News 24.\"", App.Screen());
+            int i = 0;
+            for (; i < 50 && !App.Screen().Contains("SubtitlesView \"The weather stays mild tonight.\""); i++)
+                System.Threading.Thread.Sleep(100);
+            Assert.True(i < 50);
+            App.OnUi(() => UicCPCMainManager.PlayChannel(GraphID.Current(), new BaseTypes.Channel() { Name = "None", Url = "Media/none.ts" }));
+            h.WaitIdle();
+            Assert.DoesNotContain("SubtitlesView", App.Screen());
+            App.OnUi(() => UicCPCMainManager.PlayChannel(GraphID.Current(), ChannelList._m.Channels[0]));
+            h.Key(MyKeycode.Escape);
+            h.WaitIdle();
+        }
+
+        [Fact]
         public void ChoiceInTheChannelListSwitchesTheCurrentGraph()
         {
             var h = App.Host;

@@ -1,5 +1,6 @@
 using BaseEngine;
 using BaseTypes;
+using CPC.Engines.ProgEngine;
 using PriroRel.MyViews;
 using ProgSharedRes;
 using Xamarin.Forms;
@@ -101,7 +102,7 @@ namespace PriroRel.PlaybackUI
     }
 
     /// <summary>
-    /// The subtitles of a graph over its video.
+    /// The subtitles of a graph over its video: the engine's line of the graph.
     /// </summary>
     class SubtitlesPanelOverVideo
     {
@@ -112,6 +113,13 @@ namespace PriroRel.PlaybackUI
         {
             backView = _View;
             _GraphID = graphID;
+            EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi._BackApi.Subtitle_AddEvent(OnSubtitle);
+        }
+
+        void OnSubtitle(GraphID graphID, string text)
+        {
+            if (graphID.m_ID == _GraphID.Resolve().m_ID)
+                _View.SetSubtitle(text);
         }
 
         public GraphID GraphID
@@ -130,6 +138,7 @@ namespace PriroRel.PlaybackUI
 
         public void OnDestroy()
         {
+            EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi._BackApi.Subtitle_RemoveEvent(OnSubtitle);
             _View.SetSubtitle(null);
         }
     }

@@ -40,6 +40,15 @@ namespace CPC.Engines.ProgEngine
 
         internal void RaiseInitRender(GraphID id) { m_InitRender?.Invoke(id); }
         internal void RaiseVideoSizeChanged(GraphID id, int w, int h, Ratio r) { m_VideoSizeChanged?.Invoke(id, w, h, r, false); }
+
+        /// <summary>
+        /// (graph, text): the graph's subtitle line; empty when none shows.
+        /// </summary>
+        event Action<GraphID, string> m_Subtitle;
+
+        public void Subtitle_AddEvent(Action<GraphID, string> h) { m_Subtitle += h; }
+        public void Subtitle_RemoveEvent(Action<GraphID, string> h) { m_Subtitle -= h; }
+        internal void RaiseSubtitle(GraphID id, string text) { m_Subtitle?.Invoke(id, text); }
     }
 
     /// <summary>
@@ -59,6 +68,16 @@ namespace CPC.Engines.ProgEngine
             _Api = api;
             g_EnginePlatformApi = this;
             _Api.OnRecordState += OnRecordState;
+            _Api.OnSubtitle += OnSubtitle;
+        }
+
+        void OnSubtitle(int graph, string text)
+        {
+            Action a = () => _BackApi.RaiseSubtitle(new GraphID(graph), text);
+            if (PlatformDepended.PlatformDepended.Sync != null)
+                PlatformDepended.PlatformDepended.Sync.BeginInvoke(a);
+            else
+                a();
         }
 
         public override void EnAPI_Graph_Select(GraphID id)

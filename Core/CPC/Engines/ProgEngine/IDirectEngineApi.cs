@@ -14,6 +14,10 @@ namespace CPC.Engines.ProgEngine
         /// starts or ends.
         /// </summary>
         event Action<int, int, int, string, int> OnRecordState;
+        /// <summary>
+        /// (graph, text) when the graph's subtitle line changes; empty when none shows.
+        /// </summary>
+        event Action<int, string> OnSubtitle;
 
         bool Preinit(string configPath, bool bNoGraphMode, bool bServiceMode, string logPath, int logMode, ref string err);
         void Start();
