@@ -86,7 +86,7 @@ namespace Tests.Desktop
         }
 
         [Fact]
-        public void PipIsPlacedKeepsItsSlotOnResizeTapSelectsAndStopClosesIt()
+        public void PipIsPlacedKeepsItsSlotOnResizeTapSelectsAndItsMenuSwapsOrClosesIt()
         {
             var h = App.Host;
             var w = h.Window;
@@ -129,6 +129,25 @@ namespace Tests.Desktop
         }
 
         const double DesktopHostWidth = PriroRelDesktop.DesktopHost.WIDTH;
+
+        [Fact]
+        public void LongPressOnAPipOffersStopWhichClosesIt()
+        {
+            var h = App.Host;
+            var main = Main.GetCurrentGraph().ID;
+            GraphID pip = App.OnUi(() => UicCPCMainManager.PlayChannel(GraphID.Invalid(), ChannelList._m.Channels[0]));
+            h.WaitIdle();
+            var b = App.OnUi(() => Field<View>(PlaybackPanelManager._m.ShowGraph(pip, false), "_Frame").Bounds);
+            // The main picture takes no long press.
+            Assert.False(h.Input("press 10 10"));
+            Assert.True(h.Input("press " + (int)b.Center.X + " " + (int)b.Center.Y));
+            h.WaitIdle();
+            Assert.True(h.Tap("Stop"));
+            h.WaitIdle();
+            Assert.Null(Main.GetGraph(pip));
+            Assert.Equal(1, PlaybackPanelManager._m.Count);
+            Assert.Equal(main.m_ID, Main.GetCurrentGraph().ID.m_ID);
+        }
 
         [Fact]
         public void SubtitlesOfTheChannelShowInTimeOverThePictureAndGoWithIt()

@@ -51,6 +51,8 @@ namespace PriroRelDesktop
         public static DesktopHost Start(string commandLine, TextWriter output)
         {
             Win32PlatformDependedCodeManager.PreInit();
+            // Here only the context menu key opens context menus; a long press goes to the view.
+            CPC.Customization.GlobalUI.bPossibleContextMenu = false;
             FormsLoading.SetCommandLine(commandLine);
             var host = new DesktopHost(HeadlessPlatform.Init("WPF"), output);
             host.Platform.Invoke(() =>
@@ -137,6 +139,22 @@ namespace PriroRelDesktop
         }
 
         /// <summary>
+        /// A long press at x, y (dip) goes to the playback panels, as the host window passes it: a
+        /// picture-in-picture there takes it. False when none does.
+        /// </summary>
+        public bool Press(float x, float y)
+        {
+            bool res = false;
+            Platform.Invoke(() =>
+            {
+                foreach (var g in CPC.Engines.Main.GetGraphs())
+                    if (!res && CPC.Engines.Main.GetVideoPanelOfPlayer(g.ID) is PriroRel.PlaybackUI.RadioPlaybackPanel p)
+                        res = p.TryPipWindowClick(x, y, true);
+            });
+            return res;
+        }
+
+        /// <summary>
         /// Typing: the text goes after the text of the focused text box. False when no text box
         /// has the focus.
         /// </summary>
@@ -183,21 +201,23 @@ namespace PriroRelDesktop
         }
 
         /// <summary>
-        /// One input line: a key name, "tap " or "press " (long press) and a view's text, "type "
-        /// and text for the focused text box, or "drag x y x2 y2" with an optional "cancel". False
-        /// for a line that is none of them.
+        /// One input line: a key name, "tap " or "press " (long press) and a view's text, "press x y"
+        /// (a long press at a point), "type " and text for the focused text box, or "drag x y x2 y2"
+        /// with an optional "cancel". False for a line that is none of them.
         /// </summary>
         public bool Input(string line)
         {
             line = line.Trim();
             if (line.StartsWith("tap ", StringComparison.Ordinal))
                 return Tap(line.Substring(4).Trim());
+            string[] d = line.Split(' ');
+            float[] p = new float[4];
+            if (d.Length == 3 && d[0] == "press" && float.TryParse(d[1], out p[0]) && float.TryParse(d[2], out p[1]))
+                return Press(p[0], p[1]);
             if (line.StartsWith("press ", StringComparison.Ordinal))
                 return Press(line.Substring(6).Trim());
             if (line.StartsWith("type ", StringComparison.Ordinal))
                 return Type(line.Substring(5));
-            string[] d = line.Split(' ');
-            float[] p = new float[4];
             if (d.Length >= 5 && d[0] == "drag" && float.TryParse(d[1], out p[0]) && float.TryParse(d[2], out p[1]) && float.TryParse(d[3], out p[2]) && float.TryParse(d[4], out p[3]))
                 return Drag(p[0], p[1], p[2], p[3], d.Length > 5 && d[5] == "cancel");
             MyKeycode k;
