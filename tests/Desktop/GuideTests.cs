@@ -125,8 +125,6 @@ namespace Tests.Desktop
                 Tuple.Create(EVideoPanelMode.ExtWidthAddition, now.UtcTime.ToLocalTime().ToString("HH:mm") + " " + now.Text.Name, ELockOrientation.None),
             };
             EVideoPanelMode mode = W.IUIMainApi_VideoPanel_GetMode();
-            var tv = DesktopApp.OnUi(() => ((PriroRel.MainForm.PanelsLayoutManagerForms)W.PanelsLayout).VideoPanelsLayout.GetMainVideoPanel());
-            Func<string> place = () => DesktopApp.OnUi(() => ((Xamarin.Forms.Element)tv.Parent).StyleId);
             try
             {
                 foreach (var c in cases)
@@ -135,20 +133,12 @@ namespace Tests.Desktop
                     string screen = DesktopApp.Screen();
                     Assert.True(screen.Contains("Label \"" + c.Item2), c.Item1 + ": " + screen);
                     Assert.Equal(c.Item3, UIC.Managers.LockOrientation.CurrentMode);
-                    // The channel list shows the picture, in its preview beside the list.
-                    Assert.Equal(c.Item1 == EVideoPanelMode.ChannelList, place() == "TvPreview");
-                    for (Xamarin.Forms.Element e = tv; e != null; e = e.Parent)
-                        Assert.True(c.Item1 != EVideoPanelMode.ChannelList || !(e is Xamarin.Forms.VisualElement) || ((Xamarin.Forms.VisualElement)e).IsVisible, e.ToString());
                 }
-                DesktopApp.OnUi(() => { W.VideoPanelManager.SetMode(EVideoPanelMode.ChannelList, new MenuPanelInitParams()); return 0; });
             }
             finally
             {
                 DesktopApp.OnUi(() => { W.VideoPanelManager.SetMode(mode, new MenuPanelInitParams()); return 0; });
             }
-            // Back to TV puts the picture back.
-            Assert.Equal(EVideoPanelMode.TVNormal, mode);
-            Assert.NotEqual("TvPreview", place());
             Assert.Equal(ELockOrientation.None, UIC.Managers.LockOrientation.CurrentMode);
         }
 

@@ -9,6 +9,7 @@ using PriroRel.PlaybackUI;
 using UIC;
 using UIC.Actions;
 using UIC.Actions.Items;
+using UIC.AppWindows;
 using UIC.UIManager;
 using Xamarin.Forms;
 using Xunit;
@@ -147,6 +148,33 @@ namespace Tests.Desktop
             Assert.Null(Main.GetGraph(pip));
             Assert.Equal(1, PlaybackPanelManager._m.Count);
             Assert.Equal(main.m_ID, Main.GetCurrentGraph().ID.m_ID);
+        }
+
+        [Fact]
+        public void ChannelListOfTheMainMenuShowsThePictureInItsPreview()
+        {
+            var h = App.Host;
+            var w = h.Window;
+            h.WaitIdle();
+            var tv = App.OnUi(() => ((PanelsLayoutManagerForms)w.PanelsLayout).VideoPanelsLayout.GetMainVideoPanel());
+            Assert.Equal(EVideoPanelMode.TVNormal, w.VideoPanelManager.VideoPanelMode);
+            try
+            {
+                Assert.True(h.Input("Menu"));
+                h.WaitIdle();
+                Assert.True(h.Input("tap Channel list"));
+                h.WaitIdle();
+                Assert.Equal("TvPreview", App.OnUi(() => ((Element)tv.Parent).StyleId));
+                for (Element e = tv; e != null; e = e.Parent)
+                    Assert.True(!(e is VisualElement) || App.OnUi(() => ((VisualElement)e).IsVisible), e.ToString());
+            }
+            finally
+            {
+                App.OnUi(() => { w.LeftMenuPanelManager.SetMode(ELeftPanelMode.None, null); w.VideoPanelManager.SetMode(EVideoPanelMode.TVNormal, null); return 0; });
+                h.WaitIdle();
+            }
+            // Back to TV puts the picture back.
+            Assert.NotEqual("TvPreview", App.OnUi(() => ((Element)tv.Parent).StyleId));
         }
 
         [Fact]
