@@ -8,6 +8,7 @@ using PriroRel.FtvAppWindows;
 using PriroRel.MainForm.LeftMenu;
 using PriroRel.MyViews;
 using PriroRel.PopupDialogs;
+using PriroRel.VideoPanels.SettingsOpt;
 using UIC;
 using UIC.Actions;
 using UIC.AppWindows;
@@ -121,55 +122,39 @@ namespace Tests.Desktop
         }
 
         /// <summary>
-        /// A page with OK, Cancel and two custom buttons, as a settings page gives them.
+        /// A page whose Cancel holds, as a settings page with changes to undo.
         /// </summary>
-        class ButtonsPage : LeftMenuPageModelContext
+        class HoldingPage : LeftMenuPageModelContext
         {
-            public readonly List<string> Calls = new List<string>();
-            public ButtonsPage(AppWindow w) : base(ELeftPanelMode.MainMenu, null, null, new MenuPanelInitParams(), w) { }
-            public override string GetOKButtomCaptionOrNull() { return "Save"; }
-            public override string GetCustomButtonCaptionOrNull() { return "Reset"; }
-            public override string GetSecondCustomButtomCaptionOrNull() { return "Defaults"; }
+            public bool Cancelled;
+            public HoldingPage(AppWindow w) : base(ELeftPanelMode.TextAndChannelsRelationsButtons, null, null, new MenuPanelInitParams(), w) { }
             public override bool IsCancelBackButton() { return true; }
-            public override EResult DoSelfOK(bool hw) { Calls.Add("ok"); return EResult.Succsess; }
-            public bool Holds = true;
-            public override bool OnCancel() { Calls.Add("cancel"); return Holds; }
-            public override bool DoCustomButton() { Calls.Add("custom"); return true; }
-            public override bool DoSecondCustomButton() { Calls.Add("second"); return true; }
+            public override bool OnCancel() { Cancelled = true; return true; }
         }
 
         [Fact]
-        public void PageButtonsShowThePageCaptionsAndReachThePage()
+        public void RemoteControlPageShowsItsKeysAndButtonsAndEachButtonActs()
         {
             var h = App.Host;
+            var vp = W.VideoPanelManager;
             try
             {
                 Key(MyKeycode.Menu);
-                var page = new ButtonsPage(W);
-                var wrapper = (UICLeftMenuFormsWrapper)typeof(LeftPageForms).GetField("_UICLeftMenuFormsWrapper", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(W.LeftMenuPanelManager.MenuPanel);
-                App.OnUi(() =>
-                {
-                    var t = typeof(UICLeftMenuFormsWrapper);
-                    t.GetField("_Model", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(wrapper, page);
-                    wrapper.ButtonsPanel.ButtonPanelView.IsVisible = false;
-                    t.GetMethod("AddButtonsPanelToViewIfNeed", BindingFlags.NonPublic | BindingFlags.Instance)
-                        .Invoke(wrapper, new object[] { page, t.GetField("_Parent", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(wrapper) });
-                    return 0;
-                });
+                Assert.True(h.Tap("Remote control"));
+                h.WaitIdle();
                 string screen = App.Screen();
-                foreach (string c in new[] { "Save", "Cancel", "Reset", "Defaults" })
-                    Assert.Contains("TextButtonView \"" + c + "\"", screen);
-                foreach (string c in new[] { "Save", "Cancel", "Reset", "Defaults" })
-                    Assert.True(h.Tap(c));
-                Assert.Equal(new[] { "ok", "cancel", "custom", "second" }, page.Calls);
-                Assert.True(W.LeftMenuPanelManager.IsMenuShown);
-                // Down on a button goes to the window's back button when there is one.
+                foreach (string c in new[] { " Label \"Remote control\"", "CaptionLabel \"Enter\"", "CaptionLabel \"D9\"",
+                    "TextButtonView \"OK\"", "TextButtonView \"Cancel\"", "TextButtonView \"Channels\"", "TextButtonView \"Channel relations\"" })
+                    Assert.Contains(c, screen);
+                // Down past the last key reaches the buttons; Down on a button, the window's back button.
+                App.OnUi(() => { W.FocusManager.DoRequestFocus((View)All<CaptionLabel>(App.Host.App.MainPage).Single(l => l.Text == "D9").Parent); return 0; });
+                Key(MyKeycode.DirDown);
+                Assert.Equal("OK", App.OnUi(() => ((TextButtonView)W.FocusManager.Focused).Text));
                 var back = W.BackButton;
                 bool toBack = false;
                 W.BackButton = new BackSpy(() => toBack = true);
                 try
                 {
-                    App.OnUi(() => { W.FocusManager.DoRequestFocus(All<TextButtonView>(App.Host.App.MainPage).First(b => b.Text == "Reset")); return 0; });
                     Key(MyKeycode.DirDown);
                 }
                 finally
@@ -177,7 +162,35 @@ namespace Tests.Desktop
                     W.BackButton = back;
                 }
                 Assert.True(toBack);
-                page.Holds = false;
+                // The back button gives a cancelling page Cancel: one that holds keeps the panel.
+                var wrapper = (UICLeftMenuFormsWrapper)typeof(RightOptionsPanelForms).GetField("_UICLeftMenuFormsWrapper", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(vp.VideoPanel);
+                var model = typeof(UICLeftMenuFormsWrapper).GetField("_Model", BindingFlags.NonPublic | BindingFlags.Instance);
+                var page = model.GetValue(wrapper);
+                var hold = new HoldingPage(W);
+                model.SetValue(wrapper, hold);
+                Assert.True(h.Tap("Cancel"));
+                model.SetValue(wrapper, page);
+                Assert.True(hold.Cancelled);
+                Assert.Equal(EVideoPanelMode.RcContentList, vp.VideoPanelMode);
+                // This page's Cancel closes it.
+                Key(MyKeycode.DirRight);
+                Key(MyKeycode.Enter);
+                Assert.Equal(EVideoPanelMode.TVNormal, vp.VideoPanelMode);
+                Assert.True(h.Tap("Remote control"));
+                Assert.True(h.Tap("OK"));
+                Assert.Equal(EVideoPanelMode.TVNormal, vp.VideoPanelMode);
+                // Back hides the menu, then closes the panel.
+                Assert.True(h.Tap("Remote control"));
+                Key(MyKeycode.Back);
+                Key(MyKeycode.Back);
+                Assert.Equal(EVideoPanelMode.TVNormal, vp.VideoPanelMode);
+                Key(MyKeycode.Menu);
+                Assert.True(h.Tap("Remote control"));
+                Key(MyKeycode.Menu);
+                Assert.True(h.Tap("Channels"));
+                Assert.Equal(ELeftPanelMode.TV, W.LeftMenuPanelManager.LeftPanelMode);
+                Assert.True(h.Tap("Channel relations"));
+                Assert.Equal(EVideoPanelMode.ChannelRelList, vp.VideoPanelMode);
             }
             finally
             {

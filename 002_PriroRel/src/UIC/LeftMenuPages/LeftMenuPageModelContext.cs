@@ -41,7 +41,8 @@ namespace UIC.LeftMenuPages
 
     /// <summary>
     /// The model of a left menu page: its rows, caption and dialog buttons. Create makes the page
-    /// of a menu mode: the main menu, the channel list, or the channel list of the guide.
+    /// of a menu mode: the main menu, the channel list, the channel list of the guide, or the
+    /// remote control.
     /// </summary>
     public class LeftMenuPageModelContext
     {
@@ -78,6 +79,9 @@ namespace UIC.LeftMenuPages
                 case ELeftPanelMode.TV:
                 case ELeftPanelMode.Guide:
                     m = new ChannelListPageModel(mode, parent, creator, p, wnd);
+                    break;
+                case ELeftPanelMode.TextAndChannelsRelationsButtons:
+                    m = new RemoteControlPageModel(mode, parent, creator, p, wnd);
                     break;
                 default:
                     m = new MainMenuPageModel(mode, parent, creator, p, wnd);
@@ -279,6 +283,75 @@ namespace UIC.LeftMenuPages
         void AddPanel(string caption, EVideoPanelMode mode)
         {
             _Items.Add(new LeftMenuItem() { Caption = CPC.Loc.g.GetString(caption), OnClick = () => OwnerAppWindow.VideoPanelManager.SetMode(mode, new MenuPanelInitParams()) });
+        }
+    }
+
+    /// <summary>
+    /// The remote control beside the video: the keys of the remote the screens answer as text
+    /// lines; its buttons open the channel list or the channel relations. OK and Cancel close it.
+    /// </summary>
+    class RemoteControlPageModel : LeftMenuPageModelContext
+    {
+        public RemoteControlPageModel(ELeftPanelMode mode, IGroup parent, UIElemetModelsViewCreator creator, MenuPanelInitParams p, AppWindow wnd)
+            : base(mode, parent, creator, p, wnd)
+        {
+        }
+
+        public override string GetCaption()
+        {
+            return CPC.Loc.g.GetString("Remote control");
+        }
+
+        protected override void FillItems()
+        {
+            var seen = new HashSet<UIC.Actions.MyKeycode>();
+            foreach (UIC.Actions.MyKeycode k in Enum.GetValues(typeof(UIC.Actions.MyKeycode)))
+                if (k != UIC.Actions.MyKeycode.None && seen.Add(k))
+                    _Items.Add(new LeftMenuItem() { Caption = k.ToString() });
+        }
+
+        /// <summary>
+        /// Null: the default OK caption.
+        /// </summary>
+        public override string GetOKButtomCaptionOrNull()
+        {
+            return null;
+        }
+
+        public override string GetCustomButtonCaptionOrNull()
+        {
+            return CPC.Loc.g.GetString("Channels");
+        }
+
+        public override string GetSecondCustomButtomCaptionOrNull()
+        {
+            return CPC.Loc.g.GetString("Channel relations");
+        }
+
+        /// <summary>
+        /// Cancel has nothing to undo (OnCancel gives false), so the back button closes the panel.
+        /// </summary>
+        public override bool IsCancelBackButton()
+        {
+            return true;
+        }
+
+        public override bool DoCustomButton()
+        {
+            OwnerAppWindow.LeftMenuPanelManager.SetMode(ELeftPanelMode.TV, new MenuPanelInitParams());
+            return true;
+        }
+
+        public override bool DoSecondCustomButton()
+        {
+            OwnerAppWindow.VideoPanelManager.SetMode(EVideoPanelMode.ChannelRelList, new MenuPanelInitParams());
+            return true;
+        }
+
+        public override EResult DoSelfOK(bool isHardwareKey)
+        {
+            OwnerAppWindow.IUIMainApi_SendVideoPanelCommand(EVideoPanelsCommands.RcClose);
+            return EResult.Succsess;
         }
     }
 

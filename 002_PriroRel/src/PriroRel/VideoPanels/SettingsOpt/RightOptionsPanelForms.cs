@@ -1,34 +1,65 @@
-using System;
-using System.Collections.Generic;
-using PriroRel.VideoPanels;
-using UIC.Actions;
+using CPC.PlatformDepended;
+using PriroRel.MainForm.LeftMenu;
+using ProgSharedRes;
+using UIC;
 using UIC.AppWindows;
+using UIC.LeftMenuPages;
+using UIC.UIManager;
+using Xamarin.Forms;
 
 namespace PriroRel.VideoPanels.SettingsOpt
 {
     /// <summary>
-    /// The remote-control panel: the keys of the remote the screens answer.
+    /// A content panel beside the video that holds the left-menu page of its mode (the remote
+    /// control) under the page's caption. Its back button sends RcClose, which closes the panel.
     /// </summary>
-    class RightOptionsPanelForms : ContentListPanel
+    class RightOptionsPanelForms : BaseVideoPanel, ICreateView
     {
-        readonly ELeftPanelMode _Mode;
+        readonly AppWindow _OwnerAppWindow;
+        readonly UICLeftMenuFormsWrapper _UICLeftMenuFormsWrapper;
 
-        public RightOptionsPanelForms(AppWindow w, ELeftPanelMode mode, MenuPanelInitParams imps) : base(w)
+        public RightOptionsPanelForms(AppWindow w, ELeftPanelMode mode, MenuPanelInitParams imps)
         {
-            _Mode = mode;
+            _OwnerAppWindow = w;
+            _UICLeftMenuFormsWrapper = new UICLeftMenuFormsWrapper(imps, mode, true, w);
         }
 
-        public override string Caption
+        public View CreateView(MyBundle instanceState)
         {
-            get { return "Remote control"; }
+            View page = _UICLeftMenuFormsWrapper.CreateView(instanceState, null);
+            var layout = new StackLayout { Spacing = Dimentions.VerticalDivForElements, Padding = new Thickness(Dimentions.LeftRightBorder) };
+            layout.Children.Add(new Label { Text = _UICLeftMenuFormsWrapper.Model.GetCaption(), FontSize = Dimentions.Font_Medium, TextColor = MyColors.MainColor });
+            layout.Children.Add(page);
+            // The page sizes its buttons and takes the focus once its view is in the window.
+            Sync.UIRunAsync(_UICLeftMenuFormsWrapper.AfterAddView);
+            return layout;
         }
 
-        protected override IEnumerable<KeyValuePair<string, Action>> GetLines()
+        public override void OnBeforeDestroyView()
         {
-            var seen = new HashSet<MyKeycode>();
-            foreach (MyKeycode k in Enum.GetValues(typeof(MyKeycode)))
-                if (k != MyKeycode.None && seen.Add(k))
-                    yield return new KeyValuePair<string, Action>(k.ToString(), null);
+            _UICLeftMenuFormsWrapper.OnBeforeDestroy();
+        }
+
+        public override void OnAfterDestoryView()
+        {
+            _UICLeftMenuFormsWrapper.OnDestroy();
+        }
+
+        /// <summary>
+        /// Back with the menu hidden is the page's back button: Cancel, then the panel closes.
+        /// </summary>
+        public override bool OnBackKey()
+        {
+            var m = _UICLeftMenuFormsWrapper.Model;
+            if (m != null && !_UICLeftMenuFormsWrapper.OnDialogButton(m.IsCancelBackButton() ? EMenuPanelDialogButton.Cancel : EMenuPanelDialogButton.Back, true))
+                SendVideoPanelCommand(EVideoPanelsCommands.RcClose);
+            return true;
+        }
+
+        public override void SendVideoPanelCommand(EVideoPanelsCommands cmd)
+        {
+            if (cmd == EVideoPanelsCommands.RcClose)
+                _OwnerAppWindow.VideoPanelManager.SetMode(EVideoPanelMode.TVNormal, null);
         }
     }
 }
