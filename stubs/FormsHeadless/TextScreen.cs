@@ -8,7 +8,8 @@ namespace FormsHeadless
     public static class TextScreen
     {
         /// <summary>
-        /// One line a visible view: its type, and its text where it has one; children indented.
+        /// One line a visible view: its type, and its text (an icon's image name) where it has one;
+        /// children indented.
         /// </summary>
         public static void Print(Element e, TextWriter w, int depth = 0)
         {
@@ -38,8 +39,18 @@ namespace FormsHeadless
                 case Button b: return b.Text;
                 case Entry en: return en.Text;
                 case Page p: return p.Title;
+                case Image i: return ImageName(i.Source);
+                case ImageButton ib: return ImageName(ib.Source);
             }
             return null;
+        }
+
+        /// <summary>
+        /// An icon shows as its image name: the file name without folder and extension.
+        /// </summary>
+        static string ImageName(ImageSource s)
+        {
+            return s is FileImageSource f && !string.IsNullOrEmpty(f.File) ? Path.GetFileNameWithoutExtension(f.File) : null;
         }
 
         /// <summary>

@@ -86,8 +86,9 @@ namespace PriroRelDesktop
         }
 
         /// <summary>
-        /// A tap on the first visible view with the text: the nearest view up from it that takes
-        /// taps gets it. False when no view has the text or none takes it.
+        /// A tap on the first visible view with the text (an icon's image name): the nearest view up
+        /// from it that takes taps (a button or image button, a tap gesture) gets it. False when no
+        /// view has the text or none takes it.
         /// </summary>
         public bool Tap(string text)
         {
@@ -99,7 +100,7 @@ namespace PriroRelDesktop
                     var v = e as View;
                     if (v == null)
                         continue;
-                    if (v is Button b)
+                    if (v is IButtonController b)
                     {
                         SetMouse(v);
                         b.SendClicked();
