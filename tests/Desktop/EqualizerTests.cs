@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using PriroRel.FtvAppWindows;
 using PriroRel.MyViews;
@@ -49,24 +51,28 @@ namespace Tests.Desktop
             try
             {
                 // The channel info's timeshift bar shows on the radio screen per its option, which
-                // the equalizer's timeshift button switches.
+                // the equalizer's timeshift icon switches; the spectrum icon switches the spectrum.
                 var zone = App.OnUi(() => (VisualElement)Views<PanelTimeShiftBar>().Single().Parent);
-                var tsButton = App.OnUi(() => ((Layout<View>)Views<EqualizerBandsPanel>()[0].Parent.Descendants().OfType<CaptionLabel>().First().Parent).Children.OfType<ImageButtonView>().ElementAt(1));
                 Assert.False(App.OnUi(() => zone.IsVisible));
-                Assert.True(App.OnUi(() => tsButton.IsVisible));
-                App.OnUi(() => { h.Window.FocusManager.DoRequestFocus(tsButton); return 0; });
-                h.Key(MyKeycode.Enter);
+                Assert.True(h.Tap("toolbar_now"));
                 Assert.True(Options.bShowTimeshiftForRadio);
                 Assert.True(App.OnUi(() => zone.IsVisible));
-                h.Key(MyKeycode.Enter);
+                Assert.True(h.Tap("toolbar_now"));
                 Assert.False(App.OnUi(() => zone.IsVisible));
-
+                Assert.True(h.Tap("equalizer_spectrum"));
+                Assert.Empty(Views<SpectrumView>());
+                Assert.True(h.Tap("equalizer_spectrum"));
                 Assert.NotEmpty(Views<SpectrumView>());
-                Assert.Equal(10, Views<EqBandView>().Count);
+
                 Assert.True(h.Tap(PresetText()));
                 Assert.True(h.Tap("Rock"));
                 h.WaitIdle();
                 Assert.Equal("Rock", PresetText());
+                // The equalizer icon hides and shows the bands.
+                Assert.True(h.Tap("equalizer"));
+                Assert.Empty(Views<EqBandView>());
+                Assert.True(h.Tap("equalizer"));
+                Assert.Equal(10, Views<EqBandView>().Count);
                 Assert.Equal(EngineValues(), Views<EqBandView>().Select(b => b.GetValue()).ToList());
                 Assert.NotEqual(new short[10], EngineValues());
 
@@ -97,7 +103,11 @@ namespace Tests.Desktop
         public void SoundSetOutsideLeavesNoBandsAndDimsTheControls()
         {
             var h = App.Host;
-            CPC.Engines.Audio.ControlType = CPC.Engines.Audio.EControlType.External;
+            // The setting as the start reads it from the sample's ProgTV.ini.
+            string ini = UIC.Helpers.ShortFunctions.CommonIni.FileName, was = File.ReadAllText(ini);
+            Action load = () => CPC.Engines.EnginesSettings.Load2(UIC.Helpers.ShortFunctions.OsIni, UIC.Helpers.ShortFunctions.CommonIni, "");
+            File.WriteAllText(ini, was.Replace("ControlType=Engine", "ControlType=External"));
+            load();
             App.TapInChannelList("Music Radio");
             try
             {
@@ -112,7 +122,8 @@ namespace Tests.Desktop
             }
             finally
             {
-                CPC.Engines.Audio.ControlType = CPC.Engines.Audio.EControlType.Engine;
+                File.WriteAllText(ini, was);
+                load();
                 App.TapInChannelList("News 24");
             }
         }

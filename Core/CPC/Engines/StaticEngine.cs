@@ -91,7 +91,8 @@ namespace CPC.Engines
 
         /// <summary>
         /// Reads the record folders from the OS ini file ([Record] Folder, SecondFolder; a relative
-        /// path is under the data folder). The prefix goes before the section names.
+        /// path is under the data folder), and [TimeShift] Enabled and [Audio] ControlType from the
+        /// common one. The prefix goes before the section names.
         /// </summary>
         public static void Load2(NetIniFile osIni, NetIniFile commonIni, string prefix)
         {
@@ -100,6 +101,8 @@ namespace CPC.Engines
             Record.m_SecondFolder = FullPath(osIni.GetString(prefix + "Record", "SecondFolder", ""));
             TimeShift = new TimeShiftSettings();
             TimeShift.IsTimeshiftEnabled = commonIni.GetString(prefix + "TimeShift", "Enabled", "1") != "0";
+            Audio.EControlType ct;
+            Audio.ControlType = Enum.TryParse(commonIni.GetString(prefix + "Audio", "ControlType", "Engine"), out ct) ? ct : Audio.EControlType.Engine;
         }
 
         static string FullPath(string dir)
