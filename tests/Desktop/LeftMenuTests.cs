@@ -214,7 +214,7 @@ namespace Tests.Desktop
                 Key(MyKeycode.Menu);
                 Key(MyKeycode.Enter);
                 var page = App.Host.App.MainPage;
-                App.OnUi(() => { All<ImageButtonView>(page).First(Shown)._FormsMyControlHelper.DoClick(); return 0; });
+                Assert.True(h.Tap("toolbar_search"));
                 Assert.DoesNotContain("CaptionTextView \"Channels\"", App.Screen());
                 var entry = App.OnUi(() => All<NativeEntry>(page).First(Shown));
                 App.OnUi(() => entry.Text = "Radio");
