@@ -14,14 +14,15 @@ namespace ChList
     /// What a node of the list offers in its menu.
     /// </summary>
     [System.Flags]
-    public enum EListCaps { None = 0, Play = 1, Guide = 2, Description = 4, OpenFolder = 8 }
+    public enum EListCaps { None = 0, Play = 1, Guide = 2, Description = 4, OpenFolder = 8, PlayInPip = 16 }
 
     public class ChannelTree
     {
         public Node m_Root = new Node() { Type = Node.EType.Folder };
 
         /// <summary>
-        /// A channel plays and has its guide and description; a folder opens.
+        /// A channel plays, also as a picture in picture, and has its guide and description; a
+        /// folder opens.
         /// </summary>
         public EListCaps GetCaps(Node node, bool bSearchMode)
         {
@@ -31,7 +32,7 @@ namespace ChList
                 return EListCaps.OpenFolder;
             if (node.Channel == null)
                 return EListCaps.None;
-            return EListCaps.Play | EListCaps.Guide | EListCaps.Description;
+            return EListCaps.Play | EListCaps.PlayInPip | EListCaps.Guide | EListCaps.Description;
         }
     }
 

@@ -92,9 +92,13 @@ namespace Tests.Desktop
             var h = App.Host;
             var w = h.Window;
             var main = Main.GetCurrentGraph().ID;
-            GraphID pip = App.OnUi(() => UicCPCMainManager.PlayChannel(GraphID.Invalid(), ChannelList._m.Channels[1]));
+            // The channel list's menu of a channel opens it as a picture in picture.
+            foreach (string line in new[] { "Menu", "tap Channels", "DirDown", "ContextMenu", "tap Picture in picture", "Menu" })
+                Assert.True(h.Input(line), line);
             h.WaitIdle();
             Assert.Equal(2, PlaybackPanelManager._m.Count);
+            GraphID pip = Main.GetGraphs().Single(g => g.ID.m_ID != main.m_ID).ID;
+            Assert.Equal(ChannelList._m.Channels[1], Main.GetGraph(pip).m_Channel);
             var panel = (TvPlaybackPanel)PlaybackPanelManager._m.ShowGraph(pip, false);
             var frame = Field<View>(panel, "_Frame");
             var margin = App.OnUi(() => frame.Margin);
@@ -167,6 +171,11 @@ namespace Tests.Desktop
                 Assert.Equal("TvPreview", App.OnUi(() => ((Element)tv.Parent).StyleId));
                 for (Element e = tv; e != null; e = e.Parent)
                     Assert.True(!(e is VisualElement) || App.OnUi(() => ((VisualElement)e).IsVisible), e.ToString());
+                // Back closes the menu, then leaves the panel for the TV picture.
+                h.Input("Back");
+                h.Input("Back");
+                h.WaitIdle();
+                Assert.Equal(EVideoPanelMode.TVNormal, w.VideoPanelManager.VideoPanelMode);
             }
             finally
             {

@@ -77,6 +77,15 @@ namespace PriroRel.VideoPanels
             _Layout = null;
         }
 
+        /// <summary>
+        /// Back with the menu hidden leaves the panel for the TV picture.
+        /// </summary>
+        public override bool OnBackKey()
+        {
+            OwnerAppWindow.VideoPanelManager.SetMode(EVideoPanelMode.TVNormal, null);
+            return true;
+        }
+
         protected static List<Channel> Channels
         {
             get { return ChannelList._m == null ? new List<Channel>() : ChannelList._m.Channels; }

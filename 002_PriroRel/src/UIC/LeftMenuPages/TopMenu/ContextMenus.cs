@@ -55,6 +55,8 @@ namespace UIC.LeftMenuPages.TopMenu
                 l.Add(CPC.Loc.g.GetString("Open"), () => wnd.UIChListState.Set(node, true, false));
             if ((caps & EListCaps.Play) != 0)
                 l.Add(CPC.Loc.g.GetString("Play"), () => { wnd.UIChListState.Set(node, true, true); UicCPCMainManager.PlayChannel(GraphID.Current(), node.Channel); });
+            if ((caps & EListCaps.PlayInPip) != 0)
+                l.Add(CPC.Loc.g.GetString("Picture in picture"), () => UicCPCMainManager.PlayChannel(GraphID.Invalid(), node.Channel));
             if ((caps & EListCaps.Guide) != 0)
                 l.Add(CPC.Loc.g.GetString("Guide"), () => { wnd.UIChListState.Set(node, true, false); SwitchToGuide.ShowGuide(); });
             if ((caps & EListCaps.Description) != 0)
