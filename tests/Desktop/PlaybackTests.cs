@@ -37,6 +37,16 @@ namespace Tests.Desktop
             return App.OnUi(() => ((NativeSurfaceView.SurfaceApi)v.GetAPI()).LastLayout);
         }
 
+        /// <summary>
+        /// A row of the main picture's menu, as the ContextMenu key opens it.
+        /// </summary>
+        void Menu(string row)
+        {
+            App.Host.Key(MyKeycode.ContextMenu);
+            Assert.True(App.Host.Tap(row), row);
+            App.Host.WaitIdle();
+        }
+
         [Fact]
         public void MainPanelHostsTheGraphsSurfaceAndFitsRatioLetterboxAndZoomAndRebuildsTheSurface()
         {
@@ -52,22 +62,22 @@ namespace Tests.Desktop
             Assert.Equal(16.0 / 9, (double)p.Width / p.Height, 1);
             int w169 = p.Width;
 
-            App.OnUi(() => { panel.IVideoWindow_SetRatioManual(new BaseTypes.Ratio(4, 3)); return 0; });
+            Menu("Ratio 4:3");
             p = Layout(surface);
             Assert.Equal(4.0 / 3, (double)p.Width / p.Height, 1);
             // The subtitles keep to the picture: the 4:3 picture leaves bars at the sides.
             var sub = App.OnUi(() => Field<Grid>(panel, "_RootLayout").Children.OfType<SubtitlesView>().Single());
             Assert.True(App.OnUi(() => sub.Margin.Left) > 0);
-            App.OnUi(() => { panel.IVideoWindow_SetRatioManual(new BaseTypes.Ratio(16, 9)); return 0; });
+            Menu("Ratio 16:9");
 
             App.OnUi(() => { ZoomIn.SetZoom(150); return 0; });
             Assert.Equal(w169 * 1.5, Layout(surface).Width, 0);
             App.OnUi(() => { ZoomIn.SetZoom(100); return 0; });
             Assert.Equal(w169, Layout(surface).Width);
 
-            App.OnUi(() => { panel.IVideoWindow_LetterBox(BaseTypes.ELetterBox.LB_16_9); return 0; });
+            Menu("Letterbox 16:9");
             Assert.True(Layout(surface).ChannelZoom > 1);
-            App.OnUi(() => { panel.IVideoWindow_LetterBox(BaseTypes.ELetterBox.None); return 0; });
+            Menu("No letterbox");
             Assert.Equal(1, Layout(surface).ChannelZoom, 2);
 
             // A source without a picture shrinks the main surface to a point, kept behind.

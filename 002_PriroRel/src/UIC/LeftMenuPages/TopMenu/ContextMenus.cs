@@ -25,6 +25,12 @@ namespace UIC.LeftMenuPages.TopMenu
             l.Add(CPC.Loc.g.GetString("Guide"), SwitchToGuide.ShowGuide);
             l.AddCheck(CPC.Loc.g.GetString("Mute"), Audio.IsMute(), () => ActionsManager._m.Execute(EAction.SwitchAudioMute));
             l.Add(CPC.Loc.g.GetString("Zoom 100%"), () => ZoomIn.SetZoom(100));
+            // The ratio and letterbox buttons of the main picture, until the channel changes.
+            foreach (var r in new[] { new BaseTypes.Ratio(4, 3), new BaseTypes.Ratio(16, 9) })
+                l.Add(CPC.Loc.g.GetString("Ratio") + " " + r.X + ":" + r.Y, () => Main.g_IVideoWindow?.IVideoWindow_SetRatioManual(r));
+            l.Add(CPC.Loc.g.GetString("Letterbox") + " 14:9", () => Main.g_IVideoWindow?.IVideoWindow_LetterBox(BaseTypes.ELetterBox.LB_14_9));
+            l.Add(CPC.Loc.g.GetString("Letterbox") + " 16:9", () => Main.g_IVideoWindow?.IVideoWindow_LetterBox(BaseTypes.ELetterBox.LB_16_9));
+            l.Add(CPC.Loc.g.GetString("No letterbox"), () => Main.g_IVideoWindow?.IVideoWindow_LetterBox(BaseTypes.ELetterBox.None));
             l.Add(CPC.Loc.g.GetString("Channel description"), () => wnd.ChRightDescriptionPanelManager.Toggle());
             return l;
         }
