@@ -114,29 +114,39 @@ namespace Tests.Desktop
             EpgEvent now = Current(EpgInstance.MainStorage.FindGlobal(ChannelList._m.Channels[0].m_ID));
             var cases = new[]
             {
-                Tuple.Create(EVideoPanelMode.Teletext, "No teletext on this channel", ELockOrientation.None),
-                Tuple.Create(EVideoPanelMode.EpgGrid, "News 24: ", ELockOrientation.Landscape),
-                Tuple.Create(EVideoPanelMode.ChannelList, "Music Radio", ELockOrientation.Landscape),
-                Tuple.Create(EVideoPanelMode.ChannelRelList, "News 24 - ", ELockOrientation.None),
-                Tuple.Create(EVideoPanelMode.SchedulerTasks, "2030-01-01 20:00 Evening news (News 24, 00:00:10) Waiting", ELockOrientation.None),
-                Tuple.Create(EVideoPanelMode.RadioList, "Music Radio", ELockOrientation.None),
-                Tuple.Create(EVideoPanelMode.FullTvList, "News 24 (now: ", ELockOrientation.None),
-                Tuple.Create(EVideoPanelMode.RcContentList, "Remote control", ELockOrientation.Landscape),
-                Tuple.Create(EVideoPanelMode.ExtWidthAddition, now.UtcTime.ToLocalTime().ToString("HH:mm") + " " + now.Text.Name, ELockOrientation.None),
+                Tuple.Create("Teletext", EVideoPanelMode.Teletext, "No teletext on this channel", ELockOrientation.None),
+                Tuple.Create((string)null, EVideoPanelMode.EpgGrid, "News 24: ", ELockOrientation.Landscape),
+                Tuple.Create("Channel list", EVideoPanelMode.ChannelList, "Music Radio", ELockOrientation.Landscape),
+                Tuple.Create("Channel relations", EVideoPanelMode.ChannelRelList, "News 24 - ", ELockOrientation.None),
+                Tuple.Create("Scheduler", EVideoPanelMode.SchedulerTasks, "2030-01-01 20:00 Evening news (News 24, 00:00:10) Waiting", ELockOrientation.None),
+                Tuple.Create("Radio", EVideoPanelMode.RadioList, "Music Radio", ELockOrientation.None),
+                Tuple.Create("TV", EVideoPanelMode.FullTvList, "News 24 (now: ", ELockOrientation.None),
+                Tuple.Create("Remote control", EVideoPanelMode.RcContentList, "Remote control", ELockOrientation.Landscape),
+                Tuple.Create((string)null, EVideoPanelMode.ExtWidthAddition, now.UtcTime.ToLocalTime().ToString("HH:mm") + " " + now.Text.Name, ELockOrientation.None),
             };
             EVideoPanelMode mode = W.IUIMainApi_VideoPanel_GetMode();
             try
             {
+                // The main menu's row of a panel opens it; the others open from their callers.
                 foreach (var c in cases)
                 {
-                    DesktopApp.OnUi(() => { W.VideoPanelManager.SetMode(c.Item1, new MenuPanelInitParams()); return 0; });
+                    if (c.Item1 == null)
+                        DesktopApp.OnUi(() => { W.VideoPanelManager.SetMode(c.Item2, new MenuPanelInitParams()); return 0; });
+                    else
+                    {
+                        if (!W.LeftMenuPanelManager.IsMenuShown)
+                            Do("Menu");
+                        Assert.True(DesktopApp.Host.Tap(c.Item1), c.Item1);
+                    }
                     string screen = DesktopApp.Screen();
-                    Assert.True(screen.Contains("Label \"" + c.Item2), c.Item1 + ": " + screen);
-                    Assert.Equal(c.Item3, UIC.Managers.LockOrientation.CurrentMode);
+                    Assert.Equal(c.Item2, W.IUIMainApi_VideoPanel_GetMode());
+                    Assert.True(screen.Contains("Label \"" + c.Item3), c.Item2 + ": " + screen);
+                    Assert.Equal(c.Item4, UIC.Managers.LockOrientation.CurrentMode);
                 }
             }
             finally
             {
+                DesktopApp.OnUi(() => { W.LeftMenuPanelManager.SetMode(ELeftPanelMode.None, null); return 0; });
                 DesktopApp.OnUi(() => { W.VideoPanelManager.SetMode(mode, new MenuPanelInitParams()); return 0; });
             }
             Assert.Equal(ELockOrientation.None, UIC.Managers.LockOrientation.CurrentMode);
