@@ -104,8 +104,10 @@ namespace Tests.Desktop
             var main = Main.GetCurrentGraph().ID;
             // The channel list's menu of a channel opens it as a picture in picture.
             foreach (string line in new[] { "Menu", "tap Channels", "DirDown", "ContextMenu", "tap Picture in picture", "Menu" })
+            {
                 Assert.True(h.Input(line), line);
-            h.WaitIdle();
+                h.WaitIdle();
+            }
             Assert.Equal(2, PlaybackPanelManager._m.Count);
             GraphID pip = Main.GetGraphs().Single(g => g.ID.m_ID != main.m_ID).ID;
             Assert.Equal(ChannelList._m.Channels[1], Main.GetGraph(pip).m_Channel);
