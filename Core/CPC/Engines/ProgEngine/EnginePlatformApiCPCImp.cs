@@ -74,10 +74,7 @@ namespace CPC.Engines.ProgEngine
         void OnSubtitle(int graph, string text)
         {
             Action a = () => _BackApi.RaiseSubtitle(new GraphID(graph), text);
-            if (PlatformDepended.PlatformDepended.Sync != null)
-                PlatformDepended.PlatformDepended.Sync.BeginInvoke(a);
-            else
-                a();
+            PlatformDepended.Sync.UIRunAsync(a);
         }
 
         public override void EnAPI_Graph_Select(GraphID id)
@@ -119,10 +116,7 @@ namespace CPC.Engines.ProgEngine
                 if (g != null && _Api.GetVideoSize(g.m_Native, out w, out h))
                     _BackApi.RaiseVideoSizeChanged(id, w, h, new Ratio(w, h));
             };
-            if (PlatformDepended.PlatformDepended.Sync != null)
-                PlatformDepended.PlatformDepended.Sync.BeginInvoke(a);
-            else
-                a();
+            PlatformDepended.Sync.UIRunAsync(a);
         }
 
         public IEngineOsWrapper OsWrapper
@@ -161,10 +155,7 @@ namespace CPC.Engines.ProgEngine
                     : state == (int)ERecordStatus.Ended ? ERecordUpdateType.EndedWithSuccess : ERecordUpdateType.EndedWithError;
                 StaticEngineEvents.RaiseUpdateRecordState(id, t, fname, (ESchedulerCommand)finishCommand);
             };
-            if (PlatformDepended.PlatformDepended.Sync != null)
-                PlatformDepended.PlatformDepended.Sync.BeginInvoke(a);
-            else
-                a();
+            PlatformDepended.Sync.UIRunAsync(a);
         }
     }
 
