@@ -268,7 +268,7 @@ namespace UIC.LeftMenuPages
         {
             _Items.Add(new LeftMenuItem() { Caption = CPC.Loc.g.GetString("Channels"), OnClick = () => OwnerAppWindow.LeftMenuPanelManager.SetMode(ELeftPanelMode.TV, new MenuPanelInitParams()) });
             _Items.Add(new LeftMenuItem() { Caption = CPC.Loc.g.GetString("Guide"), OnClick = SwitchToGuide.ShowGuide });
-            _Items.Add(new LeftMenuItem() { Caption = CPC.Loc.g.GetString("Scheduler"), OnClick = () => OwnerAppWindow.VideoPanelManager.SetMode(EVideoPanelMode.SchedulerTasks, new MenuPanelInitParams()) });
+            AddPanel("Scheduler", EVideoPanelMode.SchedulerTasks);
             AddPanel("Channel list", EVideoPanelMode.ChannelList);
             AddPanel("TV", EVideoPanelMode.FullTvList);
             AddPanel("Radio", EVideoPanelMode.RadioList);

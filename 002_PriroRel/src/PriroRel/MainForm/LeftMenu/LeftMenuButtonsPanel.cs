@@ -231,7 +231,7 @@ namespace PriroRel.MainForm.LeftMenu
                 OwnerAppWindow.IUIMainApi_Back(EBackType.ByButton, EMenuPanelDialogButton.CustomButton);
             }
         }
-        void backButton_Click()
+        internal void backButton_Click()
         {
             // A page that cancels gets Cancel, the others Back.
             var btn = _Owner.Model.IsCancelBackButton() ? EMenuPanelDialogButton.Cancel : EMenuPanelDialogButton.Back;

@@ -50,9 +50,7 @@ namespace PriroRel.VideoPanels.SettingsOpt
         /// </summary>
         public override bool OnBackKey()
         {
-            var m = _UICLeftMenuFormsWrapper.Model;
-            if (m != null && !_UICLeftMenuFormsWrapper.OnDialogButton(m.IsCancelBackButton() ? EMenuPanelDialogButton.Cancel : EMenuPanelDialogButton.Back, true))
-                SendVideoPanelCommand(EVideoPanelsCommands.RcClose);
+            _UICLeftMenuFormsWrapper.ButtonsPanel.backButton_Click();
             return true;
         }
 
