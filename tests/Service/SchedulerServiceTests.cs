@@ -97,6 +97,22 @@ namespace Tests.Service
         }
 
         [Fact]
+        public void TaskAddedWhileOneRecordsAndBothEndDone()
+        {
+            using (var d = new ServiceData())
+            {
+                d.Data.Write("SchedulerTasks.txt", ServiceData.Task(1, "News 24", 10, "Nothing"));
+                var m = new ServiceSchedulerManager();
+                m.Start(true);
+                Assert.True(ServiceData.Until(m, () => d.Tasks.Contains(";Recording")));
+                File.AppendAllText(Path.Combine(d.Data.Dir, "SchedulerTasks.txt"), ServiceData.Task(2, "Music Radio", 5, "Nothing"));
+                Assert.True(ServiceData.Until(m, () => !d.Tasks.Contains(";Waiting") && !d.Tasks.Contains(";Recording")), d.Tasks);
+                Assert.Equal(2, Array.FindAll(d.Tasks.Split('\n'), l => l.Trim().EndsWith(";Done")).Length);
+                m.Stop2();
+            }
+        }
+
+        [Fact]
         public void SessionsSkipUnstartedOnesAndDropFailedStarts()
         {
             using (var d = new ServiceData())

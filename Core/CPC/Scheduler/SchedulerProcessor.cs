@@ -34,10 +34,19 @@ namespace CPC.Scheduler
                 DateTime t = File.Exists(fname) ? File.GetLastWriteTimeUtc(fname) : DateTime.MinValue;
                 if (fname == g_FileName && t == g_FileTime)
                     return;
+                if (fname != g_FileName)
+                    g_Records.Clear();
                 g_FileName = fname;
                 g_FileTime = t;
                 g_Items = SchedulerFile.Load(fname);
-                g_Records.Clear();
+                // A task still in the file keeps its recording, so it still ends.
+                foreach (var kv in new List<KeyValuePair<SchedulerItem, RecordProcessID>>(g_Records))
+                {
+                    g_Records.Remove(kv.Key);
+                    SchedulerItem same = g_Items.Find(i => i.m_ID == kv.Key.m_ID);
+                    if (same != null)
+                        g_Records[same] = kv.Value;
+                }
             }
         }
 
