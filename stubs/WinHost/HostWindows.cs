@@ -1,16 +1,15 @@
 // Stand-in for Windows' global named mutex and the WM_SETTEXT message between two copies of a
-// program: the running copy is a pid file in the temp folder, and a message is a file in that
-// copy's inbox folder, which its window reads.
+// program: the running copy holds a lock on a file in the temp folder (the OS drops it when the
+// copy ends), and a message is a file in that copy's inbox folder, which its window reads.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 
 namespace WinHost
 {
     public static class HostWindows
     {
-        static string PidFile(string key)
+        static string LockFile(string key)
         {
             return Path.Combine(Path.GetTempPath(), key + ".instance");
         }
@@ -20,18 +19,28 @@ namespace WinHost
             return Path.Combine(Path.GetTempPath(), key + ".inbox");
         }
 
+        static readonly Dictionary<string, FileStream> g_Held = new Dictionary<string, FileStream>();
+
         /// <summary>
         /// True when no live process holds the key; this process then holds it.
         /// </summary>
         public static bool TryAcquireInstance(string key)
         {
-            string f = PidFile(key);
-            lock (typeof(HostWindows))
+            lock (g_Held)
             {
-                int pid;
-                if (File.Exists(f) && int.TryParse(File.ReadAllText(f).Trim(), out pid) && IsAlive(pid))
+                if (g_Held.ContainsKey(key))
                     return false;
-                File.WriteAllText(f, Process.GetCurrentProcess().Id.ToString());
+                var fs = new FileStream(LockFile(key), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+                try
+                {
+                    fs.Lock(0, 1);
+                }
+                catch (IOException)
+                {
+                    fs.Dispose();
+                    return false;
+                }
+                g_Held[key] = fs;
                 // Texts left for a copy that ended are not this copy's.
                 Directory.CreateDirectory(Inbox(key));
                 foreach (string m in Directory.GetFiles(Inbox(key)))
@@ -42,24 +51,12 @@ namespace WinHost
 
         public static void ReleaseInstance(string key)
         {
-            try
+            lock (g_Held)
             {
-                string f = PidFile(key);
-                if (File.Exists(f) && File.ReadAllText(f).Trim() == Process.GetCurrentProcess().Id.ToString())
-                    File.Delete(f);
-            }
-            catch { }
-        }
-
-        static bool IsAlive(int pid)
-        {
-            try
-            {
-                return !Process.GetProcessById(pid).HasExited;
-            }
-            catch (ArgumentException)
-            {
-                return false;
+                FileStream fs;
+                if (g_Held.TryGetValue(key, out fs))
+                    fs.Dispose();
+                g_Held.Remove(key);
             }
         }
 
