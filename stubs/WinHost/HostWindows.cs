@@ -41,9 +41,9 @@ namespace WinHost
                     return false;
                 }
                 g_Held[key] = fs;
-                // Texts left for a copy that ended are not this copy's.
+                // Texts left for a copy that ended are not this copy's; one still being sent is.
                 Directory.CreateDirectory(Inbox(key));
-                foreach (string m in Directory.GetFiles(Inbox(key)))
+                foreach (string m in Directory.GetFiles(Inbox(key), "*.msg"))
                     File.Delete(m);
                 return true;
             }
