@@ -105,7 +105,7 @@ namespace Tests.Desktop
             var h = App.Host;
             // The setting as the start reads it from the sample's ProgTV.ini.
             string ini = UIC.Helpers.ShortFunctions.CommonIni.FileName, was = File.ReadAllText(ini);
-            Action load = () => CPC.Engines.EnginesSettings.Load2(UIC.Helpers.ShortFunctions.OsIni, UIC.Helpers.ShortFunctions.CommonIni, "");
+            Action load = () => CPC.Engines.Settings.EnginesSettings.Load2(UIC.Helpers.ShortFunctions.OsIni, UIC.Helpers.ShortFunctions.CommonIni, "");
             File.WriteAllText(ini, was.Replace("ControlType=Engine", "ControlType=External"));
             load();
             App.TapInChannelList("Music Radio");

@@ -1,5 +1,6 @@
 using NoPCL;
 using CPC.Engines;
+using CPC.Engines.Settings;
 using System.Collections.Generic;
 using System;
 using BaseTypes;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using BaseEngine;
 using BaseTypes;
+using CPC.Engines.Settings;
 using CPC.PlatformDepended;
 using Providers.TvSourceItem;
 

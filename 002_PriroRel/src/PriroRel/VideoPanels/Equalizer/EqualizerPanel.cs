@@ -647,7 +647,7 @@ namespace PriroRel.VideoPanels.Equalizer
 		void UpdateButtons(BaseEngine.IEqualizerImplementation api, bool isPossibleNow)
 		{
 			var pos = api != null;
-			var pos7 = CPC.Engines.EnginesSettings.UsedEngine == CPC.Engines.EnginesSettings.EEngine.ProgTv7;
+			var pos7 = CPC.Engines.Settings.EnginesSettings.UsedEngine == CPC.Engines.Settings.EnginesSettings.EEngine.ProgTv7;
 
 			// The last inputs are cached so that per-tick calls only touch the views when
 			// availability, "possible now" or the engine type changes.
@@ -686,7 +686,7 @@ namespace PriroRel.VideoPanels.Equalizer
 			// timeshift file isn't old and timeshift is enabled in settings.
 			if (CPC.Engines.HybridTimeShift._m.IsPausePossible && _EqLayoutMode != EEqLayoutMode.OsdVideo && !CPC.Engines.HybridTimeShift._m.IsFileOld)
 			{
-				_TimeshiftSwitcherImageButton.IsVisible = pos && CPC.Engines.EnginesSettings.TimeShift.IsTimeshiftEnabled;
+				_TimeshiftSwitcherImageButton.IsVisible = pos && CPC.Engines.Settings.EnginesSettings.TimeShift.IsTimeshiftEnabled;
 				_TimeshiftSwitcherImageButton.Opacity = isPossibleNow ? 1.0f : 0.5f;
 			}
 			else
