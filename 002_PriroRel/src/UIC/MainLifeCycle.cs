@@ -83,20 +83,11 @@ namespace UIC
         }
 
         /// <summary>
-        /// The equalizer's user preset is read from the common settings file ([Equalizer]
-        /// UserPreset, values separated by ',').
+        /// The equalizer's user preset lives in Options.UserPresetValues while the program runs;
+        /// no file keeps it.
         /// </summary>
         protected void InitPresetsFile()
         {
-            var ini = Helpers.ShortFunctions.CommonIni;
-            var values = new List<short>();
-            foreach (string v in ini.GetString("Equalizer", "UserPreset", "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
-            {
-                short s;
-                if (short.TryParse(v.Trim(), out s))
-                    values.Add(s);
-            }
-            Options.UserPresetValues = values;
         }
     }
 

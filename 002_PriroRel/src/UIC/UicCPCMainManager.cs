@@ -92,15 +92,14 @@ namespace UIC
         }
 
         /// <summary>
-        /// The channel named in the settings ([Channel] Last), else the first of the list.
+        /// The first channel of the list.
         /// </summary>
         public static GraphID PlayStartChannel()
         {
             var list = ChannelList._m;
             if (list == null || list.Channels.Count == 0)
                 return GraphID.Invalid();
-            Channel ch = list.FindChannelByName(ShortFunctions.CommonIni.GetString("Channel", "Last", "")) ?? list.Channels[0];
-            return PlayChannel(GraphID.Current(), ch);
+            return PlayChannel(GraphID.Current(), list.Channels[0]);
         }
 
         /// <summary>
