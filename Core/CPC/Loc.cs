@@ -27,12 +27,6 @@ namespace CPC
         /// </summary>
         public static event System.Action OnLocalizationChanged;
 
-        public static void SetLanguage(string language)
-        {
-            g_Language = language ?? "";
-            OnLocalizationChanged?.Invoke();
-        }
-
         public class Catalog
         {
             /// <summary>

@@ -28,13 +28,8 @@ namespace EngineWrapper
             m_LogFile = enable != 0 && !string.IsNullOrEmpty(path) ? Path.Combine(path, "engine.log") : null;
         }
 
-        public int DisplayWidth { get; private set; }
-        public int DisplayHeight { get; private set; }
-
         public void EnAPI_SetDisplaySize(int width, int height)
         {
-            DisplayWidth = width;
-            DisplayHeight = height;
         }
 
         internal void Log(string s)

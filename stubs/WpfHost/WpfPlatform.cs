@@ -54,18 +54,15 @@ namespace Win32PlatformDependedCode
     /// </summary>
     public class WpfDisplayPlatformApi : IDisplayPlatformApi
     {
-        public ELockOrientation LastLock = ELockOrientation.None;
-
         public override void SetupSafeAreaAndOtherOSParams()
         {
         }
 
         /// <summary>
-        /// A window does not rotate; the lock is only kept.
+        /// A window does not rotate.
         /// </summary>
         public override void ApplyLockOrientation(ELockOrientation o)
         {
-            LastLock = o;
         }
 
         public override void UpdateDisplayFormat(ref EDisplayFormat f)
@@ -87,16 +84,5 @@ namespace Win32PlatformDependedCode
     /// </summary>
     public class WpfClipboard : IClipboard
     {
-        string m_Text = "";
-
-        public override void SetText(string text)
-        {
-            m_Text = text ?? "";
-        }
-
-        public override string GetText()
-        {
-            return m_Text;
-        }
     }
 }

@@ -83,11 +83,8 @@ namespace System.Windows.Controls
     {
         public Style Style { get; set; }
         public object SelectedItem { get; set; }
-        public object LastScrolledIntoView { get; private set; }
-
         public void ScrollIntoView(object item)
         {
-            LastScrolledIntoView = item;
         }
     }
 }

@@ -11,7 +11,6 @@ namespace PriroRel.WPF.Code.PlatformDependedCode
     {
         public bool Topmost { get; private set; }
         public string Caption { get; private set; } = "";
-        public View TvParent { get; private set; }
 
         public override void IAppMainWindow_SetTopmost(bool topmost)
         {
@@ -20,7 +19,6 @@ namespace PriroRel.WPF.Code.PlatformDependedCode
 
         public override void IAppMainWindow_TvParentXamarinFormsView(View parent)
         {
-            TvParent = parent;
         }
 
         /// <summary>
@@ -62,11 +60,8 @@ namespace Win32PlatformDependedCode
     /// </summary>
     public class WpfPlatformUI : IPlatformUI
     {
-        public int ThemeCount { get; private set; }
-
         public override void OnApplyTheme()
         {
-            ThemeCount++;
         }
 
         /// <summary>

@@ -158,8 +158,6 @@ namespace PriroRel.OSD
 
         SwipeProcess _Swipe;
 
-        public SwipeProcess Swipe { get { return _Swipe; } }
-
         /// <summary>
         /// The window's touch path, x and y in the main layout: a drag on the menu's edge resizes the
         /// menu; a drag over the video sets the volume (right third), zoom (middle) or brightness

@@ -93,12 +93,10 @@ namespace UIC.AppWindows
     {
         Node _Folder;
         Node _CurrentNode;
-        bool _bEpgMode;
 
         public event Action<bool> SelectedChanged;
 
         public Node CurrentNode { get { return _CurrentNode; } }
-        public bool bEpgMode { get { return _bEpgMode; } }
 
         /// <summary>
         /// The nodes of the folder shown, the root of the channel list at first.
@@ -126,11 +124,10 @@ namespace UIC.AppWindows
         }
 
         /// <summary>
-        /// The list serves the guide: a selection shows the channel's events.
+        /// The list serves the guide or the channels; nothing here depends on which.
         /// </summary>
         public void SetEpgMode(bool epg)
         {
-            _bEpgMode = epg;
         }
     }
 
@@ -219,7 +216,6 @@ namespace UIC.AppWindows
         public readonly VideoTapMode VideoTapMode = new VideoTapMode();
         public IBackButton BackButton;
         ChRightDescriptionPanelManager _ChRightDescriptionPanelManager;
-        DateTime _LastUserEventUtc = DateTime.UtcNow;
         /// <summary>
         /// The window's controls are locked against taps until unlocked.
         /// </summary>
@@ -276,13 +272,10 @@ namespace UIC.AppWindows
         }
 
         /// <summary>
-        /// The user acted: the window does not go to sleep.
+        /// The user acted; this window has no sleep timer to put off.
         /// </summary>
         public void IUIMainApi_AnyEventForNotSleep()
         {
-            _LastUserEventUtc = DateTime.UtcNow;
         }
-
-        public DateTime LastUserEventUtc { get { return _LastUserEventUtc; } }
     }
 }

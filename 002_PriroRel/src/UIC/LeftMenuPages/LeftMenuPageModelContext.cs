@@ -60,7 +60,6 @@ namespace UIC.LeftMenuPages
         protected MenuPanelInitParams _Params;
         protected readonly List<LeftMenuItem> _Items = new List<LeftMenuItem>();
         public bool bAfterCreateLeftPanelCalled;
-        bool _bDestroyed;
 
         protected LeftMenuPageModelContext(ELeftPanelMode mode, IGroup parent, UIElemetModelsViewCreator creator, MenuPanelInitParams p, AppWindow wnd)
         {
@@ -191,10 +190,7 @@ namespace UIC.LeftMenuPages
 
         public void BeforeDestroy()
         {
-            _bDestroyed = true;
         }
-
-        public bool IsDestroyed { get { return _bDestroyed; } }
 
         public virtual bool IsNeedButtons()
         {

@@ -51,8 +51,6 @@ namespace UIC.PlatformDepended
 
     public abstract class IClipboard
     {
-        public abstract void SetText(string text);
-        public abstract string GetText();
     }
 
     public class AppInfo

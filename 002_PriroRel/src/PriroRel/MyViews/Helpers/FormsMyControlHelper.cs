@@ -61,8 +61,6 @@ namespace PriroRel.MyViews.Helpers
             Owner = owner;
         }
 
-        public bool HasClick { get { return _Click != null; } }
-
         public void DoClick()
         {
             _Click?.Invoke();
