@@ -70,7 +70,7 @@ namespace UIC.Layouts
             _CaptionModel = new CaptionTextModel(c, c.RootGroup);
             _SearchTextPanelModel = new SearchTextPanelModel(wnd, true);
             c.CreateSearchTextPanelView(c.RootGroup, _SearchTextPanelModel).ISearchTextPanelView_SetOwner(this);
-            _Buttons.Add(new TopButtonSearch(c, c.RootGroup, _ButtonBaseParams, _SearchTextPanelModel));
+            _Buttons.Add(new TopButtonSearch(c, c.RootGroup, _ButtonBaseParams, _SearchTextPanelModel, true));
             if (wnd.ChannelSearchManager.IsSeachModeVisible())
                 _SearchTextPanelModel.EnableSearchMode(true);
             _SearchTextPanelModel.OnSeachModeChange += (s, e) => OwnerAppWindow.ChannelSearchManager.SetSearchModeVisible(_SearchTextPanelModel.bSearchMode);
@@ -163,6 +163,9 @@ namespace UIC.Layouts
             OwnerAppWindow.ChannelSearchManager.SetFilter(text);
             if (OwnerAppWindow.LeftMenuPanelManager != null)
                 OwnerAppWindow.LeftMenuPanelManager.UpdateMenuPanelView();
+            // The new page focuses its first row; typing goes on in the box.
+            if (_SearchTextPanelModel.bSearchMode && _SearchTextPanelModel.View != null)
+                _SearchTextPanelModel.View.ISearchTextPanelView_DoRequestFocus();
         }
 
         /// <summary>
@@ -198,16 +201,19 @@ namespace UIC.Layouts
     }
 
     /// <summary>
-    /// Turns the search of the channel list on and off; shown on the channel-list pages.
+    /// Turns a search box on and off: in the menu caption, the channel list's, shown on the
+    /// channel-list pages; in a content panel's toolbar, the panel's, shown in every menu mode.
     /// </summary>
     public class TopButtonSearch : TopButtonBase
     {
         readonly SearchTextPanelModel _Search;
+        readonly bool _bMenuCaption;
 
-        public TopButtonSearch(UIElemetModelsViewCreator c, IGroup parent, TopButtonsParams p, SearchTextPanelModel search)
+        public TopButtonSearch(UIElemetModelsViewCreator c, IGroup parent, TopButtonsParams p, SearchTextPanelModel search, bool menuCaption)
             : base(c, parent, p)
         {
             _Search = search;
+            _bMenuCaption = menuCaption;
         }
 
         public static bool IsChannelListMode(ELeftPanelMode mode)
@@ -227,7 +233,7 @@ namespace UIC.Layouts
 
         protected override bool IsVisibleInMode(ELeftPanelMode lp, EVideoPanelMode vp)
         {
-            return IsChannelListMode(lp);
+            return !_bMenuCaption || IsChannelListMode(lp);
         }
     }
 }

@@ -19,7 +19,7 @@ namespace UIC.Layouts
             SearchTextPanelModel = new SearchTextPanelModel(p.OwnerAppWindow, false);
             _View = creator.CreateSearchTextPanelView(group, SearchTextPanelModel);
             _View.ISearchTextPanelView_SetOwner(owner);
-            buttons.Add(new TopButtonSearch(creator, group, p, SearchTextPanelModel));
+            buttons.Add(new TopButtonSearch(creator, group, p, SearchTextPanelModel, false));
         }
 
         /// <summary>
