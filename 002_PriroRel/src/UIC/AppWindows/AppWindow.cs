@@ -75,10 +75,10 @@ namespace UIC.AppWindows
         public abstract void AsyncClose();
 
         /// <summary>
-        /// A key from the host. Back and Escape close the top popup first, then what the video panel
-        /// takes (the guide's search), then the menu; while a text box has the focus only the
-        /// navigation keys go past it; the rest goes to the focused view, and Left and Right that it
-        /// does not take move the focus between panels.
+        /// A key from the host. Back and Escape close the top popup first, then the right description
+        /// panel, then what the video panel takes (the guide's search), then the menu; while a text
+        /// box has the focus only the navigation keys go past it; the rest goes to the focused view,
+        /// and Left and Right that it does not take move the focus between panels.
         /// </summary>
         public bool DispatchKeyEvent(UICKeyEventArgs args)
         {
@@ -90,6 +90,11 @@ namespace UIC.AppWindows
             {
                 if (DispatchKeyEventBack.DispatchKeyEvent_TryCloseTopDialog())
                     return true;
+                if (ChRightDescriptionPanelManager.IsVisible())
+                {
+                    ChRightDescriptionPanelManager.Hide(true);
+                    return true;
+                }
                 if (VideoPanelManager != null && VideoPanelManager.VideoPanel != null && VideoPanelManager.VideoPanel.OnBackPressed(EBackType.ByKey, true))
                     return true;
                 if (!DispatchKeyEventBack.DispatchKeyEvent_IsAnyPopupDialog() && LeftMenuPanelManager != null && LeftMenuPanelManager.OnBackKey())

@@ -152,6 +152,7 @@ namespace UIC.AppWindows
     {
         readonly AppWindow OwnerAppWindow;
         ChRightDescriptionPanelBase _Panel;
+        Node _Node;
 
         /// <summary>
         /// The panel showed or hid; true when Back hid it.
@@ -177,7 +178,11 @@ namespace UIC.AppWindows
                 return;
             bool before = IsVisible();
             if (_Panel == null)
+            {
                 _Panel = OwnerAppWindow.CreateChRightDescriptionPanel();
+                CPC.Scheduler.CPCScheduler._m.Changed += OnSchedulerChanged;
+            }
+            _Node = node;
             _Panel.Update(node.Channel, EPG.EpgInstance.MainStorage.FindGlobal(node.Channel.m_ID), node);
             if (!before)
                 OnVisibleChanged?.Invoke(false);
@@ -187,9 +192,22 @@ namespace UIC.AppWindows
         {
             if (_Panel == null)
                 return;
+            CPC.Scheduler.CPCScheduler._m.Changed -= OnSchedulerChanged;
             _Panel.Hide();
             _Panel = null;
             OnVisibleChanged?.Invoke(fromBack);
+        }
+
+        /// <summary>
+        /// The scheduler's tasks changed: the marks of planned records follow, as in the guide list.
+        /// </summary>
+        void OnSchedulerChanged(object sender, EventArgs e)
+        {
+            CPC.PlatformDepended.Sync.UIRunAsync(() =>
+            {
+                if (_Panel != null)
+                    Show(_Node);
+            });
         }
 
         /// <summary>
