@@ -140,6 +140,25 @@ namespace PriroRelDesktop
         }
 
         /// <summary>
+        /// A right click on the first visible view with the text: the nearest view up from it that
+        /// has a context menu opens it. False when none has.
+        /// </summary>
+        public bool RightClick(string text)
+        {
+            bool res = false;
+            Platform.Invoke(() =>
+            {
+                for (Element e = TextScreen.Find(App.MainPage, text); e != null && !res; e = e.Parent)
+                    if (e is View v && UIC.PlatformDepended.Menus.HasContextMenu(v))
+                    {
+                        SetMouse(v);
+                        res = UIC.PlatformDepended.Menus.OpenContextMenu(v);
+                    }
+            });
+            return res;
+        }
+
+        /// <summary>
         /// A long press at x, y (dip) goes to the playback panels, as the host window passes it: a
         /// picture-in-picture there takes it. False when none does.
         /// </summary>
@@ -202,9 +221,9 @@ namespace PriroRelDesktop
         }
 
         /// <summary>
-        /// One input line: a key name, "tap " or "press " (long press) and a view's text, "press x y"
-        /// (a long press at a point), "type " and text for the focused text box, or "drag x y x2 y2"
-        /// with an optional "cancel". False for a line that is none of them.
+        /// One input line: a key name, "tap ", "press " (long press) or "rclick " (right click) and a
+        /// view's text, "press x y" (a long press at a point), "type " and text for the focused text
+        /// box, or "drag x y x2 y2" with an optional "cancel". False for a line that is none of them.
         /// </summary>
         public bool Input(string line)
         {
@@ -217,6 +236,8 @@ namespace PriroRelDesktop
                 return Press(p[0], p[1]);
             if (line.StartsWith("press ", StringComparison.Ordinal))
                 return Press(line.Substring(6).Trim());
+            if (line.StartsWith("rclick ", StringComparison.Ordinal))
+                return RightClick(line.Substring(7).Trim());
             if (line.StartsWith("type ", StringComparison.Ordinal))
                 return Type(line.Substring(5));
             if (d.Length >= 5 && d[0] == "drag" && float.TryParse(d[1], out p[0]) && float.TryParse(d[2], out p[1]) && float.TryParse(d[3], out p[2]) && float.TryParse(d[4], out p[3]))
