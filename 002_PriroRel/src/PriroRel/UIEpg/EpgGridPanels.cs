@@ -33,6 +33,16 @@ namespace PriroRel.UIEpg
             get { return "No guide data"; }
         }
 
+        /// <summary>
+        /// The grid has the guide's menu, as the list has, in its grid form.
+        /// </summary>
+        public override View CreateView(UIC.LeftMenuPages.MyBundle instanceState)
+        {
+            View v = base.CreateView(instanceState);
+            Code.FtvPopupMenus.SetGuideContextMenu(v, true, OwnerAppWindow.UIChListState.CurrentNode, OwnerAppWindow);
+            return v;
+        }
+
         protected override IEnumerable<KeyValuePair<string, Action>> GetLines()
         {
             DateTime now = DateTime.UtcNow, end = now.AddHours(HOURS);
