@@ -28,7 +28,8 @@ namespace PriroRel.FtvAppWindows
 
         /// <summary>
         /// Order: the life cycle is created, then the main window, then the base settings that need
-        /// MyAppWindow, then start and resume, and the menus last.
+        /// MyAppWindow, then start and resume, and the menus; last the window applies the skin and
+        /// theme to its views and panels, which the life cycle's creation ran before they existed.
         /// </summary>
         public override void FirstInit()
         {
@@ -42,6 +43,7 @@ namespace PriroRel.FtvAppWindows
 
             Menus.MakeMainMenu(MyAppWindow);
             Menus.OnMainFormInit();
+            MyAppWindow.ApplySkinAndTheme();
         }
 
     }
