@@ -1,0 +1,175 @@
+using System;
+using System.IO;
+using System.Linq;
+using CPC.Scheduler;
+using EPG;
+using PriroRel.MyViews;
+using PriroRel.PopupDialogs;
+using PriroRelDesktop;
+using UIC;
+using UIC.AppWindows;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Tests.Desktop
+{
+    /// <summary>
+    /// Issue 18: search keeps its box, Back closes the right description panel, the guide grid
+    /// has the guide's menu, the main window's skin at start.
+    /// </summary>
+    [Collection(DesktopApp.COLLECTION)]
+    public class Issue18Tests
+    {
+        readonly DesktopApp DesktopApp;
+
+        public Issue18Tests(DesktopApp app)
+        {
+            DesktopApp = app;
+            app.UseData();
+        }
+
+        AppWindow W
+        {
+            get { return DesktopApp.Host.Window; }
+        }
+
+        /// <summary>
+        /// Input lines as the start program reads them; the screen after the last.
+        /// </summary>
+        string Do(params string[] lines)
+        {
+            foreach (string l in lines)
+            {
+                Assert.True(DesktopApp.Host.Input(l), l);
+                DesktopApp.Host.WaitIdle();
+            }
+            return DesktopApp.Screen();
+        }
+
+        /// <summary>
+        /// Popups, the right panel and the menu closed, the video panel in its mode before.
+        /// </summary>
+        void Restore(EVideoPanelMode mode)
+        {
+            DesktopApp.OnUi(() =>
+            {
+                PopupDialogsManager.CloseAll();
+                W.ChRightDescriptionPanelManager.Hide(false);
+                W.VideoPanelManager.SetMode(mode, new MenuPanelInitParams());
+                W.LeftMenuPanelManager.SetMode(ELeftPanelMode.None, null);
+                return 0;
+            });
+            DesktopApp.Host.WaitIdle();
+        }
+
+        [Fact]
+        public void SearchBoxKeepsTheFocusWhileTypingAndTheGuideSearchButtonComesBack()
+        {
+            EVideoPanelMode mode = W.IUIMainApi_VideoPanel_GetMode();
+            try
+            {
+                string screen = Do("Menu", "tap Channels", "tap toolbar_search", "type M", "type u");
+                Assert.Contains("NativeEntry \"Mu\"", screen);
+                Assert.Contains("CaptionLabel \"Music Radio\"", screen);
+                Assert.DoesNotContain("CaptionLabel \"News 24\"", screen);
+                Assert.DoesNotContain("CaptionLabel \"Music Radio\"", Do("type x"));
+                Do("Back", "tap Guide", "tap News 24", "Back", "Back");
+                Assert.False(W.LeftMenuPanelManager.IsMenuShown);
+                Assert.Contains("NativeEntry \"late\"", Do("tap toolbar_search", "type late"));
+                Assert.Contains("ImageButtonView \"toolbar_search\"", Do("Back"));
+            }
+            finally
+            {
+                Restore(mode);
+            }
+        }
+
+        [Fact]
+        public void BackClosesTheRightPanelWhoseEventShowsItsPlannedRecordAtOnce()
+        {
+            string guide = CPC.Epg.EpgStorage.GetDefaultGuidePath(), guideText = File.ReadAllText(guide);
+            string tasks = File.ReadAllText(CPCScheduler._m.FileName);
+            DateTime later = DateTime.Now.AddHours(1);
+            EVideoPanelMode mode = W.IUIMainApi_VideoPanel_GetMode();
+            try
+            {
+                File.AppendAllText(guide, "News 24;" + later.ToString("yyyy-MM-dd HH:mm:ss") + ";00:30:00;Test show;Made by the test.\n");
+                EpgInstance.MainStorage.Load(guide);
+                DesktopApp.TapInChannelList("News 24");
+                string row = later.ToString("HH:mm") + "  Test show";
+                Assert.Contains("CaptionLabel \"" + row + "\"", Do("tap toolbar_description"));
+                Assert.Contains("CaptionLabel \"" + row + "  [REC]\"", Do("tap " + row, "tap Planned record"));
+                Assert.DoesNotContain("CaptionLabel \"" + row, Do("Back"));
+                Assert.False(W.ChRightDescriptionPanelManager.IsVisible());
+            }
+            finally
+            {
+                File.WriteAllText(guide, guideText);
+                File.WriteAllText(CPCScheduler._m.FileName, tasks);
+                EpgInstance.MainStorage.Load(guide);
+                CPCScheduler._m.GetItems();
+                Restore(mode);
+            }
+        }
+
+        [Fact]
+        public void GuideGridHasTheGuideMenuWhoseGuideListGoesBack()
+        {
+            EVideoPanelMode mode = W.IUIMainApi_VideoPanel_GetMode();
+            try
+            {
+                Do("Menu", "tap Guide", "tap News 24", "rclick toolbar_tv", "tap Guide grid", "Back", "Back");
+                Assert.Equal(EVideoPanelMode.EpgGrid, W.IUIMainApi_VideoPanel_GetMode());
+                Do("rclick Guide", "tap Guide list");
+                Assert.Equal(EVideoPanelMode.EpgList, W.IUIMainApi_VideoPanel_GetMode());
+                Assert.Equal(EVideoPanelMode.EpgList, EpgGridSettings.EpgMode);
+            }
+            finally
+            {
+                EpgGridSettings.EpgMode = EVideoPanelMode.EpgList;
+                Restore(mode);
+            }
+        }
+
+        /// <summary>
+        /// Starts the desktop program in its own app domain, on the data folder named by the
+        /// caller, and gives the text colour of its subtitles once the screen settles.
+        /// </summary>
+        static void StartAndReadSubtitlesColour()
+        {
+            var host = DesktopHost.Start("", new StringWriter());
+            try
+            {
+                host.WaitIdle();
+                Color c = Color.Default;
+                host.Platform.Invoke(() => c = host.Window.Content.Descendants().OfType<SubtitlesView>().First().TextColor);
+                AppDomain.CurrentDomain.SetData("colour", c.ToHex());
+            }
+            finally
+            {
+                host.Close();
+            }
+        }
+
+        [Fact]
+        public void MainWindowShowsItsSkinAtStart()
+        {
+            using (var data = new TestData().CopySampleData())
+            {
+                data.Write("Skins/Mine.skin", "MainColor=#FF3366CC\n");
+                File.AppendAllText(Path.Combine(data.Dir, "ProgTV.ini"), "[UI]\nSkinFileName=Mine.skin\n");
+                AppDomain d = AppDomain.CreateDomain("Skin", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory });
+                try
+                {
+                    d.DoCallBack(StartAndReadSubtitlesColour);
+                    Assert.Equal("#FF3366CC", d.GetData("colour"));
+                }
+                finally
+                {
+                    AppDomain.Unload(d);
+                    DesktopApp.UseData();
+                }
+            }
+        }
+    }
+}
