@@ -14,15 +14,15 @@ using Xunit;
 namespace Tests.Desktop
 {
     /// <summary>
-    /// Issue 18: search keeps its box, Back closes the right description panel, the guide grid
+    /// Search keeps its box, Back closes the right description panel, the guide grid
     /// has the guide's menu, the main window's skin at start.
     /// </summary>
     [Collection(DesktopApp.COLLECTION)]
-    public class Issue18Tests
+    public class SearchAndRightPanelTests
     {
         readonly DesktopApp DesktopApp;
 
-        public Issue18Tests(DesktopApp app)
+        public SearchAndRightPanelTests(DesktopApp app)
         {
             DesktopApp = app;
             app.UseData();
