@@ -67,7 +67,21 @@ namespace CPC.Engines
         /// A file plays, not a channel.
         /// </summary>
         public bool IsFile2;
-        public DateTime UtcBeginTime = DateTime.MinValue;
-        public DateTime UtcEndTime = DateTime.MinValue;
+
+        /// <summary>
+        /// The current graph's buffer as the engine keeps it: from its channel's start to now, and
+        /// the play position in it; all now while no graph has one.
+        /// </summary>
+        static void GetBuffer(out DateTime begin, out DateTime end, out DateTime position)
+        {
+            var api = ProgEngine.EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi;
+            Graph g = Main.GetCurrentGraph();
+            if (api == null || g == null || !api._Api.GetTimeShift(g.m_Native, out begin, out end, out position))
+                begin = end = position = DateTime.UtcNow;
+        }
+
+        public DateTime UtcBeginTime { get { DateTime b, e, p; GetBuffer(out b, out e, out p); return b; } }
+        public DateTime UtcEndTime { get { DateTime b, e, p; GetBuffer(out b, out e, out p); return e; } }
+        public DateTime UtcPosition { get { DateTime b, e, p; GetBuffer(out b, out e, out p); return p; } }
     }
 }

@@ -52,6 +52,11 @@ namespace CPC.Engines.ProgEngine
         /// </summary>
         bool GetVideoSize(int graph, out int width, out int height);
         /// <summary>
+        /// The graph's timeshift buffer, from its channel's start to now, and the play position in
+        /// it; false while it has none.
+        /// </summary>
+        bool GetTimeShift(int graph, out DateTime utcBegin, out DateTime utcEnd, out DateTime utcPosition);
+        /// <summary>
         /// The equalizer: band frequencies (Hz) and values within min..max; presets by ID with
         /// their names and values; -1 is the user's own values.
         /// </summary>
