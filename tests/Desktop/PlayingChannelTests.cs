@@ -70,5 +70,52 @@ namespace Tests.Desktop
                 App.Host.WaitIdle();
             });
         }
+
+        [Fact]
+        public void TheDragAndTheBarsEnterMoveThePlayPositionAndTheProgressTapShowsTheTimeshift()
+        {
+            var ts = HybridTimeShift._m;
+            string guide = CPC.Epg.EpgStorage.GetDefaultGuidePath(), guideText = File.ReadAllText(guide);
+            File.AppendAllText(guide, Main.GetCurrentGraph().m_Channel.Name + ";" + DateTime.Now.AddMinutes(-5).ToString("yyyy-MM-dd HH:mm:ss") + ";00:30:00;Timeshift show;Now.\n");
+            EpgInstance.MainStorage.Load(guide);
+            WithOsdShown(() =>
+            {
+                try
+                {
+                    Do("ChUp");
+                    DateTime t = DateTime.UtcNow;
+                    Do("ChDown");
+                    DateTime begin = ts.UtcBeginTime;
+                    Assert.InRange(begin, t, DateTime.UtcNow);
+
+                    t = DateTime.UtcNow;
+                    Do("drag 1200 400 80 400");
+                    Assert.InRange(ts.UtcPosition, begin, begin + (DateTime.UtcNow - t));
+
+                    var vs = Assert.IsType<OSDChannelInfo>(Osd.Panel).Views;
+                    var bar = App.OnUi(() => (ProgressBar)vs.Zones.TimeshiftPanelZone.Children[0]);
+                    for (int i = 0; i < 100 && (i == 0 || App.OnUi(() => bar.Progress) > 0); i++)
+                        Do("DirLeft");
+                    Assert.Equal(0, App.OnUi(() => bar.Progress));
+                    t = DateTime.UtcNow;
+                    Do("Enter");
+                    Assert.InRange(ts.UtcPosition, begin, begin + (DateTime.UtcNow - t));
+
+                    Do("tap " + App.OnUi(() => vs._EpgDurationLeftTextView.Text));
+                    Assert.True(Osd.IsTimeshiftShown);
+                    Assert.IsType<OSDTimeShift>(Osd.Panel);
+                    Assert.Contains("DescriptionLabel \"" + begin.ToLocalTime().ToString("HH:mm:ss") + " / ", App.Screen());
+                    Do("Back");
+                    Assert.False(Osd.IsTimeshiftShown);
+                    Assert.Null(Osd.OpenPanel);
+                }
+                finally
+                {
+                    File.WriteAllText(guide, guideText);
+                    EpgInstance.MainStorage.Load(guide);
+                    Do("drag 80 400 1200 400");
+                }
+            });
+        }
     }
 }

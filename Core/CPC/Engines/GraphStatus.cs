@@ -83,5 +83,16 @@ namespace CPC.Engines
         public DateTime UtcBeginTime { get { DateTime b, e, p; GetBuffer(out b, out e, out p); return b; } }
         public DateTime UtcEndTime { get { DateTime b, e, p; GetBuffer(out b, out e, out p); return e; } }
         public DateTime UtcPosition { get { DateTime b, e, p; GetBuffer(out b, out e, out p); return p; } }
+
+        /// <summary>
+        /// The current graph plays from the time, within its buffer.
+        /// </summary>
+        public void Seek(DateTime utc)
+        {
+            var api = ProgEngine.EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi;
+            Graph g = Main.GetCurrentGraph();
+            if (api != null && g != null)
+                api._Api.SeekTimeShift(g.m_Native, utc);
+        }
     }
 }

@@ -11,8 +11,8 @@ using Xamarin.Forms;
 namespace PriroRel.OSD
 {
     /// <summary>
-    /// The bar of the timeshift buffer: while it tracks, Left and Right move its marker and the
-    /// guide follows the marker's time.
+    /// The bar of the timeshift buffer at the play position: while it tracks, Left and Right move
+    /// its marker and the guide follows the marker's time.
     /// </summary>
     class PanelTimeShiftBar : ProgressBar
     {
@@ -65,7 +65,7 @@ namespace PriroRel.OSD
             HybridTimeShift ts = HybridTimeShift._m;
             if (ts.UtcEndTime <= ts.UtcBeginTime)
                 return;
-            DateTime pos = _MarkerUtc == DateTime.MinValue ? ts.UtcEndTime : _MarkerUtc;
+            DateTime pos = _MarkerUtc == DateTime.MinValue ? ts.UtcPosition : _MarkerUtc;
             double p = (pos - ts.UtcBeginTime).TotalSeconds / (ts.UtcEndTime - ts.UtcBeginTime).TotalSeconds;
             Sync(() => _PanelTimeShiftBar.Progress = Math.Max(0, Math.Min(1, p)));
         }
@@ -87,7 +87,7 @@ namespace PriroRel.OSD
 
         /// <summary>
         /// Left and Right move the marker a step within the buffer while the bar shows; Enter ends
-        /// the tracking.
+        /// the tracking: the playback goes to the marker.
         /// </summary>
         public bool OnKeypress(UICKeyEventArgs args, out bool result)
         {
@@ -101,7 +101,7 @@ namespace PriroRel.OSD
                 case MyKeycode.DirRight:
                     if (args.bIsDown)
                     {
-                        DateTime from = _MarkerUtc == DateTime.MinValue ? ts.UtcEndTime : _MarkerUtc;
+                        DateTime from = _MarkerUtc == DateTime.MinValue ? ts.UtcPosition : _MarkerUtc;
                         DateTime to = from.AddSeconds(args.UpdatedKey == MyKeycode.DirLeft ? -STEP_SECONDS : STEP_SECONDS);
                         if (to < ts.UtcBeginTime)
                             to = ts.UtcBeginTime;
@@ -118,7 +118,11 @@ namespace PriroRel.OSD
                     if (!_PanelTimeShiftBar.IsTrakingMode)
                         return false;
                     if (args.bIsDown)
+                    {
                         _PanelTimeShiftBar.IsTrakingMode = false;
+                        ts.Seek(_MarkerUtc);
+                        _MarkerUtc = DateTime.MinValue;
+                    }
                     result = true;
                     return true;
             }

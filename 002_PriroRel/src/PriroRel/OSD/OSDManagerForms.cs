@@ -25,6 +25,7 @@ namespace PriroRel.OSD
             _OsdLayer.CascadeInputTransparent = false;
             CPC.Engines.Main.OnPlayback += (ch, f) => Sync.UIRunAsync(() => { if (IsWorking) ShowPanel(new ChannelInfo.OSDChannelInfo(OwnerAppWindow), true); });
             ActionsManager._m.Executed += OnAction;
+            TimeShiftTimeWindow.OnSeek += offset => CPC.Engines.HybridTimeShift._m.Seek(CPC.Engines.HybridTimeShift._m.UtcPosition + offset);
             OnAfterSwipe += () => { if (_Swipe is ZoomSwipe) ShowPanel(new OSDZoom(OwnerAppWindow), false); else if (_Swipe is VolumeSwipe) ShowPanel(new OSDVolume(OwnerAppWindow), false); };
             Device.StartTimer(TimeSpan.FromSeconds(1), OnTimer);
         }
@@ -298,9 +299,30 @@ namespace PriroRel.OSD
                 return;
             _OsdLayer.Children.Remove(_OpenPanel);
             _OpenPanel = null;
+            bool timeshift = _Panel is OSDTimeShift;
             if (_Panel != null)
                 _Panel.OnDestroy();
             _Panel = null;
+            if (timeshift)
+                base.ShowTimeshift(false);
+        }
+
+        /// <summary>
+        /// The timeshift shows as a panel over the video, for the OSD's time.
+        /// </summary>
+        public override void ShowTimeshift(bool show)
+        {
+            if (!show && _Panel is OSDTimeShift)
+            {
+                IOSDPanelOwner_Close();
+                return;
+            }
+            if (show)
+            {
+                ShowPanel(new OSDTimeShift(OwnerAppWindow), false);
+                _HideTime = DateTime.Now + g_ShowTime;
+            }
+            base.ShowTimeshift(show);
         }
 
         /// <summary>

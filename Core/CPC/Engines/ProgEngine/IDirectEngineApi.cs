@@ -57,6 +57,10 @@ namespace CPC.Engines.ProgEngine
         /// </summary>
         bool GetTimeShift(int graph, out DateTime utcBegin, out DateTime utcEnd, out DateTime utcPosition);
         /// <summary>
+        /// Moves the graph's play position within its buffer.
+        /// </summary>
+        void SeekTimeShift(int graph, DateTime utcPosition);
+        /// <summary>
         /// The equalizer: band frequencies (Hz) and values within min..max; presets by ID with
         /// their names and values; -1 is the user's own values.
         /// </summary>
