@@ -117,5 +117,33 @@ namespace Tests.Desktop
                 }
             });
         }
+
+        [Fact]
+        public void TheChannelThatPlaysAfterChUpIsTheListsCurrentNodeSoTheGuideOpensOnIt()
+        {
+            var h = App.Host;
+            var w = h.Window;
+            Do("ChUp");
+            var ch = Main.GetCurrentGraph().m_Channel;
+            EVideoPanelMode mode = w.IUIMainApi_VideoPanel_GetMode();
+            try
+            {
+                Assert.Same(ch, w.UIChListState.CurrentNode.Channel);
+                Do("Menu", "tap Guide");
+                Assert.Same(ch, ((EpgListPanel)w.VideoPanelManager.VideoPanel).CurrentEpgChannel.OrigenalChannel);
+            }
+            finally
+            {
+                App.OnUi(() =>
+                {
+                    w.VideoPanelManager.SetMode(mode, new MenuPanelInitParams());
+                    w.LeftMenuPanelManager.SetMode(ELeftPanelMode.None, null);
+                    return 0;
+                });
+                h.WaitIdle();
+                Do("ChDown", "Escape");
+            }
+            Assert.Same(Main.GetCurrentGraph().m_Channel, w.UIChListState.CurrentNode.Channel);
+        }
     }
 }

@@ -13,6 +13,7 @@ using ProviderSources;
 using ProvidersEngine;
 using Providers.TvSourceItem;
 using Tools;
+using UIC.AppWindows;
 using UIC.Helpers;
 using UIC.UIManager;
 
@@ -115,6 +116,10 @@ namespace UIC
                 return gid;
             }
             Main.RaiseOnPlayback(ch, ch.Url);
+            // The channel that plays in the current graph is the channel list's current node.
+            Node node = graphID.IsCurrent ? ChannelList._m?.m_Tree.m_Root.Children.Find(n => n.Channel == ch) : null;
+            if (node != null && AppWindowsManager.MainWindow != null && AppWindowsManager.MainWindow.UIChListState.CurrentNode != node)
+                AppWindowsManager.MainWindow.UIChListState.Set(node, false, true);
             var panel = PlaybackPanelManager._m.ShowGraph(gid, ch.GetChannelType() == EChannelType.ctRadio);
             (panel as IBaseVideoWindow)?.IBaseVideoWindow_NotEngineModes_OnSetChannel(gid, ch);
             return gid;
