@@ -145,5 +145,39 @@ namespace Tests.Desktop
             }
             Assert.Same(Main.GetCurrentGraph().m_Channel, w.UIChListState.CurrentNode.Channel);
         }
+
+        [Fact]
+        public void AChannelWhoseSourceIsMissingShowsTheErrorAndTryAgainPlaysItOnceItIsBack()
+        {
+            var list = ChannelList._m.Channels;
+            var next = list[(list.IndexOf(Main.GetCurrentGraph().m_Channel) + 1) % list.Count];
+            string src = Path.Combine(Tools.MyFolders.GetDataPath().GetPath(), next.Url), away = src + ".away";
+            File.Move(src, away);
+            WithOsdShown(() =>
+            {
+                try
+                {
+                    Do("ChUp");
+                    App.Host.WaitIdle();
+                    Assert.True(GraphStatus.g_CurrentStatus.IsError);
+                    string screen = App.Screen();
+                    Assert.Contains("InfoLabel \"File not found: " + next.Url + "\"", screen);
+                    Assert.Contains("TextButtonView \"Try again\"", screen);
+                    File.Move(away, src);
+                    Do("tap Try again");
+                    Assert.False(GraphStatus.g_CurrentStatus.IsError);
+                    // The channel info's format line follows the engine once a second.
+                    for (int i = 0; i < 200 && !App.Screen().Contains("1280x720 TS"); i++)
+                        Thread.Sleep(50);
+                    Assert.Contains("1280x720 TS", App.Screen());
+                }
+                finally
+                {
+                    if (File.Exists(away))
+                        File.Move(away, src);
+                    Do("ChDown");
+                }
+            });
+        }
     }
 }

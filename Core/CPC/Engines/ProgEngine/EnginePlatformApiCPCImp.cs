@@ -69,6 +69,19 @@ namespace CPC.Engines.ProgEngine
             g_EnginePlatformApi = this;
             _Api.OnRecordState += OnRecordState;
             _Api.OnSubtitle += OnSubtitle;
+            _Api.OnStatus += OnStatus;
+        }
+
+        /// <summary>
+        /// The current graph's state is the one the screens show.
+        /// </summary>
+        void OnStatus(int graph, int status, string error)
+        {
+            PlatformDepended.Sync.UIRunAsync(() =>
+            {
+                if (Main.GetCurrentGraphID().m_ID == graph)
+                    GraphStatus.SetStatus((ENetworkConnectionStatus)status, error);
+            });
         }
 
         void OnSubtitle(int graph, string text)

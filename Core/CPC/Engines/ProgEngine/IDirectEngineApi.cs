@@ -18,6 +18,11 @@ namespace CPC.Engines.ProgEngine
         /// (graph, text) when the graph's subtitle line changes; empty when none shows.
         /// </summary>
         event Action<int, string> OnSubtitle;
+        /// <summary>
+        /// (graph, ENetworkConnectionStatus value, error text) when the graph's playback state
+        /// changes, as when its start fails.
+        /// </summary>
+        event Action<int, int, string> OnStatus;
 
         bool Preinit(string configPath, bool bNoGraphMode, bool bServiceMode, string logPath, int logMode, ref string err);
         void Start();

@@ -270,8 +270,13 @@ namespace PriroRel.OSD.ChannelInfo
             }
         }
 
+        /// <summary>
+        /// Only while the current graph records: else the line keeps its format or error.
+        /// </summary>
         public void SetRecordSize()
         {
+            if (!IsRecoringState)
+                return;
             long size = 0;
             try
             {

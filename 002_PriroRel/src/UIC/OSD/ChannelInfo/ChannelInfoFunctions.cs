@@ -42,13 +42,17 @@ namespace UIC.OSD.ChannelInfo
         }
 
         /// <summary>
-        /// The engine here decodes nothing, so the format is what the channel's source tells: its
-        /// kind and, for a file, its name.
+        /// The engine here decodes nothing, so the format is what is known of the source that
+        /// plays: the picture size the engine reports (a graph's ID is its number in the engine)
+        /// and the file's type; nothing for a source that fails.
         /// </summary>
         public void OnTimer()
         {
             Channel ch = CurrentChannelStore.UI_GetCurrent_Channel();
-            var mp = new MediaProperties() { VideoCodec = ch == null ? "" : (ch.GetChannelType() == EChannelType.ctRadio ? "" : "TS"), AudioCodec = ch == null ? "" : "MPEG audio" };
+            var api = CPC.Engines.ProgEngine.EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi;
+            var mp = new MediaProperties();
+            if (ch != null && api != null && api._Api.GetVideoSize(Main.GetCurrentGraphID().m_ID, out mp.Width, out mp.Height))
+                mp.VideoCodec = System.IO.Path.GetExtension(ch.Url).TrimStart('.').ToUpperInvariant();
             if (_Last != null && _Last.ToString() == mp.ToString())
                 return;
             _Last = mp;
