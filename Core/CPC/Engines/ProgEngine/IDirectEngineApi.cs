@@ -18,6 +18,11 @@ namespace CPC.Engines.ProgEngine
         /// (graph, text) when the graph's subtitle line changes; empty when none shows.
         /// </summary>
         event Action<int, string> OnSubtitle;
+        /// <summary>
+        /// (graph, ENetworkConnectionStatus value, error text) when the graph's playback state
+        /// changes, as when its start fails.
+        /// </summary>
+        event Action<int, int, string> OnStatus;
 
         bool Preinit(string configPath, bool bNoGraphMode, bool bServiceMode, string logPath, int logMode, ref string err);
         void Start();
@@ -51,6 +56,15 @@ namespace CPC.Engines.ProgEngine
         /// The size of the graph's picture; false while it has none.
         /// </summary>
         bool GetVideoSize(int graph, out int width, out int height);
+        /// <summary>
+        /// The graph's timeshift buffer, from its channel's start to now, and the play position in
+        /// it; false while it has none.
+        /// </summary>
+        bool GetTimeShift(int graph, out DateTime utcBegin, out DateTime utcEnd, out DateTime utcPosition);
+        /// <summary>
+        /// Moves the graph's play position within its buffer.
+        /// </summary>
+        void SeekTimeShift(int graph, DateTime utcPosition);
         /// <summary>
         /// The equalizer: band frequencies (Hz) and values within min..max; presets by ID with
         /// their names and values; -1 is the user's own values.
