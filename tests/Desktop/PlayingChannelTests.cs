@@ -16,7 +16,7 @@ using Xunit;
 namespace Tests.Desktop
 {
     /// <summary>
-    /// Issue 16: keys on the channel info, the timeshift, the playing channel as the list's current
+    /// Keys on the channel info, the timeshift, the playing channel as the list's current
     /// node, a channel whose source fails.
     /// </summary>
     [Collection(DesktopApp.COLLECTION)]
