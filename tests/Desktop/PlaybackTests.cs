@@ -97,7 +97,7 @@ namespace Tests.Desktop
         }
 
         [Fact]
-        public void PipIsPlacedKeepsItsSlotOnResizeTapSelectsAndItsMenuSwapsOrClosesIt()
+        public void PipIsPlacedKeepsItsSlotOnResizeAndARecordingReddensItsBorder()
         {
             var h = App.Host;
             var w = h.Window;
@@ -125,24 +125,109 @@ namespace Tests.Desktop
             Assert.NotNull(App.OnUi(() => Main.GetGraph(pip).StartRecord(System.IO.Path.Combine(Tools.MyFolders.GetDataPath().GetPath(), "Records", "pip.ts"), System.TimeSpan.FromMinutes(1), CPC.Scheduler.ESchedulerCommand.Nothing)));
             h.WaitIdle();
             Assert.Equal(ProgSharedRes.MyColors.Red, App.OnUi(() => border.BorderColor));
+            ClosePip(main);
+        }
 
-            App.OnUi(() => { Main.GetGraph(main).Select(); return 0; });
-            var b = App.OnUi(() => frame.Bounds);
-            h.Input("drag " + (int)b.Center.X + " " + (int)b.Center.Y + " " + (int)b.Center.X + " " + (int)b.Center.Y);
-            h.WaitIdle();
-            Assert.Equal(pip.m_ID, Main.GetCurrentGraph().ID.m_ID);
+        /// <summary>
+        /// News 24 again in a picture in picture, through the channel list's menu; its graph.
+        /// </summary>
+        GraphID OpenPip(GraphID main)
+        {
+            foreach (string line in new[] { "Menu", "tap Channels", "ContextMenu", "tap Picture in picture", "Menu" })
+            {
+                Assert.True(App.Host.Input(line), line);
+                App.Host.WaitIdle();
+            }
+            return Main.GetGraphs().Single(g => g.ID.m_ID != main.m_ID).ID;
+        }
 
-            // Over the picture that is not current, the context menu swaps it in or closes it.
-            h.Key(MyKeycode.ContextMenu);
-            Assert.True(h.Tap("Make main"));
-            h.WaitIdle();
-            Assert.Equal(main.m_ID, Main.GetCurrentGraph().ID.m_ID);
-            h.Key(MyKeycode.ContextMenu);
-            Assert.True(h.Tap("Close"));
-            h.WaitIdle();
-            Assert.Null(Main.GetGraph(pip));
-            Assert.Equal(1, PlaybackPanelManager._m.Count);
-            Assert.Equal(main.m_ID, Main.GetCurrentGraph().ID.m_ID);
+        /// <summary>
+        /// The main graph is the main picture again, on News 24, and the others close.
+        /// </summary>
+        void ClosePip(GraphID main)
+        {
+            App.OnUi(() =>
+            {
+                Main.GetGraph(main).Select();
+                foreach (var g in Main.GetGraphs())
+                    if (g.ID.m_ID != main.m_ID)
+                        g.Close();
+                if (Main.GetGraph(main).m_Channel != ChannelList._m.Channels[0])
+                    UicCPCMainManager.PlayChannel(main, ChannelList._m.Channels[0]);
+                return 0;
+            });
+            App.Host.WaitIdle();
+        }
+
+        RadioPlaybackPanel Panel(GraphID g)
+        {
+            return (RadioPlaybackPanel)Main.GetVideoPanelOfPlayer(g);
+        }
+
+        /// <summary>
+        /// The input line of a tap (or a touch cancelled) at the centre of the graph's picture.
+        /// </summary>
+        string TouchAt(GraphID g, string cancel = "")
+        {
+            var b = App.OnUi(() => Field<View>(Panel(g), "_Frame").Bounds);
+            return "drag " + (int)b.Center.X + " " + (int)b.Center.Y + " " + (int)b.Center.X + " " + (int)b.Center.Y + cancel;
+        }
+
+        [Fact]
+        public void NewPipLeavesTheMainPictureCurrentAndItsMenuClosesThePip()
+        {
+            var h = App.Host;
+            var main = Main.GetCurrentGraph().ID;
+            GraphID pip = OpenPip(main);
+            try
+            {
+                Assert.Equal(main.m_ID, Main.GetCurrentGraph().ID.m_ID);
+                Assert.Equal(1, Panel(pip).Index);
+                Assert.True(h.Input(TouchAt(pip, " cancel")));
+                h.WaitIdle();
+                h.Key(MyKeycode.ContextMenu);
+                Assert.True(h.Tap("Close"));
+                h.WaitIdle();
+                Assert.Null(Main.GetGraph(pip));
+                Assert.Equal(1, PlaybackPanelManager._m.Count);
+                Assert.Equal(main.m_ID, Main.GetCurrentGraph().ID.m_ID);
+                Assert.Equal(0, Panel(main).Index);
+            }
+            finally
+            {
+                ClosePip(main);
+            }
+        }
+
+        [Fact]
+        public void TapOnAPipMakesItTheMainPictureAndMakeMainSwapsBack()
+        {
+            var h = App.Host;
+            var layout = ((PanelsLayoutManagerForms)h.Window.PanelsLayout).VideoPanelsLayout;
+            var main = Main.GetCurrentGraph().ID;
+            GraphID pip = OpenPip(main);
+            try
+            {
+                var box = App.OnUi(() => Field<View>(Panel(pip), "_Frame").Margin);
+                Assert.True(h.Input(TouchAt(pip)));
+                h.WaitIdle();
+                Assert.Equal(pip.m_ID, Main.GetCurrentGraph().ID.m_ID);
+                Assert.Equal(0, Panel(pip).Index);
+                Assert.Same(Field<View>(Panel(pip), "_Frame"), App.OnUi(() => layout.GetMainVideoPanel()));
+                Assert.Equal(1, Panel(main).Index);
+                Assert.Equal(box, App.OnUi(() => Field<View>(Panel(main), "_Frame").Margin));
+                // The same point is now the old main picture's box: its menu swaps it back.
+                h.Key(MyKeycode.ContextMenu);
+                Assert.True(h.Tap("Make main"));
+                h.WaitIdle();
+                Assert.Equal(main.m_ID, Main.GetCurrentGraph().ID.m_ID);
+                Assert.Same(Field<View>(Panel(main), "_Frame"), App.OnUi(() => layout.GetMainVideoPanel()));
+                Assert.Equal(box, App.OnUi(() => Field<View>(Panel(pip), "_Frame").Margin));
+            }
+            finally
+            {
+                ClosePip(main);
+            }
         }
 
         const double DesktopHostWidth = PriroRelDesktop.DesktopHost.WIDTH;

@@ -42,8 +42,8 @@ namespace CPC.Engines
     }
 
     /// <summary>
-    /// The engines' state: the playback engine in use and the open graphs, the last opened being
-    /// the current one.
+    /// The engines' state: the playback engine in use and the open graphs, the first opened being
+    /// the current one until another is selected.
     /// </summary>
     public static class Main
     {
@@ -135,7 +135,9 @@ namespace CPC.Engines
             lock (g_Graphs)
             {
                 g_Graphs.Add(g);
-                g_Current = g.m_ID;
+                // A later graph is a picture in picture until the user selects it.
+                if (g_Graphs.Count == 1)
+                    g_Current = g.m_ID;
             }
             return g;
         }

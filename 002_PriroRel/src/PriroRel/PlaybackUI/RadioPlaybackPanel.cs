@@ -153,6 +153,7 @@ namespace PriroRel.PlaybackUI
         public virtual void SetIndex2(int index)
         {
             _Index = index;
+            ((PanelsLayoutManagerForms)OwnerAppWindow.PanelsLayout).VideoPanelsLayout.SetVideoPanelIndex(_RadioLayout, _Index, this, false);
         }
 
         public virtual void ResetOfSurface()

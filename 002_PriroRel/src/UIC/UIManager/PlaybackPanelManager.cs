@@ -24,6 +24,7 @@ namespace UIC.UIManager
             void OnRotate();
             void OnResizeMainLayout();
             void UpdatePipstate(bool fullscreen);
+            void SetIndex2(int index);
         }
 
         readonly List<IPlaybackPanelBase> m_Panels = new List<IPlaybackPanelBase>();
@@ -35,6 +36,18 @@ namespace UIC.UIManager
                 foreach (var p in m_Panels.ToArray())
                     if (p.GetGraphID().m_ID == id.m_ID)
                         ClosePanel(p);
+            };
+            // A selected picture in picture becomes the main picture; the main one takes its place.
+            CPC.Engines.Main.OnSelectGraph += id =>
+            {
+                int i = m_Panels.FindIndex(p => p.GetGraphID().m_ID == id.m_ID);
+                if (i <= 0)
+                    return;
+                var main = m_Panels[0];
+                m_Panels[0] = m_Panels[i];
+                m_Panels[i] = main;
+                m_Panels[0].SetIndex2(0);
+                main.SetIndex2(i);
             };
         }
 
