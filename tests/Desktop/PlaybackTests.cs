@@ -230,6 +230,35 @@ namespace Tests.Desktop
             }
         }
 
+        [Fact]
+        public void MainPictureSwitchingBetweenTvAndRadioKeepsItsPlaceBesideAPip()
+        {
+            var h = App.Host;
+            var layout = ((PanelsLayoutManagerForms)h.Window.PanelsLayout).VideoPanelsLayout;
+            var main = Main.GetCurrentGraph().ID;
+            GraphID pip = OpenPip(main);
+            try
+            {
+                // Music Radio, then News 24 again, in the main picture.
+                h.Key(MyKeycode.ChUp);
+                h.WaitIdle();
+                Assert.False(Panel(main).IsTV());
+                Assert.Same(Panel(main), PlaybackPanelManager._m.MainPanel);
+                Assert.Equal(0, Panel(main).Index);
+                Assert.Same(Field<View>(Panel(main), "_RadioLayout"), App.OnUi(() => layout.GetMainVideoPanel()));
+                h.Key(MyKeycode.ChDown);
+                h.WaitIdle();
+                Assert.True(Panel(main).IsTV());
+                Assert.Equal(0, Panel(main).Index);
+                Assert.Same(Field<View>(Panel(main), "_Frame"), App.OnUi(() => layout.GetMainVideoPanel()));
+                Assert.Equal(1, Panel(pip).Index);
+            }
+            finally
+            {
+                ClosePip(main);
+            }
+        }
+
         const double DesktopHostWidth = PriroRelDesktop.DesktopHost.WIDTH;
 
         [Fact]

@@ -71,15 +71,17 @@ namespace UIC.UIManager
 
         /// <summary>
         /// Gives the graph its panel in the playback window: the panel it has, or a new one; a
-        /// radio channel gets a radio panel.
+        /// radio channel gets a radio panel, in the place of the TV panel it replaces, or back.
         /// </summary>
         public IPlaybackPanelBase ShowGraph(GraphID graphID, bool isRadio)
         {
+            int index = m_Panels.Count;
             foreach (var p in m_Panels)
                 if (p.GetGraphID().m_ID == graphID.m_ID)
                 {
                     if (p.IsTV() != isRadio)
                         return p;
+                    index = m_Panels.IndexOf(p);
                     ClosePanel(p);
                     break;
                 }
@@ -87,8 +89,8 @@ namespace UIC.UIManager
             if (w == null)
                 return null;
             var panel = w.CreatePlaybackPanel(isRadio);
-            m_Panels.Add(panel);
-            panel.Create(graphID, m_Panels.Count - 1);
+            m_Panels.Insert(index, panel);
+            panel.Create(graphID, index);
             return panel;
         }
 
