@@ -1,10 +1,15 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using PriroRel.MyViews;
+using PriroRel.PlaybackUI;
 using PriroRel.VideoPanels.VODui;
 using PriroRelDesktop;
 using UIC;
 using UIC.Actions;
 using UIC.AppWindows;
+using UIC.UIManager;
 using VOD;
 using Xamarin.Forms;
 using Xunit;
@@ -52,6 +57,42 @@ namespace Tests.Desktop
         int Selected(VodFilmsOverListView g)
         {
             return App.OnUi(() => g.IVodCollectionModelView_GetFocusIndex());
+        }
+
+        /// <summary>
+        /// The width of the main picture as last laid out: 1 without a picture.
+        /// </summary>
+        int PictureWidth()
+        {
+            App.Host.WaitIdle();
+            return App.OnUi(() =>
+            {
+                var place = (Grid)typeof(TvPlaybackPanel).GetField("_PlaybackViewPlace", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(PlaybackPanelManager._m.MainPanel);
+                return ((NativeSurfaceView.SurfaceApi)place.Children.OfType<NativeSurfaceView>().Single().GetAPI()).LastLayout.Width;
+            });
+        }
+
+        [Fact]
+        public void FilmWithAMissingFileDoesNotKeepThePreviousFilmsPicture()
+        {
+            var h = App.Host;
+            string cat = Path.Combine(Tools.MyFolders.GetDataPath().GetPath(), "vod.txt"), was = File.ReadAllText(cat);
+            File.AppendAllText(cat, "Lost film;Media/lost.ts;;No file\n");
+            try
+            {
+                WithGrid(g =>
+                {
+                    Assert.True(h.Tap("Evening film"));
+                    Assert.True(PictureWidth() > 1);
+                    App.TapInChannelList("VOD");
+                    Assert.True(h.Tap("Lost film"));
+                    Assert.Equal(1, PictureWidth());
+                });
+            }
+            finally
+            {
+                File.WriteAllText(cat, was);
+            }
         }
 
         [Fact]

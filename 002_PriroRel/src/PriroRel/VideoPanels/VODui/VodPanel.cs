@@ -56,7 +56,7 @@ namespace PriroRel.VideoPanels.VODui
 
         /// <summary>
         /// The film plays on the current graph and the picture comes to the front; a locked film
-        /// does not play.
+        /// does not play. Each film is its own channel.
         /// </summary>
         static void PlayFilm(AppWindow wnd, VodNode film)
         {
@@ -65,7 +65,7 @@ namespace PriroRel.VideoPanels.VODui
                 UiSounds.PlayError();
                 return;
             }
-            UicCPCMainManager.PlayChannel(GraphID.Current(), new Channel() { Name = film.Name, Url = film.Url });
+            UicCPCMainManager.PlayChannel(GraphID.Current(), new Channel() { Name = film.Name, Url = film.Url, m_ID = new ChannelID(new DeviceID("VOD " + film.Name + " " + film.Url), 0) });
             wnd.VideoPanelManager.SetMode(EVideoPanelMode.None, null);
         }
 
