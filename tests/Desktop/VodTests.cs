@@ -47,16 +47,43 @@ namespace Tests.Desktop
             }
             finally
             {
-                Options.bCyclicMoving = false;
-                App.OnUi(() => { App.Host.Window.VideoPanelManager.SetMode(EVideoPanelMode.None, null); return 0; });
-                App.TapInChannelList("News 24");
-                App.OnUi(() => { App.Host.Window.VideoPanelManager.SetMode(EVideoPanelMode.TVNormal, null); return 0; });
+                LeaveGrid();
             }
+        }
+
+        void LeaveGrid()
+        {
+            Options.bCyclicMoving = false;
+            App.OnUi(() => { App.Host.Window.VideoPanelManager.SetMode(EVideoPanelMode.None, null); return 0; });
+            App.TapInChannelList("News 24");
+            App.OnUi(() => { App.Host.Window.VideoPanelManager.SetMode(EVideoPanelMode.TVNormal, null); return 0; });
         }
 
         int Selected(VodFilmsOverListView g)
         {
             return App.OnUi(() => g.IVodCollectionModelView_GetFocusIndex());
+        }
+
+        [Fact]
+        public void GridHasTheFocusOnceTheMenuHidesOverIt()
+        {
+            var h = App.Host;
+            try
+            {
+                // The channel list's Back goes to the main menu, which takes the focus, then hides.
+                foreach (string line in new[] { "Menu", "tap Channels", "tap VOD", "Back", "Back" })
+                {
+                    Assert.True(h.Input(line), line);
+                    h.WaitIdle();
+                }
+                Assert.False(h.Window.LeftMenuPanelManager.IsMenuShown);
+                Assert.NotNull(Grid);
+                Assert.Same(Grid, App.OnUi(() => h.Window.FocusManager.Focused));
+            }
+            finally
+            {
+                LeaveGrid();
+            }
         }
 
         /// <summary>

@@ -38,11 +38,22 @@ namespace PriroRel.VideoPanels.VODui
             _Model.View = new VodFilmsOverListView(_Model, new UIElements.MyGridGroupVert(root));
             _Model.Load(_FileName);
             _Model.View.IVodCollectionModelView_AfterInitPanel();
+            OwnerAppWindow.LeftMenuPanelManager.OnChangeMenuMode += OnChangeMenuMode;
             return root;
+        }
+
+        /// <summary>
+        /// The menu hid over the grid: the grid takes the focus back from it.
+        /// </summary>
+        void OnChangeMenuMode(ELeftPanelMode mode)
+        {
+            if (LeftPanelMode.IsNone(mode) && _Model != null)
+                _Model.View.IVodCollectionModelView_RequestFucus();
         }
 
         public override void OnBeforeDestroyView()
         {
+            OwnerAppWindow.LeftMenuPanelManager.OnChangeMenuMode -= OnChangeMenuMode;
             if (_Model != null)
                 _Model.View.IVodCollectionModelView_BeforeDestroy();
         }
