@@ -1,10 +1,15 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using PriroRel.MyViews;
+using PriroRel.PlaybackUI;
 using PriroRel.VideoPanels.VODui;
 using PriroRelDesktop;
 using UIC;
 using UIC.Actions;
 using UIC.AppWindows;
+using UIC.UIManager;
 using VOD;
 using Xamarin.Forms;
 using Xunit;
@@ -42,16 +47,79 @@ namespace Tests.Desktop
             }
             finally
             {
-                Options.bCyclicMoving = false;
-                App.OnUi(() => { App.Host.Window.VideoPanelManager.SetMode(EVideoPanelMode.None, null); return 0; });
-                App.TapInChannelList("News 24");
-                App.OnUi(() => { App.Host.Window.VideoPanelManager.SetMode(EVideoPanelMode.TVNormal, null); return 0; });
+                LeaveGrid();
             }
+        }
+
+        void LeaveGrid()
+        {
+            Options.bCyclicMoving = false;
+            App.OnUi(() => { App.Host.Window.VideoPanelManager.SetMode(EVideoPanelMode.None, null); return 0; });
+            App.TapInChannelList("News 24");
+            App.OnUi(() => { App.Host.Window.VideoPanelManager.SetMode(EVideoPanelMode.TVNormal, null); return 0; });
         }
 
         int Selected(VodFilmsOverListView g)
         {
             return App.OnUi(() => g.IVodCollectionModelView_GetFocusIndex());
+        }
+
+        [Fact]
+        public void GridHasTheFocusOnceTheMenuHidesOverIt()
+        {
+            var h = App.Host;
+            try
+            {
+                // The channel list's Back goes to the main menu, which takes the focus, then hides.
+                foreach (string line in new[] { "Menu", "tap Channels", "tap VOD", "Back", "Back" })
+                {
+                    Assert.True(h.Input(line), line);
+                    h.WaitIdle();
+                }
+                Assert.False(h.Window.LeftMenuPanelManager.IsMenuShown);
+                Assert.NotNull(Grid);
+                Assert.Same(Grid, App.OnUi(() => h.Window.FocusManager.Focused));
+            }
+            finally
+            {
+                LeaveGrid();
+            }
+        }
+
+        /// <summary>
+        /// The width of the main picture as last laid out: 1 without a picture.
+        /// </summary>
+        int PictureWidth()
+        {
+            App.Host.WaitIdle();
+            return App.OnUi(() =>
+            {
+                var place = (Grid)typeof(TvPlaybackPanel).GetField("_PlaybackViewPlace", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(PlaybackPanelManager._m.MainPanel);
+                return ((NativeSurfaceView.SurfaceApi)place.Children.OfType<NativeSurfaceView>().Single().GetAPI()).LastLayout.Width;
+            });
+        }
+
+        [Fact]
+        public void FilmWithAMissingFileDoesNotKeepThePreviousFilmsPicture()
+        {
+            var h = App.Host;
+            string cat = Path.Combine(Tools.MyFolders.GetDataPath().GetPath(), "vod.txt"), was = File.ReadAllText(cat);
+            File.AppendAllText(cat, "Lost film;Media/lost.ts;;No file\n");
+            try
+            {
+                WithGrid(g =>
+                {
+                    Assert.True(h.Tap("Evening film"));
+                    Assert.True(PictureWidth() > 1);
+                    App.TapInChannelList("VOD");
+                    Assert.True(h.Tap("Lost film"));
+                    Assert.Equal(1, PictureWidth());
+                });
+            }
+            finally
+            {
+                File.WriteAllText(cat, was);
+            }
         }
 
         [Fact]

@@ -24,6 +24,7 @@ namespace UIC.UIManager
             void OnRotate();
             void OnResizeMainLayout();
             void UpdatePipstate(bool fullscreen);
+            void SetIndex2(int index);
         }
 
         readonly List<IPlaybackPanelBase> m_Panels = new List<IPlaybackPanelBase>();
@@ -35,6 +36,18 @@ namespace UIC.UIManager
                 foreach (var p in m_Panels.ToArray())
                     if (p.GetGraphID().m_ID == id.m_ID)
                         ClosePanel(p);
+            };
+            // A selected picture in picture becomes the main picture; the main one takes its place.
+            CPC.Engines.Main.OnSelectGraph += id =>
+            {
+                int i = m_Panels.FindIndex(p => p.GetGraphID().m_ID == id.m_ID);
+                if (i <= 0)
+                    return;
+                var main = m_Panels[0];
+                m_Panels[0] = m_Panels[i];
+                m_Panels[i] = main;
+                m_Panels[0].SetIndex2(0);
+                main.SetIndex2(i);
             };
         }
 
@@ -58,15 +71,17 @@ namespace UIC.UIManager
 
         /// <summary>
         /// Gives the graph its panel in the playback window: the panel it has, or a new one; a
-        /// radio channel gets a radio panel.
+        /// radio channel gets a radio panel, in the place of the TV panel it replaces, or back.
         /// </summary>
         public IPlaybackPanelBase ShowGraph(GraphID graphID, bool isRadio)
         {
+            int index = m_Panels.Count;
             foreach (var p in m_Panels)
                 if (p.GetGraphID().m_ID == graphID.m_ID)
                 {
                     if (p.IsTV() != isRadio)
                         return p;
+                    index = m_Panels.IndexOf(p);
                     ClosePanel(p);
                     break;
                 }
@@ -74,8 +89,8 @@ namespace UIC.UIManager
             if (w == null)
                 return null;
             var panel = w.CreatePlaybackPanel(isRadio);
-            m_Panels.Add(panel);
-            panel.Create(graphID, m_Panels.Count - 1);
+            m_Panels.Insert(index, panel);
+            panel.Create(graphID, index);
             return panel;
         }
 

@@ -38,11 +38,22 @@ namespace PriroRel.VideoPanels.VODui
             _Model.View = new VodFilmsOverListView(_Model, new UIElements.MyGridGroupVert(root));
             _Model.Load(_FileName);
             _Model.View.IVodCollectionModelView_AfterInitPanel();
+            OwnerAppWindow.LeftMenuPanelManager.OnChangeMenuMode += OnChangeMenuMode;
             return root;
+        }
+
+        /// <summary>
+        /// The menu hid over the grid: the grid takes the focus back from it.
+        /// </summary>
+        void OnChangeMenuMode(ELeftPanelMode mode)
+        {
+            if (LeftPanelMode.IsNone(mode) && _Model != null)
+                _Model.View.IVodCollectionModelView_RequestFucus();
         }
 
         public override void OnBeforeDestroyView()
         {
+            OwnerAppWindow.LeftMenuPanelManager.OnChangeMenuMode -= OnChangeMenuMode;
             if (_Model != null)
                 _Model.View.IVodCollectionModelView_BeforeDestroy();
         }
@@ -56,7 +67,7 @@ namespace PriroRel.VideoPanels.VODui
 
         /// <summary>
         /// The film plays on the current graph and the picture comes to the front; a locked film
-        /// does not play.
+        /// does not play. Each film is its own channel.
         /// </summary>
         static void PlayFilm(AppWindow wnd, VodNode film)
         {
@@ -65,7 +76,7 @@ namespace PriroRel.VideoPanels.VODui
                 UiSounds.PlayError();
                 return;
             }
-            UicCPCMainManager.PlayChannel(GraphID.Current(), new Channel() { Name = film.Name, Url = film.Url });
+            UicCPCMainManager.PlayChannel(GraphID.Current(), new Channel() { Name = film.Name, Url = film.Url, m_ID = new ChannelID(new DeviceID("VOD " + film.Name + " " + film.Url), 0) });
             wnd.VideoPanelManager.SetMode(EVideoPanelMode.None, null);
         }
 
