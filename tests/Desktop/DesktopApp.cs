@@ -34,6 +34,22 @@ namespace Tests.Desktop
         public DesktopApp()
         {
             _Data.CopySampleData();
+            // The sample guide's day (HH:mm) at full dates around now: its sixth event plays now,
+            // so past, current and next events are there at any hour.
+            string guide = Path.Combine(_Data.Dir, "guide.txt");
+            DateTime day = DateTime.Now.AddHours(-11);
+            day = day.AddTicks(-(day.Ticks % TimeSpan.TicksPerMinute));
+            string[] lines = File.ReadAllLines(guide);
+            for (int i = 0; i < lines.Length; i++)
+            {
+                string[] f = lines[i].Split(';');
+                if (!lines[i].StartsWith("#") && f.Length > 1)
+                {
+                    f[1] = (day + TimeSpan.Parse(f[1])).ToString("yyyy-MM-dd HH:mm:ss");
+                    lines[i] = string.Join(";", f);
+                }
+            }
+            File.WriteAllLines(guide, lines);
             File.AppendAllText(Path.Combine(_Data.Dir, "ProgTV.ini"), "[UI]\nTopmostWindow=1\n");
             Host = DesktopHost.Start("/first", _Screen);
         }
@@ -66,8 +82,7 @@ namespace Tests.Desktop
         public void TapInChannelList(string text)
         {
             var h = Host;
-            // A menu's hiding ends off the page, where WaitIdle does not see it.
-            Thread.Sleep(2 * (int)UIC.Managers.AnimationManager.ANIMATION_MS);
+            h.WaitIdle();
             // The menu opens where it was left: the channel list, or a page above it.
             int i = 0;
             for (; i < 5 && !h.Tap(text); i++)
@@ -80,10 +95,8 @@ namespace Tests.Desktop
             }
             Assert.True(i < 5, Screen());
             h.WaitIdle();
-            while (h.Window.LeftMenuPanelManager.IsMenuShown)
+            for (; h.Window.LeftMenuPanelManager.IsMenuShown; h.WaitIdle())
                 h.Key(MyKeycode.Back);
-            Thread.Sleep(2 * (int)UIC.Managers.AnimationManager.ANIMATION_MS);
-            h.WaitIdle();
         }
 
         public void Dispose()
