@@ -32,6 +32,7 @@ namespace Tests.Desktop
         [Fact]
         public void StartShowsTheMainWindowPlayingTheFirstChannel()
         {
+            DesktopApp.Host.WaitIdle();
             string screen = DesktopApp.Screen();
             Assert.True(UicCPCMainManager.IsStarted);
             Assert.NotEmpty(ChannelList._m.Channels);
@@ -50,24 +51,32 @@ namespace Tests.Desktop
             var w = h.Window;
             Assert.True(((PriroRel.WPF.Code.PlatformDependedCode.WpfAppMainWindow)w.PlatformDependedWindowApi).Topmost);
             Assert.True(h.Key(MyKeycode.Menu));
+            h.WaitIdle();
             Assert.True(w.LeftMenuPanelManager.IsMenuShown);
             var focused = DesktopApp.OnUi(() => w.FocusManager.Focused);
             h.Key(MyKeycode.DirDown);
+            h.WaitIdle();
             Assert.NotSame(focused, DesktopApp.OnUi(() => w.FocusManager.Focused));
             var left = w.FtvPanelsLayout._LeftPanel.Root2;
             h.Resize(1000, 600);
+            h.WaitIdle();
             Assert.Equal(1000, w.DisplayState.ScreenWidthDip);
             Assert.Equal(0, DesktopApp.OnUi(() => Grid.GetRow(left)));
             h.Resize(600, 1000);
+            h.WaitIdle();
             Assert.True(w.DisplayState.IsPortret);
             Assert.Equal(1, DesktopApp.OnUi(() => Grid.GetRow(left)));
             h.Resize(DesktopHost.WIDTH, DesktopHost.HEIGHT);
+            h.WaitIdle();
             int choice = 0;
             DesktopApp.OnUi(() => PriroRel.PopupDialogs.PopupListDialog.Show(w, new System.Collections.Generic.List<string> { "One" }, 0, "Popup", i => choice = i));
+            h.WaitIdle();
             Assert.True(h.Key(MyKeycode.Back));
+            h.WaitIdle();
             Assert.Equal(-1, choice);
             Assert.True(w.LeftMenuPanelManager.IsMenuShown);
             Assert.True(h.Key(MyKeycode.Back));
+            h.WaitIdle();
             Assert.False(w.LeftMenuPanelManager.IsMenuShown);
             Assert.False(DesktopApp.OnUi(() => left.IsVisible));
         }
@@ -78,15 +87,24 @@ namespace Tests.Desktop
             var w = DesktopApp.Host.Window;
             var pl = w.FtvPanelsLayout;
             Func<Xamarin.Forms.View, NativeGradientBackground.EBackgroundType> bg = v => ((NativeGradientBackground)((Grid)v).Children[0]).BackgroundType;
+            var scheme = Options.ColorScheme;
             var types = DesktopApp.OnUi(() =>
             {
-                Options.ColorScheme = Options.EColorScheme.Gray;
-                AppWindowsManager._m.ApplySkinAndTheme();
-                var tv = new[] { bg(pl._LeftPanel.Root2), bg(pl._LeftMenuAndOsdLayoutManager.LeftMenuAndOsdLayout) };
-                w.BackgroudManager_OnChangeMode(EVideoPanelMode.Fullscreen);
-                var full = new[] { bg(pl._LeftPanel.Root2), bg(pl._LeftMenuAndOsdLayoutManager.LeftMenuAndOsdLayout) };
-                w.BackgroudManager_OnChangeMode(EVideoPanelMode.TVNormal);
-                return new[] { tv, full };
+                try
+                {
+                    Options.ColorScheme = Options.EColorScheme.Gray;
+                    AppWindowsManager._m.ApplySkinAndTheme();
+                    var tv = new[] { bg(pl._LeftPanel.Root2), bg(pl._LeftMenuAndOsdLayoutManager.LeftMenuAndOsdLayout) };
+                    w.BackgroudManager_OnChangeMode(EVideoPanelMode.Fullscreen);
+                    var full = new[] { bg(pl._LeftPanel.Root2), bg(pl._LeftMenuAndOsdLayoutManager.LeftMenuAndOsdLayout) };
+                    return new[] { tv, full };
+                }
+                finally
+                {
+                    w.BackgroudManager_OnChangeMode(EVideoPanelMode.TVNormal);
+                    Options.ColorScheme = scheme;
+                    AppWindowsManager._m.ApplySkinAndTheme();
+                }
             });
             Assert.Equal(new[] { NativeGradientBackground.EBackgroundType.None, NativeGradientBackground.EBackgroundType.LeftPanelOnlyLeft }, types[0]);
             Assert.Equal(new[] { NativeGradientBackground.EBackgroundType.LeftPanelOnlyLeft, NativeGradientBackground.EBackgroundType.None }, types[1]);
@@ -127,7 +145,8 @@ namespace Tests.Desktop
             {
                 Assert.True(CommonWin32.CommandLineSender.TryOnStartApp());
                 CommonWin32.CommandLineSender.SendCommandLineToSecondInstance("/channel:2");
-                h.ReceiveCommandLines();
+                // On the UI thread, as the window's own poll: the poll may have taken it first.
+                h.Platform.Invoke(h.ReceiveCommandLines);
                 Assert.Equal(new[] { "/channel:2" }, CPC.Helpers.AppParamsProcessor._m.Params);
             }
             finally
