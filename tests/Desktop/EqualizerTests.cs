@@ -55,23 +55,30 @@ namespace Tests.Desktop
                 var zone = App.OnUi(() => (VisualElement)Views<PanelTimeShiftBar>().Single().Parent);
                 Assert.False(App.OnUi(() => zone.IsVisible));
                 Assert.True(h.Tap("toolbar_now"));
+                h.WaitIdle();
                 Assert.True(Options.bShowTimeshiftForRadio);
                 Assert.True(App.OnUi(() => zone.IsVisible));
                 Assert.True(h.Tap("toolbar_now"));
+                h.WaitIdle();
                 Assert.False(App.OnUi(() => zone.IsVisible));
                 Assert.True(h.Tap("equalizer_spectrum"));
+                h.WaitIdle();
                 Assert.Empty(Views<SpectrumView>());
                 Assert.True(h.Tap("equalizer_spectrum"));
+                h.WaitIdle();
                 Assert.NotEmpty(Views<SpectrumView>());
 
                 Assert.True(h.Tap(PresetText()));
+                h.WaitIdle();
                 Assert.True(h.Tap("Rock"));
                 h.WaitIdle();
                 Assert.Equal("Rock", PresetText());
                 // The equalizer icon hides and shows the bands.
                 Assert.True(h.Tap("equalizer"));
+                h.WaitIdle();
                 Assert.Empty(Views<EqBandView>());
                 Assert.True(h.Tap("equalizer"));
+                h.WaitIdle();
                 Assert.Equal(10, Views<EqBandView>().Count);
                 Assert.Equal(EngineValues(), Views<EqBandView>().Select(b => b.GetValue()).ToList());
                 Assert.NotEqual(new short[10], EngineValues());
@@ -80,14 +87,18 @@ namespace Tests.Desktop
                 App.OnUi(() => { h.Window.FocusManager.DoRequestFocus(bands[8]); return 0; });
                 short v = bands[8].GetValue();
                 h.Key(MyKeycode.DirUp);
+                h.WaitIdle();
                 Assert.Equal(v + 1, EngineValues()[8]);
                 Assert.Equal(EngineValues(), Options.UserPresetValues);
                 Assert.Equal("User", PresetText());
                 h.Key(MyKeycode.DirDown);
+                h.WaitIdle();
                 Assert.Equal(v, EngineValues()[8]);
                 h.Key(MyKeycode.DirRight);
+                h.WaitIdle();
                 Assert.Same(bands[9], App.OnUi(() => h.Window.FocusManager.Focused));
                 h.Key(MyKeycode.DirLeft);
+                h.WaitIdle();
                 Assert.Same(bands[8], App.OnUi(() => h.Window.FocusManager.Focused));
                 Assert.Equal(EUiSound.Left, UiSounds.g_LastSound);
             }
@@ -114,6 +125,7 @@ namespace Tests.Desktop
                 // 0 bands: Init and UpdateValues (a preset) end instead of calling each other.
                 Assert.Single(Views<EqualizerBandsPanel>());
                 Assert.True(h.Tap(PresetText()));
+                h.WaitIdle();
                 Assert.True(h.Tap("Pop"));
                 h.WaitIdle();
                 Assert.Equal("Pop", PresetText());
@@ -140,15 +152,18 @@ namespace Tests.Desktop
                 var bands = Views<EqBandView>();
                 App.OnUi(() => { h.Window.FocusManager.DoRequestFocus(bands[9]); return 0; });
                 h.Key(MyKeycode.DirRight);
+                h.WaitIdle();
                 Assert.Equal(EUiSound.Right, UiSounds.g_LastSound);
                 Assert.IsType<CaptionLabel>(App.OnUi(() => h.Window.FocusManager.Focused));
                 App.OnUi(() => { h.Window.FocusManager.DoRequestFocus(bands[0]); return 0; });
                 Assert.True(h.Key(MyKeycode.Back));
+                h.WaitIdle();
                 Assert.Empty(Views<EqualizerBandsPanel>());
                 Assert.False(Options.bShowRadioEqualizer);
                 Assert.NotEmpty(Views<SpectrumView>());
                 App.OnUi(() => { h.Window.FocusManager.DoRequestFocus(Views<SpectrumView>()[0].Parent.Descendants().OfType<CaptionLabel>().First()); return 0; });
                 Assert.True(h.Key(MyKeycode.Back));
+                h.WaitIdle();
                 Assert.Empty(Views<SpectrumView>());
             }
             finally
