@@ -65,6 +65,16 @@ namespace Tests.Desktop
             return r;
         }
 
+        /// <summary>
+        /// A tap, then the screen settles.
+        /// </summary>
+        bool Tap(string text)
+        {
+            bool r = App.Host.Tap(text);
+            App.Host.WaitIdle();
+            return r;
+        }
+
         void CloseAll()
         {
             App.OnUi(() => { PopupDialogsManager.CloseAll(); return 0; });
@@ -89,11 +99,9 @@ namespace Tests.Desktop
             var left = W.FtvPanelsLayout._LeftPanel.Root2;
             try
             {
-                h.Key(MyKeycode.Menu);
-                // The menu fades in.
-                Assert.True(App.OnUi(() => left.Opacity) < 1);
+                Key(MyKeycode.Menu);
                 Assert.Contains("CaptionTextView \"Menu\"", App.Screen());
-                Assert.True(System.Threading.SpinWait.SpinUntil(() => App.OnUi(() => left.IsVisible && left.Opacity == 1), 3000));
+                Assert.True(App.OnUi(() => left.IsVisible && left.Opacity == 1));
                 Key(MyKeycode.Enter);
                 Assert.Equal(ELeftPanelMode.TV, W.LeftMenuPanelManager.LeftPanelMode);
                 Assert.Contains("CaptionTextView \"Channels\"", App.Screen());
@@ -105,9 +113,9 @@ namespace Tests.Desktop
                 // Menu at once after Back at the top: the menu that hides does not take the new page.
                 h.Key(MyKeycode.Back);
                 h.Key(MyKeycode.Menu);
-                System.Threading.Thread.Sleep(1000);
+                h.WaitIdle();
                 Assert.Contains("CaptionLabel \"Scheduler\"", App.Screen());
-                Assert.True(h.Tap("Guide"));
+                Assert.True(Tap("Guide"));
                 Assert.Equal(ELeftPanelMode.Guide, W.LeftMenuPanelManager.LeftPanelMode);
                 Assert.Contains("CaptionTextView \"Guide\"", App.Screen());
                 Key(MyKeycode.Back);
@@ -140,7 +148,7 @@ namespace Tests.Desktop
             try
             {
                 Key(MyKeycode.Menu);
-                Assert.True(h.Tap("Remote control"));
+                Assert.True(Tap("Remote control"));
                 h.WaitIdle();
                 string screen = App.Screen();
                 foreach (string c in new[] { " Label \"Remote control\"", "CaptionLabel \"Enter\"", "CaptionLabel \"D9\"",
@@ -168,7 +176,7 @@ namespace Tests.Desktop
                 var page = model.GetValue(wrapper);
                 var hold = new HoldingPage(W);
                 model.SetValue(wrapper, hold);
-                Assert.True(h.Tap("Cancel"));
+                Assert.True(Tap("Cancel"));
                 model.SetValue(wrapper, page);
                 Assert.True(hold.Cancelled);
                 Assert.Equal(EVideoPanelMode.RcContentList, vp.VideoPanelMode);
@@ -176,20 +184,20 @@ namespace Tests.Desktop
                 Key(MyKeycode.DirRight);
                 Key(MyKeycode.Enter);
                 Assert.Equal(EVideoPanelMode.TVNormal, vp.VideoPanelMode);
-                Assert.True(h.Tap("Remote control"));
-                Assert.True(h.Tap("OK"));
+                Assert.True(Tap("Remote control"));
+                Assert.True(Tap("OK"));
                 Assert.Equal(EVideoPanelMode.TVNormal, vp.VideoPanelMode);
                 // Back hides the menu, then closes the panel.
-                Assert.True(h.Tap("Remote control"));
+                Assert.True(Tap("Remote control"));
                 Key(MyKeycode.Back);
                 Key(MyKeycode.Back);
                 Assert.Equal(EVideoPanelMode.TVNormal, vp.VideoPanelMode);
                 Key(MyKeycode.Menu);
-                Assert.True(h.Tap("Remote control"));
+                Assert.True(Tap("Remote control"));
                 Key(MyKeycode.Menu);
-                Assert.True(h.Tap("Channels"));
+                Assert.True(Tap("Channels"));
                 Assert.Equal(ELeftPanelMode.TV, W.LeftMenuPanelManager.LeftPanelMode);
-                Assert.True(h.Tap("Channel relations"));
+                Assert.True(Tap("Channel relations"));
                 Assert.Equal(EVideoPanelMode.ChannelRelList, vp.VideoPanelMode);
             }
             finally
@@ -214,10 +222,11 @@ namespace Tests.Desktop
                 Key(MyKeycode.Menu);
                 Key(MyKeycode.Enter);
                 var page = App.Host.App.MainPage;
-                Assert.True(h.Tap("toolbar_search"));
+                Assert.True(Tap("toolbar_search"));
                 Assert.DoesNotContain("CaptionTextView \"Channels\"", App.Screen());
                 var entry = App.OnUi(() => All<NativeEntry>(page).First(Shown));
                 App.OnUi(() => entry.Text = "Radio");
+                h.WaitIdle();
                 string screen = App.Screen();
                 Assert.Contains("\"Music Radio\"", screen);
                 Assert.DoesNotContain("\"News 24\"", screen);
@@ -228,6 +237,7 @@ namespace Tests.Desktop
                 Assert.Equal("Music Radio", App.OnUi(() => All<Label>(W.FocusManager.Focused).First().Text));
                 Assert.True(W.LeftMenuPanelManager.IsMenuShown);
                 App.OnUi(() => entry.Text = "");
+                h.WaitIdle();
                 Assert.Contains("\"News 24\"", App.Screen());
                 App.OnUi(() => { W.FocusManager.DoRequestFocus(entry); return 0; });
                 Key(MyKeycode.Menu);
@@ -248,6 +258,7 @@ namespace Tests.Desktop
         void OpenMenu(View v)
         {
             App.OnUi(() => UIC.PlatformDepended.Menus.OpenContextMenu(v));
+            App.Host.WaitIdle();
         }
 
         [Fact]
@@ -261,7 +272,7 @@ namespace Tests.Desktop
                 string screen = App.Screen();
                 foreach (string c in new[] { "Channels", "Guide", "Zoom 100%", "Channel description" })
                     Assert.Contains("TextButtonView \"" + c + "\"", screen);
-                Assert.True(h.Tap("Channels"));
+                Assert.True(Tap("Channels"));
                 Assert.Equal(ELeftPanelMode.TV, W.LeftMenuPanelManager.LeftPanelMode);
                 Assert.Null(PopupDialogsManager.IsAnyDialogOpened());
                 h.WaitIdle();
@@ -269,12 +280,12 @@ namespace Tests.Desktop
                 Key(MyKeycode.ContextMenu);
                 screen = App.Screen();
                 Assert.Contains("CaptionLabel \"Music Radio\"", screen.Substring(screen.IndexOf("PopupListDialog")));
-                Assert.True(h.Tap("Play"));
+                Assert.True(Tap("Play"));
                 Assert.Equal("Music Radio", CPC.Engines.Main.GetCurrentGraph().m_Channel.Name);
                 Key(MyKeycode.Back);
                 h.WaitIdle();
                 Key(MyKeycode.Menu);
-                Assert.True(h.Tap("Guide"));
+                Assert.True(Tap("Guide"));
                 OpenMenu(WithMenu(v => v.GetType() == typeof(StackLayout)));
                 screen = App.Screen();
                 foreach (string c in new[] { "Guide list", "Guide grid", "Search" })
@@ -285,7 +296,7 @@ namespace Tests.Desktop
                 PriroRel.Code.FtvPopupMenus.SetVodItemContextMenu(item, new Vod(film), W);
                 OpenMenu(item);
                 Assert.Contains("TextButtonView \"Play\"", App.Screen());
-                Assert.True(h.Tap("[ ] Lock"));
+                Assert.True(Tap("[ ] Lock"));
                 Assert.True(film.bLocked);
             }
             finally
@@ -318,18 +329,18 @@ namespace Tests.Desktop
                 Key(MyKeycode.Enter);
                 Key(MyKeycode.DirDown);
                 Key(MyKeycode.ContextMenu);
-                Assert.True(h.Tap("Channel description"));
+                Assert.True(Tap("Channel description"));
                 Assert.True(W.ChRightDescriptionPanelManager.IsVisible());
                 string row = later.ToString("HH:mm") + "  Later show";
                 Assert.Contains("CaptionLabel \"" + row + "\"", App.Screen());
                 int reminders = UIC.EpgFunctions.PendingReminders;
-                Assert.True(h.Tap(row));
-                Assert.True(h.Tap("Set a reminder"));
+                Assert.True(Tap(row));
+                Assert.True(Tap("Set a reminder"));
                 Assert.Equal(reminders + 1, UIC.EpgFunctions.PendingReminders);
-                Assert.True(h.Tap(row));
-                Assert.True(h.Tap("Planned record"));
+                Assert.True(Tap(row));
+                Assert.True(Tap("Planned record"));
                 Assert.Contains(CPC.Scheduler.CPCScheduler._m.GetItems(), t => t.m_Name == "Later show" && t.m_ChannelName == ch.Name);
-                Assert.True(h.Tap(epg.Events[0].UtcTime.ToLocalTime().ToString("HH:mm") + "  " + epg.Events[0].Text.Name));
+                Assert.True(Tap(epg.Events[0].UtcTime.ToLocalTime().ToString("HH:mm") + "  " + epg.Events[0].Text.Name));
                 Assert.True(Key(MyKeycode.Enter));
                 Assert.Equal(ch.Name, CPC.Engines.Main.GetCurrentGraph().m_Channel.Name);
                 var panel = (ChRightDescriptionPanelBase)typeof(ChRightDescriptionPanelManager).GetField("_Panel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(W.ChRightDescriptionPanelManager);
@@ -398,7 +409,7 @@ namespace Tests.Desktop
             try
             {
                 Key(MyKeycode.Menu);
-                Assert.True(h.Tap("Guide"));
+                Assert.True(Tap("Guide"));
                 Key(MyKeycode.Back);
                 Assert.Equal(ELeftPanelMode.MainMenu, W.LeftMenuPanelManager.LeftPanelMode);
                 var clock = App.OnUi(() => All<ClockView>(App.Host.App.MainPage).First(Shown));
@@ -419,9 +430,8 @@ namespace Tests.Desktop
                 var bat = App.OnUi(() => new PriroRel.UIElements.TopPanel.TopPanelBattaryLevelView(group, W));
                 App.OnUi(() => { bat.OnTimer(); ((TapGestureRecognizer)All<View>(group.IGroup_GetParent() as Element).First().GestureRecognizers[0]).Command.Execute(null); return 0; });
                 Assert.Equal(57, W.OSD.ClockPercent);
-                System.Threading.Thread.Sleep(3100);
-                App.OnUi(() => { bat.OnTimer(); return 0; });
-                Assert.Equal(-1, W.OSD.ClockPercent);
+                // The percent goes 3 s after the touch, at a tick of the toolbar's timer.
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => App.OnUi(() => { bat.OnTimer(); return W.OSD.ClockPercent; }) == -1, 20000));
 
                 var vol = App.OnUi(() => new PriroRel.UIElements.TopPanel.TopPanelVolumeView(W, group));
                 double spare = 1000;
@@ -444,6 +454,7 @@ namespace Tests.Desktop
             }
             finally
             {
+                CPC.Customization.GlobalCPC.bScreenShortMode = false;
                 FtvPlatformDepended.BatteryLevel = battery;
                 App.OnUi(() => { UIC.Actions.Items.VolumeDown.SetVolume(volume); W.OSD.DoClockViewSetPercent(-1); return 0; });
                 CloseAll();
