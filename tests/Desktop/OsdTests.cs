@@ -41,10 +41,14 @@ namespace Tests.Desktop
         {
             var h = App.Host;
             h.Key(MyKeycode.Escape);
+            h.WaitIdle();
+            // The clock shows the minute of a time between the tap and the print.
+            string before = "ClockView \"" + DateTime.Now.ToString("HH:mm") + "\"";
             h.Input("drag 640 360 640 360");
+            h.WaitIdle();
             Assert.NotNull(Osd.Toolbar);
             string screen = App.Screen();
-            Assert.Contains("ClockView \"" + DateTime.Now.ToString("HH:mm") + "\"", screen);
+            Assert.True(screen.Contains(before) || screen.Contains("ClockView \"" + DateTime.Now.ToString("HH:mm") + "\""), screen);
             Assert.Contains("Slider", screen);
             Assert.True(Shown("_BackButtonForVod"));
             Assert.True(Shown("_TopButtonLock"));
@@ -62,6 +66,7 @@ namespace Tests.Desktop
             h.WaitIdle();
             Assert.True(Shown("_TopButtonLock"));
             h.Input("drag 640 360 640 360");
+            h.WaitIdle();
             Assert.Null(Osd.Toolbar);
         }
 
@@ -71,17 +76,22 @@ namespace Tests.Desktop
             var h = App.Host;
             int v = Audio.GetVolume();
             h.Key(MyKeycode.VolumeUp);
+            h.WaitIdle();
             Assert.IsType<OSDVolume>(Osd.Panel);
             Assert.Equal(v + VolumeDown.VOLUME_STEP, Audio.GetVolume());
             var slider = App.OnUi(() => ((Layout<View>)((Layout<View>)Osd.OpenPanel).Children[0]).Children[1] as Slider);
             Assert.Equal(v + VolumeDown.VOLUME_STEP, App.OnUi(() => slider.Value));
             h.Key(MyKeycode.VolumeDown);
+            h.WaitIdle();
             Assert.Equal(v, App.OnUi(() => slider.Value));
             bool mute = Audio.IsMute();
             h.Key(MyKeycode.Enter);
+            h.WaitIdle();
             Assert.NotEqual(mute, Audio.IsMute());
             h.Key(MyKeycode.Enter);
+            h.WaitIdle();
             h.Key(MyKeycode.Escape);
+            h.WaitIdle();
             Assert.Null(Osd.OpenPanel);
         }
 
@@ -90,21 +100,28 @@ namespace Tests.Desktop
         {
             var h = App.Host;
             h.Input("drag 640 400 640 300");
+            h.WaitIdle();
             var zoom = Assert.IsType<OSDZoom>(Osd.Panel);
             Assert.True(ZoomIn.GetZoom() > 100);
             var bar = App.OnUi(() => ((Layout<View>)Osd.OpenPanel).Children);
             Assert.Equal(ZoomIn.GetZoom() + "%", App.OnUi(() => ((Label)bar[0]).Text));
             for (int i = 0; i < 30; i++)
+            {
                 h.Key(MyKeycode.VolumeUp);
+                h.WaitIdle();
+            }
             Assert.Equal(ZoomIn.ZoomMax, ZoomIn.GetZoom());
             Assert.Equal("200%", App.OnUi(() => ((Label)bar[0]).Text));
             h.Key(MyKeycode.Enter);
+            h.WaitIdle();
             Assert.Equal(100, ZoomIn.GetZoom());
             Assert.Equal("100%", App.OnUi(() => ((Label)bar[0]).Text));
             Assert.Equal(100, App.OnUi(() => ((PriroRel.MyViews.ZoomCustomView)bar[1]).Value));
             h.Input("drag 640 400 640 300 cancel");
+            h.WaitIdle();
             Assert.Equal(100, ZoomIn.GetZoom());
             h.Key(MyKeycode.Escape);
+            h.WaitIdle();
         }
 
         [Fact]
@@ -125,8 +142,8 @@ namespace Tests.Desktop
             string now = App.OnUi(() => vs._CurrentEpgCaption.Text);
             Assert.False(string.IsNullOrEmpty(now));
             Assert.InRange(App.OnUi(() => vs._CurrentEpgProgressBar.Progress), 0.0, 1.0);
-            // The sample guide's last event of the day (22:00) has no next one.
-            bool next = DateTime.Now.Hour < 22;
+            // The last event of the guide has no next one.
+            bool next = EPG.EpgInstance.MainStorage.FindGlobal(ch.m_ID).Events.Exists(e => e.UtcTime > DateTime.UtcNow);
             Assert.Equal(next, !string.IsNullOrEmpty(App.OnUi(() => vs._NextEpgCaption.Text)));
             Assert.Equal(next, App.OnUi(() => vs.Zones.bRightPanelVisible));
 
@@ -145,21 +162,26 @@ namespace Tests.Desktop
             vs = info.Views;
             h.WaitIdle();
             Assert.True(h.Tap(App.OnUi(() => vs._EpgDurationLeftTextView.Text)));
+            h.WaitIdle();
             Assert.True(Osd.IsTimeshiftShown);
             h.Key(MyKeycode.Escape);
+            h.WaitIdle();
             Assert.False(Osd.IsTimeshiftShown);
             h.Input("drag 640 360 640 360");
             h.WaitIdle();
             vs = ((OSDChannelInfo)Osd.Panel).Views;
             Assert.True(h.Tap(App.OnUi(() => vs._CurrentEpgCaption.Text)));
+            h.WaitIdle();
             Assert.Equal(ELeftPanelMode.Guide, w.LeftMenuPanelManager.LeftPanelMode);
             for (h.WaitIdle(); w.LeftMenuPanelManager.IsMenuShown; h.WaitIdle())
                 h.Key(MyKeycode.Back);
             App.OnUi(() => { w.VideoPanelManager.SetMode(EVideoPanelMode.TVNormal, null); return 0; });
             h.WaitIdle();
             h.Key(MyKeycode.ChDown);
+            h.WaitIdle();
             Assert.Equal(ChannelList._m.Channels[0].Name, Main.GetCurrentGraph().m_Channel.Name);
             h.Key(MyKeycode.Escape);
+            h.WaitIdle();
         }
 
         [Fact]
@@ -169,17 +191,21 @@ namespace Tests.Desktop
             var w = h.Window;
             int v = Audio.GetVolume();
             h.Input("drag 1000 400 1000 300");
+            h.WaitIdle();
             Assert.True(Audio.GetVolume() > v);
             Assert.IsType<OSDVolume>(Osd.Panel);
             int v2 = Audio.GetVolume();
             h.Input("drag 1000 400 1000 300 cancel");
+            h.WaitIdle();
             Assert.Equal(v2, Audio.GetVolume());
             VolumeDown.SetVolume(v);
 
             double b = UIC.PlatformDepended.DisplayPlatformApi.GetBrightness();
             h.Input("drag 100 400 100 500");
+            h.WaitIdle();
             Assert.True(UIC.PlatformDepended.DisplayPlatformApi.GetBrightness() < b);
             h.Input("drag 100 500 100 400 cancel");
+            h.WaitIdle();
             Assert.True(UIC.PlatformDepended.DisplayPlatformApi.GetBrightness() < b);
             UIC.PlatformDepended.DisplayPlatformApi.SetBrightness(b);
 
@@ -187,6 +213,7 @@ namespace Tests.Desktop
             Action<TimeSpan> onSeek = s => seek = s;
             Osd.TimeShiftTimeWindow.OnSeek += onSeek;
             h.Input("drag 300 400 620 400");
+            h.WaitIdle();
             Osd.TimeShiftTimeWindow.OnSeek -= onSeek;
             Assert.Equal(Osd.TimeShiftTimeWindow.Span.TotalSeconds * 320 / w.DisplayState.ScreenWidthDip, seek.TotalSeconds, 0);
 
@@ -205,6 +232,7 @@ namespace Tests.Desktop
             h.WaitIdle();
             Assert.False(w.LeftMenuPanelManager.IsMenuShown);
             h.Key(MyKeycode.Escape);
+            h.WaitIdle();
         }
 
         [Fact]
@@ -212,6 +240,7 @@ namespace Tests.Desktop
         {
             var h = App.Host;
             h.Key(MyKeycode.D5);
+            h.WaitIdle();
             string screen = App.Screen();
             int i1 = screen.IndexOf("CaptionLabel \"1\""), i9 = screen.IndexOf("CaptionLabel \"9\""), i0 = screen.IndexOf("CaptionLabel \"0\"");
             Assert.True(i1 >= 0 && i1 < i9 && i9 < i0);
@@ -222,6 +251,7 @@ namespace Tests.Desktop
             Assert.Equal(3, App.OnUi(() => Grid.GetRow(grid.Children[9])));
             Assert.Equal(0, App.OnUi(() => Grid.GetRow(grid.Children[0]) + Grid.GetColumn(grid.Children[0])));
             h.Key(MyKeycode.Escape);
+            h.WaitIdle();
             Assert.Null(Osd.OpenPanel);
         }
     }
