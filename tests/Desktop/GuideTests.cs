@@ -138,6 +138,7 @@ namespace Tests.Desktop
                             Do("Menu");
                         Assert.True(DesktopApp.Host.Tap(c.Item1), c.Item1);
                     }
+                    DesktopApp.Host.WaitIdle();
                     string screen = DesktopApp.Screen();
                     Assert.Equal(c.Item2, W.IUIMainApi_VideoPanel_GetMode());
                     Assert.True(screen.Contains("Label \"" + c.Item3), c.Item2 + ": " + screen);
@@ -148,6 +149,7 @@ namespace Tests.Desktop
             {
                 DesktopApp.OnUi(() => { W.LeftMenuPanelManager.SetMode(ELeftPanelMode.None, null); return 0; });
                 DesktopApp.OnUi(() => { W.VideoPanelManager.SetMode(mode, new MenuPanelInitParams()); return 0; });
+                DesktopApp.Host.WaitIdle();
             }
             Assert.Equal(ELockOrientation.None, UIC.Managers.LockOrientation.CurrentMode);
         }
@@ -167,6 +169,8 @@ namespace Tests.Desktop
         [Fact]
         public void GuideListShowsTheSelectedChannelNowJumpsToTheCurrentEventAndMenuOpensTheGuideMenu()
         {
+            // The clock shows the minute of a time between the guide's opening and the print.
+            string before = "ClockView \"" + DateTime.Now.ToString("HH:mm");
             InGuide((p, lv) =>
             {
                 Assert.Equal("News 24", p.CurrentEpgChannel.OrigenalChannel.Name);
@@ -174,7 +178,8 @@ namespace Tests.Desktop
                 DesktopApp.OnUi(() => lv.GotoUtcTime(p.CurrentEpgChannel.Events[0].UtcTime, false, false));
                 DesktopApp.OnUi(() => { W.IUIMainApi_SendVideoPanelCommand(EVideoPanelsCommands.RequestFocusNow); return 0; });
                 Assert.Equal(Current(p.CurrentEpgChannel).UtcTime, DesktopApp.OnUi(() => lv.GetMarkerUtcTimeOrMin()));
-                Assert.Contains("ClockView \"" + DateTime.Now.ToString("HH:mm"), DesktopApp.Screen());
+                string screen = DesktopApp.Screen();
+                Assert.True(screen.Contains(before) || screen.Contains("ClockView \"" + DateTime.Now.ToString("HH:mm")), screen);
 
                 Do("Menu");
                 Assert.False(W.LeftMenuPanelManager.IsMenuShown);
@@ -194,6 +199,7 @@ namespace Tests.Desktop
                 DesktopApp.OnUi(() => { W.IUIMainApi_SendVideoPanelCommand(EVideoPanelsCommands.EnableSearch); return 0; });
                 DesktopApp.Host.WaitIdle();
                 Assert.True(DesktopApp.Host.Type("late"));
+                DesktopApp.Host.WaitIdle();
                 string first = marked();
                 Assert.StartsWith("Late ", first);
                 Do("Enter");
@@ -201,6 +207,7 @@ namespace Tests.Desktop
                 Assert.StartsWith("Late ", second);
                 Assert.NotEqual(first, second);
                 Assert.True(DesktopApp.Host.Type("zzz"));
+                DesktopApp.Host.WaitIdle();
                 Assert.Equal(second, marked());
                 Assert.Contains("NativeEntry \"latezzz\"", DesktopApp.Screen());
                 Do("Back");
@@ -214,7 +221,9 @@ namespace Tests.Desktop
         {
             string guide = CPC.Epg.EpgStorage.GetDefaultGuidePath();
             string original = File.ReadAllText(guide);
-            DateTime soon = DateTime.Now.AddMinutes(1);
+            // In the future while the test taps it, and less than the record margin (2 min)
+            // ahead, so its reminder is due at once.
+            DateTime soon = DateTime.Now.AddSeconds(100);
             File.AppendAllText(guide, "News 24;" + soon.ToString("yyyy-MM-dd HH:mm:ss") + ";00:30:00;Test show;Made by the test.\n");
             string tasks = File.ReadAllText(CPCScheduler._m.FileName);
             try
@@ -231,13 +240,7 @@ namespace Tests.Desktop
                     Assert.Contains(";Test show;News 24;" + soon.AddMinutes(-2).ToString("yyyy-MM-dd HH:mm:ss") + ";00:37:00;Nothing;Waiting",
                         File.ReadAllText(Path.Combine(Tools.MyFolders.GetDataPath().GetPath(), SchedulerProcessor.TASKS_FILE_NAME)));
                     Do("tap " + row + "  [REC]", "tap Set a reminder");
-                    string screen = "";
-                    for (int i = 0; i < 50 && !screen.Contains("Reminder: News 24"); i++)
-                    {
-                        Thread.Sleep(50);
-                        screen = DesktopApp.Screen();
-                    }
-                    Assert.Contains("Reminder: News 24", screen);
+                    Assert.True(SpinWait.SpinUntil(() => DesktopApp.Screen().Contains("Reminder: News 24"), 20000), DesktopApp.Screen());
                     Do("Back");
 
                     string past = Do("tap " + p.CurrentEpgChannel.Events[0].UtcTime.ToLocalTime().ToString("HH:mm") + "  Night news");
