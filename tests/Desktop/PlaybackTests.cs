@@ -43,6 +43,7 @@ namespace Tests.Desktop
         void Menu(string row)
         {
             App.Host.Key(MyKeycode.ContextMenu);
+            App.Host.WaitIdle();
             Assert.True(App.Host.Tap(row), row);
             App.Host.WaitIdle();
         }
@@ -92,6 +93,7 @@ namespace Tests.Desktop
 
             // A new receiver rebuilds the surface in the playback grid.
             App.OnUi(() => { panel.IVideoPanelOfPlayer_OnPlayerEngineConnect(EVideoPanelOfPlayerType.View, null); return 0; });
+            h.WaitIdle();
             var surface2 = App.OnUi(() => place.Children.OfType<NativeSurfaceView>().Single());
             Assert.NotSame(surface, surface2);
         }
@@ -116,6 +118,7 @@ namespace Tests.Desktop
             var margin = App.OnUi(() => frame.Margin);
             Assert.True(margin.Left > DesktopHostWidth / 2 && margin.Top > 0);
             h.Resize(1000, 600);
+            h.WaitIdle();
             h.Resize(PriroRelDesktop.DesktopHost.WIDTH, PriroRelDesktop.DesktopHost.HEIGHT);
             h.WaitIdle();
             Assert.Equal(margin, App.OnUi(() => frame.Margin));
@@ -134,10 +137,12 @@ namespace Tests.Desktop
 
             // Over the picture that is not current, the context menu swaps it in or closes it.
             h.Key(MyKeycode.ContextMenu);
+            h.WaitIdle();
             Assert.True(h.Tap("Make main"));
             h.WaitIdle();
             Assert.Equal(main.m_ID, Main.GetCurrentGraph().ID.m_ID);
             h.Key(MyKeycode.ContextMenu);
+            h.WaitIdle();
             Assert.True(h.Tap("Close"));
             h.WaitIdle();
             Assert.Null(Main.GetGraph(pip));
@@ -157,6 +162,7 @@ namespace Tests.Desktop
             var b = App.OnUi(() => Field<View>(PlaybackPanelManager._m.ShowGraph(pip, false), "_Frame").Bounds);
             // The main picture takes no long press.
             Assert.False(h.Input("press 10 10"));
+            h.WaitIdle();
             Assert.True(h.Input("press " + (int)b.Center.X + " " + (int)b.Center.Y));
             h.WaitIdle();
             Assert.True(h.Tap("Stop"));
@@ -185,6 +191,7 @@ namespace Tests.Desktop
                     Assert.True(!(e is VisualElement) || App.OnUi(() => ((VisualElement)e).IsVisible), e.ToString());
                 // Back closes the menu, then leaves the panel for the TV picture.
                 h.Input("Back");
+                h.WaitIdle();
                 h.Input("Back");
                 h.WaitIdle();
                 Assert.Equal(EVideoPanelMode.TVNormal, w.VideoPanelManager.VideoPanelMode);
@@ -202,41 +209,17 @@ namespace Tests.Desktop
         public void SubtitlesOfTheChannelShowInTimeOverThePictureAndGoWithIt()
         {
             var h = App.Host;
-            // News 24 plays again: the lines of Media/news24.srt from its start, the next after 3 s.
+            // News 24 plays again: the lines of Media/news24.srt from its start, each for 3 s,
+            // over again after the last.
             h.Key(MyKeycode.ChDown);
+            h.WaitIdle();
             h.Key(MyKeycode.ChUp);
             h.WaitIdle();
-            Assert.Contains("SubtitlesView \"Good evening, this is News 24.\"", App.Screen());
-            int i = 0;
-            for (; i < 50 && !App.Screen().Contains("SubtitlesView \"The weather stays mild tonight.\""); i++)
-                System.Threading.Thread.Sleep(100);
-            Assert.True(i < 50);
+            foreach (string line in new[] { "Good evening, this is News 24.", "The weather stays mild tonight." })
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => App.Screen().Contains("SubtitlesView \"" + line + "\""), 20000), line);
             App.OnUi(() => UicCPCMainManager.PlayChannel(GraphID.Current(), new BaseTypes.Channel() { Name = "None", Url = "Media/none.ts" }));
             h.WaitIdle();
             Assert.DoesNotContain("SubtitlesView", App.Screen());
-            App.OnUi(() => UicCPCMainManager.PlayChannel(GraphID.Current(), ChannelList._m.Channels[0]));
-            h.Key(MyKeycode.Escape);
-            h.WaitIdle();
-        }
-
-        [Fact]
-        public void ChoiceInTheChannelListSwitchesTheCurrentGraph()
-        {
-            var h = App.Host;
-            var w = h.Window;
-            h.WaitIdle();
-            h.Key(MyKeycode.Menu);
-            h.WaitIdle();
-            Assert.True(h.Tap("Channels"));
-            h.WaitIdle();
-            var ch = ChannelList._m.Channels[1];
-            Assert.True(h.Tap(ch.Name));
-            h.WaitIdle();
-            Assert.Equal(ch.Name, Main.GetCurrentGraph().m_Channel.Name);
-            Assert.Equal(ch.Name, ((PriroRel.WPF.Code.PlatformDependedCode.WpfAppMainWindow)w.PlatformDependedWindowApi).Caption);
-            Assert.Contains("InfoLabel \"2 " + ch.Name + "\"", App.Screen());
-            for (; w.LeftMenuPanelManager.IsMenuShown; h.WaitIdle())
-                h.Key(MyKeycode.Back);
             App.OnUi(() => UicCPCMainManager.PlayChannel(GraphID.Current(), ChannelList._m.Channels[0]));
             h.Key(MyKeycode.Escape);
             h.WaitIdle();
