@@ -33,19 +33,22 @@ namespace Tests.Desktop
         /// </summary>
         void WithGrid(System.Action<VodFilmsOverListView> test)
         {
+            bool cyclic = Options.bCyclicMoving;
             App.TapInChannelList("VOD");
             try
             {
                 var g = Grid;
                 App.OnUi(() => { g.IVodCollectionModelView_SetFocusItem(0); g.IVodCollectionModelView_RequestFucus(); return 0; });
+                App.Host.WaitIdle();
                 test(g);
             }
             finally
             {
-                Options.bCyclicMoving = false;
+                Options.bCyclicMoving = cyclic;
                 App.OnUi(() => { App.Host.Window.VideoPanelManager.SetMode(EVideoPanelMode.None, null); return 0; });
                 App.TapInChannelList("News 24");
                 App.OnUi(() => { App.Host.Window.VideoPanelManager.SetMode(EVideoPanelMode.TVNormal, null); return 0; });
+                App.Host.WaitIdle();
             }
         }
 
@@ -68,10 +71,14 @@ namespace Tests.Desktop
                     Assert.Equal(g.IVodCollectionModelView_GetItem(i).Name, rows[i / cols][i % cols]);
                 Assert.Contains("CaptionLabel \"Harbour\"", App.Screen());
                 App.OnUi(() => { g.IVodCollectionModelView_ApplyList(true, new List<VodNode>(), 0); return 0; });
+                App.Host.WaitIdle();
                 Assert.Contains("DescriptionLabel \"No films\"", App.Screen());
-                // Enter with nothing selected plays nothing.
+                // Enter with nothing selected plays nothing: the emptied grid keeps the focus, so
+                // the key goes to it.
+                Assert.Same(g, App.OnUi(() => App.Host.Window.FocusManager.Focused));
                 var ch = CPC.Engines.Main.GetCurrentGraph().m_Channel;
                 App.Host.Key(MyKeycode.Enter);
+                App.Host.WaitIdle();
                 Assert.Same(ch, CPC.Engines.Main.GetCurrentGraph().m_Channel);
             });
         }
@@ -86,32 +93,45 @@ namespace Tests.Desktop
                 h.WaitIdle();
                 int cols = VodFilmsListViewItemsRawView.g_ColumnsCount;
                 Assert.True(cols >= 3, cols.ToString());
+                Options.bCyclicMoving = false;
                 h.Key(MyKeycode.DirLeft);
+                h.WaitIdle();
                 Assert.Equal(0, Selected(g));
                 h.Key(MyKeycode.DirRight);
+                h.WaitIdle();
                 Assert.Equal(1, Selected(g));
                 h.Key(MyKeycode.DirDown);
+                h.WaitIdle();
                 Assert.Equal(1 + cols, Selected(g));
                 h.Key(MyKeycode.PageUp);
+                h.WaitIdle();
                 Assert.Equal(1, Selected(g));
                 // A page down past the end comes back row by row to the last row with this column.
                 h.Key(MyKeycode.PageDown);
+                h.WaitIdle();
                 Assert.Equal(1 + (9 - 1) / cols * cols, Selected(g));
                 Options.bCyclicMoving = true;
                 h.Key(MyKeycode.PageUp);
+                h.WaitIdle();
                 h.Key(MyKeycode.DirLeft);
+                h.WaitIdle();
                 h.Key(MyKeycode.DirLeft);
+                h.WaitIdle();
                 Assert.Equal(cols - 1, Selected(g));
                 h.Key(MyKeycode.DirRight);
+                h.WaitIdle();
                 Assert.Equal(0, Selected(g));
                 // A narrow window still has one column: Down moves a film at a time.
                 h.Resize(50, DesktopHost.HEIGHT);
                 h.WaitIdle();
                 Assert.Equal(1, VodFilmsListViewItemsRawView.g_ColumnsCount);
                 h.Key(MyKeycode.DirDown);
+                h.WaitIdle();
                 Assert.Equal(1, Selected(g));
                 h.Resize(DesktopHost.WIDTH, DesktopHost.HEIGHT);
+                h.WaitIdle();
                 Assert.True(h.Key(MyKeycode.Back));
+                h.WaitIdle();
                 Assert.Null(Grid);
             });
         }
@@ -123,15 +143,20 @@ namespace Tests.Desktop
             WithGrid(g =>
             {
                 h.Key(MyKeycode.DirRight);
+                h.WaitIdle();
                 VodNode film = App.OnUi(() => g.IVodContextMenuOwner_GetCurrentItem());
                 Assert.True(h.Key(MyKeycode.ContextMenu));
+                h.WaitIdle();
                 Assert.Contains("CaptionLabel \"" + film.Name + "\"", App.Screen());
                 Assert.True(h.Tap("[ ] Lock"));
+                h.WaitIdle();
                 Assert.True(film.bLocked);
                 h.Key(MyKeycode.Enter);
+                h.WaitIdle();
                 Assert.NotEqual(film.Url, CPC.Engines.Main.GetCurrentGraph().m_Channel.Url);
                 film.bLocked = false;
                 h.Key(MyKeycode.Enter);
+                h.WaitIdle();
                 Assert.Equal(film.Url, CPC.Engines.Main.GetCurrentGraph().m_Channel.Url);
                 Assert.Null(Grid);
             });
@@ -140,11 +165,14 @@ namespace Tests.Desktop
                 // A long press on a film opens its lock menu.
                 VodNode film = App.OnUi(() => g.IVodCollectionModelView_GetItem(1));
                 Assert.True(h.Input("press " + film.Name));
+                h.WaitIdle();
                 Assert.Contains("CaptionLabel \"" + film.Name + "\"", App.Screen());
                 Assert.True(h.Tap("[ ] Lock"));
+                h.WaitIdle();
                 Assert.True(film.bLocked);
                 film.bLocked = false;
                 Assert.True(h.Tap("Sea"));
+                h.WaitIdle();
                 Assert.Equal("Sea", CPC.Engines.Main.GetCurrentGraph().m_Channel.Name);
             });
         }
