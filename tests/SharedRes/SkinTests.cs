@@ -13,6 +13,11 @@ namespace Tests.SharedRes
     {
         readonly TestData _Data = new TestData();
         readonly string _Skins;
+        // The statics as the tests found them.
+        readonly string _Folder = SkinManager.g_SkinFolder, _File = Options.SkinFileName;
+        readonly int _Transparency = Options.OsdTransparency;
+        readonly Options.EColorScheme _Scheme = Options.ColorScheme;
+        readonly bool _ShotMode = CPC.Customization.GlobalCPC.bScreenShortMode;
 
         public SkinTests()
         {
@@ -27,7 +32,11 @@ namespace Tests.SharedRes
 
         public void Dispose()
         {
-            Options.SkinFileName = "";
+            SkinManager.g_SkinFolder = _Folder;
+            Options.SkinFileName = _File;
+            Options.OsdTransparency = _Transparency;
+            Options.ColorScheme = _Scheme;
+            CPC.Customization.GlobalCPC.bScreenShortMode = _ShotMode;
             WFSkinManager._m.ApplySkin();
             _Data.Dispose();
         }
