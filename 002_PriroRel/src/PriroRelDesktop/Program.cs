@@ -238,13 +238,18 @@ namespace PriroRelDesktop
 
         /// <summary>
         /// Waits until no view animates and the UI thread has run what the animations' ends
-        /// posted, as a person sees the screen once it stops moving.
+        /// posted, and what the app handed to the thread pool (a grid's later selection) posted
+        /// back, as a person sees the screen once it stops moving.
         /// </summary>
         public void WaitIdle()
         {
             var end = DateTime.UtcNow.AddMilliseconds(SETTLE_MAX_MS);
             while (DateTime.UtcNow < end)
             {
+                // A work item queued now runs after those queued before it.
+                var pooled = new System.Threading.ManualResetEventSlim();
+                System.Threading.ThreadPool.QueueUserWorkItem(_ => pooled.Set());
+                pooled.Wait(SETTLE_MAX_MS);
                 bool moving = false;
                 Platform.Invoke(() =>
                 {
