@@ -43,13 +43,25 @@ namespace Tests.Desktop
                 .Descendants().OfType<CaptionLabel>().First().Text);
         }
 
+        /// <summary>
+        /// The platform's interface sounds: the last the app played.
+        /// </summary>
+        class Sounds : IUiSounds
+        {
+            public EUiSound Last;
+            public override void Play(EUiSound s) { Last = s; }
+        }
+
         [Fact]
         public void RadioScreenPresetSetsAllBandsAndBandKeysMakeTheUserPreset()
         {
             var h = App.Host;
+            var platform = PD.UiSounds;
+            var sounds = new Sounds();
             App.TapInChannelList("Music Radio");
             try
             {
+                PD.UiSounds = sounds;
                 // The channel info's timeshift bar shows on the radio screen per its option, which
                 // the equalizer's timeshift icon switches; the spectrum icon switches the spectrum.
                 var zone = App.OnUi(() => (VisualElement)Views<PanelTimeShiftBar>().Single().Parent);
@@ -100,10 +112,11 @@ namespace Tests.Desktop
                 h.Key(MyKeycode.DirLeft);
                 h.WaitIdle();
                 Assert.Same(bands[8], App.OnUi(() => h.Window.FocusManager.Focused));
-                Assert.Equal(EUiSound.Left, UiSounds.g_LastSound);
+                Assert.Equal(EUiSound.Left, sounds.Last);
             }
             finally
             {
+                PD.UiSounds = platform;
                 Options.bShowTimeshiftForRadio = false;
                 App.TapInChannelList("News 24");
             }
@@ -145,15 +158,18 @@ namespace Tests.Desktop
         {
             var h = App.Host;
             bool rc = UIC.Managers.InputTypeManager.bRcPressent;
+            var platform = PD.UiSounds;
+            var sounds = new Sounds();
             App.TapInChannelList("Music Radio");
             try
             {
+                PD.UiSounds = sounds;
                 UIC.Managers.InputTypeManager.bRcPressent = true;
                 var bands = Views<EqBandView>();
                 App.OnUi(() => { h.Window.FocusManager.DoRequestFocus(bands[9]); return 0; });
                 h.Key(MyKeycode.DirRight);
                 h.WaitIdle();
-                Assert.Equal(EUiSound.Right, UiSounds.g_LastSound);
+                Assert.Equal(EUiSound.Right, sounds.Last);
                 Assert.IsType<CaptionLabel>(App.OnUi(() => h.Window.FocusManager.Focused));
                 App.OnUi(() => { h.Window.FocusManager.DoRequestFocus(bands[0]); return 0; });
                 Assert.True(h.Key(MyKeycode.Back));
@@ -168,6 +184,7 @@ namespace Tests.Desktop
             }
             finally
             {
+                PD.UiSounds = platform;
                 Options.bShowRadioEqualizer = true;
                 UIC.Managers.InputTypeManager.bRcPressent = rc;
                 App.TapInChannelList("News 24");

@@ -6,15 +6,12 @@ namespace UIC.PlatformDepended
     public enum EUiSound { None, Click, Error, Left, Right, Up, Down }
 
     /// <summary>
-    /// Plays the interface's sounds through the platform; the last one is kept.
+    /// Plays the interface's sounds through the platform.
     /// </summary>
     public static class UiSounds
     {
-        public static EUiSound g_LastSound = EUiSound.None;
-
         static void Play(EUiSound s)
         {
-            g_LastSound = s;
             if (PD.UiSounds != null)
                 PD.UiSounds.Play(s);
         }
