@@ -86,7 +86,8 @@ namespace Tests.Desktop
         {
             var w = DesktopApp.Host.Window;
             var pl = w.FtvPanelsLayout;
-            Func<Xamarin.Forms.View, NativeGradientBackground.EBackgroundType> bg = v => ((NativeGradientBackground)((Grid)v).Children[0]).BackgroundType;
+            // The alpha of the gradient a panel's background paints; 0 for none.
+            Func<Xamarin.Forms.View, int> bg = v => ((Grid)v).Children[0].Background is RadialGradientBrush r ? (int)Math.Round(r.GradientStops[0].Color.A * 255) : 0;
             var scheme = Options.ColorScheme;
             var types = DesktopApp.OnUi(() =>
             {
@@ -97,7 +98,8 @@ namespace Tests.Desktop
                     var tv = new[] { bg(pl._LeftPanel.Root2), bg(pl._LeftMenuAndOsdLayoutManager.LeftMenuAndOsdLayout) };
                     w.BackgroudManager_OnChangeMode(EVideoPanelMode.Fullscreen);
                     var full = new[] { bg(pl._LeftPanel.Root2), bg(pl._LeftMenuAndOsdLayoutManager.LeftMenuAndOsdLayout) };
-                    return new[] { tv, full };
+                    int left = ProgSharedRes.WFBackgroudManager.GetLeftPanelTransparency();
+                    return new[] { tv, full, new[] { 0, left }, new[] { left, 0 } };
                 }
                 finally
                 {
@@ -106,8 +108,8 @@ namespace Tests.Desktop
                     AppWindowsManager._m.ApplySkinAndTheme();
                 }
             });
-            Assert.Equal(new[] { NativeGradientBackground.EBackgroundType.None, NativeGradientBackground.EBackgroundType.LeftPanelOnlyLeft }, types[0]);
-            Assert.Equal(new[] { NativeGradientBackground.EBackgroundType.LeftPanelOnlyLeft, NativeGradientBackground.EBackgroundType.None }, types[1]);
+            Assert.Equal(types[2], types[0]);
+            Assert.Equal(types[3], types[1]);
         }
 
         [Fact]

@@ -20,8 +20,6 @@ namespace PriroRel.MyViews
             InputTransparent = true;
         }
 
-        public EBackgroundType BackgroundType { get { return _BackgroundType; } }
-
         /// <summary>
         /// Force paints again even when the type is the same, after a theme or skin change.
         /// </summary>
