@@ -379,10 +379,12 @@ namespace Tests.Desktop
                 Assert.True(App.OnUi(() => All<ScrollView>(dlg.Content).First().Height <= W.DisplayState.ScreenHeightDip * 2 / 3 + 1));
                 int listChoice = 0;
                 App.OnUi(() => PopupListDialog.Show(W, new List<string> { "Top" }, 0, "Second", i => listChoice = i));
+                h.WaitIdle();
                 Assert.True(Key(MyKeycode.Back));
                 Assert.Equal(-1, listChoice);
                 Assert.Same(dlg.Content, PopupDialogsManager.IsAnyDialogOpened());
                 App.OnUi(() => { swatches[26]._FormsMyControlHelper.DoClick(); return 0; });
+                h.WaitIdle();
                 Assert.Equal(0xFF000000u, picked);
                 Assert.Null(PopupDialogsManager.IsAnyDialogOpened());
                 h.WaitIdle();
@@ -419,10 +421,12 @@ namespace Tests.Desktop
                 CPC.Customization.GlobalCPC.bScreenShortMode = true;
                 string shots = System.IO.Path.Combine(Tools.MyFolders.GetDataPath().GetPath(), "Screenshots");
                 App.OnUi(() => { clock._FormsMyControlHelper.DoClick(); return 0; });
+                h.WaitIdle();
                 CPC.Customization.GlobalCPC.bScreenShortMode = false;
                 Assert.NotEmpty(System.IO.Directory.GetFiles(shots, "*.png"));
                 Assert.Equal(ELeftPanelMode.MainMenu, W.LeftMenuPanelManager.LeftPanelMode);
                 App.OnUi(() => { clock._FormsMyControlHelper.DoClick(); return 0; });
+                h.WaitIdle();
                 Assert.Equal(ELeftPanelMode.Guide, W.LeftMenuPanelManager.LeftPanelMode);
 
                 FtvPlatformDepended.BatteryLevel = new Battery();

@@ -72,8 +72,10 @@ namespace Tests.Desktop
             Menu("Ratio 16:9");
 
             App.OnUi(() => { ZoomIn.SetZoom(150); return 0; });
+            h.WaitIdle();
             Assert.Equal(w169 * 1.5, Layout(surface).Width, 0);
             App.OnUi(() => { ZoomIn.SetZoom(100); return 0; });
+            h.WaitIdle();
             Assert.Equal(w169, Layout(surface).Width);
 
             Menu("Letterbox 16:9");
@@ -130,6 +132,7 @@ namespace Tests.Desktop
             Assert.Equal(ProgSharedRes.MyColors.Red, App.OnUi(() => border.BorderColor));
 
             App.OnUi(() => { Main.GetGraph(main).Select(); return 0; });
+            h.WaitIdle();
             var b = App.OnUi(() => frame.Bounds);
             h.Input("drag " + (int)b.Center.X + " " + (int)b.Center.Y + " " + (int)b.Center.X + " " + (int)b.Center.Y);
             h.WaitIdle();
