@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
@@ -30,6 +31,10 @@ namespace Tests.Desktop
         public readonly DesktopHost Host;
         readonly TestData _Data = new TestData();
         readonly StringWriter _Screen = new StringWriter();
+        /// <summary>
+        /// The subtitles' text colour once the window settled at start.
+        /// </summary>
+        public readonly Color StartSubtitlesColour;
 
         public DesktopApp()
         {
@@ -50,8 +55,10 @@ namespace Tests.Desktop
                 }
             }
             File.WriteAllLines(guide, lines);
-            File.AppendAllText(Path.Combine(_Data.Dir, "ProgTV.ini"), "[UI]\nTopmostWindow=1\n");
+            File.AppendAllText(Path.Combine(_Data.Dir, "ProgTV.ini"), "[UI]\nTopmostWindow=1\nSkinFileName=Dark.skin\n");
             Host = DesktopHost.Start("/first", _Screen);
+            Host.WaitIdle();
+            StartSubtitlesColour = OnUi(() => Host.Window.Content.Descendants().OfType<SubtitlesView>().First().TextColor);
         }
 
         /// <summary>

@@ -1,11 +1,8 @@
 using System;
 using System.IO;
-using System.Linq;
 using CPC.Scheduler;
 using EPG;
-using PriroRel.MyViews;
 using PriroRel.PopupDialogs;
-using PriroRelDesktop;
 using UIC;
 using UIC.AppWindows;
 using Xamarin.Forms;
@@ -131,45 +128,11 @@ namespace Tests.Desktop
             }
         }
 
-        /// <summary>
-        /// Starts the desktop program in its own app domain, on the data folder named by the
-        /// caller, and gives the text colour of its subtitles once the screen settles.
-        /// </summary>
-        static void StartAndReadSubtitlesColour()
-        {
-            var host = DesktopHost.Start("", new StringWriter());
-            try
-            {
-                host.WaitIdle();
-                Color c = Color.Default;
-                host.Platform.Invoke(() => c = host.Window.Content.Descendants().OfType<SubtitlesView>().First().TextColor);
-                AppDomain.CurrentDomain.SetData("colour", c.ToHex());
-            }
-            finally
-            {
-                host.Close();
-            }
-        }
-
         [Fact]
         public void MainWindowShowsItsSkinAtStart()
         {
-            using (var data = new TestData().CopySampleData())
-            {
-                data.Write("Skins/Mine.skin", "MainColor=#FF3366CC\n");
-                File.AppendAllText(Path.Combine(data.Dir, "ProgTV.ini"), "[UI]\nSkinFileName=Mine.skin\n");
-                AppDomain d = AppDomain.CreateDomain("Skin", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory });
-                try
-                {
-                    d.DoCallBack(StartAndReadSubtitlesColour);
-                    Assert.Equal("#FF3366CC", d.GetData("colour"));
-                }
-                finally
-                {
-                    AppDomain.Unload(d);
-                    DesktopApp.UseData();
-                }
-            }
+            // The fixture's data names the sample skin, whose main colour is #FFE0E0E0.
+            Assert.Equal(Color.FromHex("#FFE0E0E0"), DesktopApp.StartSubtitlesColour);
         }
     }
 }
