@@ -35,6 +35,7 @@ namespace Tests.Desktop
         /// The subtitles' text colour once the window settled at start.
         /// </summary>
         public readonly Color StartSubtitlesColour;
+        readonly string _SkinFolder = CPC.Managers.SkinManager.g_SkinFolder;
 
         public DesktopApp()
         {
@@ -56,6 +57,8 @@ namespace Tests.Desktop
             }
             File.WriteAllLines(guide, lines);
             File.AppendAllText(Path.Combine(_Data.Dir, "ProgTV.ini"), "[UI]\nTopmostWindow=1\nSkinFileName=Dark.skin\n");
+            // The skins of this data folder, whichever data folder the skin manager met first.
+            CPC.Managers.SkinManager.g_SkinFolder = Path.Combine(_Data.Dir, "Skins");
             Host = DesktopHost.Start("/first", _Screen);
             Host.WaitIdle();
             StartSubtitlesColour = OnUi(() => Host.Window.Content.Descendants().OfType<SubtitlesView>().First().TextColor);
@@ -110,6 +113,7 @@ namespace Tests.Desktop
         {
             UseData();
             Host.Close();
+            CPC.Managers.SkinManager.g_SkinFolder = _SkinFolder;
             _Data.Dispose();
         }
     }
