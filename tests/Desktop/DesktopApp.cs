@@ -79,6 +79,20 @@ namespace Tests.Desktop
             return _Screen.ToString();
         }
 
+        /// <summary>
+        /// Input lines as the start program reads them, waiting for the screen after each; the
+        /// screen after the last.
+        /// </summary>
+        public string Do(params string[] lines)
+        {
+            foreach (string l in lines)
+            {
+                Assert.True(Host.Input(l), l);
+                Host.WaitIdle();
+            }
+            return Screen();
+        }
+
         public T OnUi<T>(Func<T> f)
         {
             T r = default(T);

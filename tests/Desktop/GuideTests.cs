@@ -35,19 +35,6 @@ namespace Tests.Desktop
         }
 
         /// <summary>
-        /// Input lines as the start program reads them; the screen after the last.
-        /// </summary>
-        string Do(params string[] lines)
-        {
-            foreach (string l in lines)
-            {
-                Assert.True(DesktopApp.Host.Input(l), l);
-                DesktopApp.Host.WaitIdle();
-            }
-            return DesktopApp.Screen();
-        }
-
-        /// <summary>
         /// The guide list on News 24, the test run, then the menu closed and the picture back.
         /// </summary>
         void InGuide(Action<EpgListPanel, BaseEpgEventsListView> test)
@@ -56,7 +43,7 @@ namespace Tests.Desktop
             EVideoPanelMode mode = W.IUIMainApi_VideoPanel_GetMode();
             try
             {
-                Assert.Contains("Night news", Do("Menu", "tap Guide", "tap News 24"));
+                Assert.Contains("Night news", DesktopApp.Do("Menu", "tap Guide", "tap News 24"));
                 var p = (EpgListPanel)W.VideoPanelManager.VideoPanel;
                 test(p, (BaseEpgEventsListView)typeof(EpgListPanel).GetField("_EpgEventsListView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(p));
             }
@@ -100,10 +87,10 @@ namespace Tests.Desktop
         {
             InGuide((p, list) =>
             {
-                Do("Back", "Back");
+                DesktopApp.Do("Back", "Back");
                 Assert.False(W.LeftMenuPanelManager.IsMenuShown);
                 Assert.Equal(EVideoPanelMode.EpgList, W.IUIMainApi_VideoPanel_GetMode());
-                Assert.Contains("CaptionLabel \"Guide\"", Do("Back", "Menu"));
+                Assert.Contains("CaptionLabel \"Guide\"", DesktopApp.Do("Back", "Menu"));
                 Assert.Equal(EVideoPanelMode.TVNormal, W.IUIMainApi_VideoPanel_GetMode());
             });
         }
@@ -135,7 +122,7 @@ namespace Tests.Desktop
                     else
                     {
                         if (!W.LeftMenuPanelManager.IsMenuShown)
-                            Do("Menu");
+                            DesktopApp.Do("Menu");
                         Assert.True(DesktopApp.Host.Tap(c.Item1), c.Item1);
                     }
                     DesktopApp.Host.WaitIdle();
@@ -181,9 +168,9 @@ namespace Tests.Desktop
                 string screen = DesktopApp.Screen();
                 Assert.True(screen.Contains(before) || screen.Contains("ClockView \"" + DateTime.Now.ToString("HH:mm")), screen);
 
-                Do("Menu");
+                DesktopApp.Do("Menu");
                 Assert.False(W.LeftMenuPanelManager.IsMenuShown);
-                Assert.Contains("CaptionTextView \"Guide\"", Do("Menu"));
+                Assert.Contains("CaptionTextView \"Guide\"", DesktopApp.Do("Menu"));
                 Assert.Equal(ELeftPanelMode.Guide, W.IUIMainApi_GetMenuMode());
                 Assert.Same(p, W.VideoPanelManager.VideoPanel);
             });
@@ -202,7 +189,7 @@ namespace Tests.Desktop
                 DesktopApp.Host.WaitIdle();
                 string first = marked();
                 Assert.StartsWith("Late ", first);
-                Do("Enter");
+                DesktopApp.Do("Enter");
                 string second = marked();
                 Assert.StartsWith("Late ", second);
                 Assert.NotEqual(first, second);
@@ -210,7 +197,7 @@ namespace Tests.Desktop
                 DesktopApp.Host.WaitIdle();
                 Assert.Equal(second, marked());
                 Assert.Contains("NativeEntry \"latezzz\"", DesktopApp.Screen());
-                Do("Back");
+                DesktopApp.Do("Back");
                 Assert.False(DesktopApp.OnUi(() => p.IEpgListAdapterOwner_IsSearchPanelVisible()));
                 Assert.True(W.LeftMenuPanelManager.IsMenuShown);
             });
@@ -232,22 +219,22 @@ namespace Tests.Desktop
                 InGuide((p, lv) =>
                 {
                     string row = soon.ToString("HH:mm") + "  Test show";
-                    string menu = Do("tap " + row);
+                    string menu = DesktopApp.Do("tap " + row);
                     Assert.Contains("TextButtonView \"Planned record\"", menu);
                     Assert.Contains("TextButtonView \"Set a reminder\"", menu);
                     Assert.Contains("TextButtonView \"Full description\"", menu);
-                    Assert.Contains(row + "  [REC]", Do("tap Planned record"));
+                    Assert.Contains(row + "  [REC]", DesktopApp.Do("tap Planned record"));
                     Assert.Contains(";Test show;News 24;" + soon.AddMinutes(-2).ToString("yyyy-MM-dd HH:mm:ss") + ";00:37:00;Nothing;Waiting",
                         File.ReadAllText(Path.Combine(Tools.MyFolders.GetDataPath().GetPath(), SchedulerProcessor.TASKS_FILE_NAME)));
-                    Do("tap " + row + "  [REC]", "tap Set a reminder");
+                    DesktopApp.Do("tap " + row + "  [REC]", "tap Set a reminder");
                     Assert.True(SpinWait.SpinUntil(() => DesktopApp.Screen().Contains("Reminder: News 24"), 20000), DesktopApp.Screen());
-                    Do("Back");
+                    DesktopApp.Do("Back");
 
-                    string past = Do("tap " + p.CurrentEpgChannel.Events[0].UtcTime.ToLocalTime().ToString("HH:mm") + "  Night news");
+                    string past = DesktopApp.Do("tap " + p.CurrentEpgChannel.Events[0].UtcTime.ToLocalTime().ToString("HH:mm") + "  Night news");
                     Assert.Contains("CaptionLabel \"Night news\"", past);
                     Assert.Contains("The news of the day", past);
                     Assert.DoesNotContain("Planned record", past);
-                    Do("Back");
+                    DesktopApp.Do("Back");
                     Assert.Equal(ELeftPanelMode.TV, W.IUIMainApi_GetMenuMode());
                     Assert.Equal(EVideoPanelMode.Live, W.IUIMainApi_VideoPanel_GetMode());
                     Assert.Equal("News 24", CPC.Engines.Main.GetCurrentGraph().m_Channel.Name);

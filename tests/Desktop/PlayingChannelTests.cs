@@ -32,15 +32,6 @@ namespace Tests.Desktop
 
         OSDManagerForms Osd { get { return (OSDManagerForms)App.Host.Window.OSD; } }
 
-        void Do(params string[] lines)
-        {
-            foreach (string l in lines)
-            {
-                Assert.True(App.Host.Input(l), l);
-                App.Host.WaitIdle();
-            }
-        }
-
         /// <summary>
         /// The OSD stays until the test closes it.
         /// </summary>
@@ -55,7 +46,7 @@ namespace Tests.Desktop
             finally
             {
                 OSDManagerForms.g_ShowTime = show;
-                Do("Escape");
+                App.Do("Escape");
             }
         }
 
@@ -64,7 +55,7 @@ namespace Tests.Desktop
         {
             WithOsdShown(() =>
             {
-                Do("Escape", "drag 640 360 640 360");
+                App.Do("Escape", "drag 640 360 640 360");
                 Assert.IsType<OSDChannelInfo>(Osd.Panel);
                 Assert.True(App.Host.Key(MyKeycode.DirLeft));
                 App.Host.WaitIdle();
@@ -82,30 +73,30 @@ namespace Tests.Desktop
             {
                 try
                 {
-                    Do("ChUp");
+                    App.Do("ChUp");
                     DateTime t = DateTime.UtcNow;
-                    Do("ChDown");
+                    App.Do("ChDown");
                     DateTime begin = ts.UtcBeginTime;
                     Assert.InRange(begin, t, DateTime.UtcNow);
 
                     t = DateTime.UtcNow;
-                    Do("drag 1200 400 80 400");
+                    App.Do("drag 1200 400 80 400");
                     Assert.InRange(ts.UtcPosition, begin, begin + (DateTime.UtcNow - t));
 
                     var vs = Assert.IsType<OSDChannelInfo>(Osd.Panel).Views;
                     var bar = App.OnUi(() => (ProgressBar)vs.Zones.TimeshiftPanelZone.Children[0]);
                     for (int i = 0; i < 100 && (i == 0 || App.OnUi(() => bar.Progress) > 0); i++)
-                        Do("DirLeft");
+                        App.Do("DirLeft");
                     Assert.Equal(0, App.OnUi(() => bar.Progress));
                     t = DateTime.UtcNow;
-                    Do("Enter");
+                    App.Do("Enter");
                     Assert.InRange(ts.UtcPosition, begin, begin + (DateTime.UtcNow - t));
 
-                    Do("tap " + App.OnUi(() => vs._EpgDurationLeftTextView.Text));
+                    App.Do("tap " + App.OnUi(() => vs._EpgDurationLeftTextView.Text));
                     Assert.True(Osd.IsTimeshiftShown);
                     Assert.IsType<OSDTimeShift>(Osd.Panel);
                     Assert.Contains("DescriptionLabel \"" + begin.ToLocalTime().ToString("HH:mm:ss") + " / ", App.Screen());
-                    Do("Back");
+                    App.Do("Back");
                     Assert.False(Osd.IsTimeshiftShown);
                     Assert.Null(Osd.OpenPanel);
                 }
@@ -113,7 +104,7 @@ namespace Tests.Desktop
                 {
                     File.WriteAllText(guide, guideText);
                     EpgInstance.MainStorage.Load(guide);
-                    Do("drag 80 400 1200 400");
+                    App.Do("drag 80 400 1200 400");
                 }
             });
         }
@@ -123,13 +114,13 @@ namespace Tests.Desktop
         {
             var h = App.Host;
             var w = h.Window;
-            Do("ChUp");
+            App.Do("ChUp");
             var ch = Main.GetCurrentGraph().m_Channel;
             EVideoPanelMode mode = w.IUIMainApi_VideoPanel_GetMode();
             try
             {
                 Assert.Same(ch, w.UIChListState.CurrentNode.Channel);
-                Do("Menu", "tap Guide");
+                App.Do("Menu", "tap Guide");
                 Assert.Same(ch, ((EpgListPanel)w.VideoPanelManager.VideoPanel).CurrentEpgChannel.OrigenalChannel);
             }
             finally
@@ -141,7 +132,7 @@ namespace Tests.Desktop
                     return 0;
                 });
                 h.WaitIdle();
-                Do("ChDown", "Escape");
+                App.Do("ChDown", "Escape");
             }
             Assert.Same(Main.GetCurrentGraph().m_Channel, w.UIChListState.CurrentNode.Channel);
         }
@@ -157,14 +148,14 @@ namespace Tests.Desktop
             {
                 try
                 {
-                    Do("ChUp");
+                    App.Do("ChUp");
                     App.Host.WaitIdle();
                     Assert.True(GraphStatus.g_CurrentStatus.IsError);
                     string screen = App.Screen();
                     Assert.Contains("InfoLabel \"File not found: " + next.Url + "\"", screen);
                     Assert.Contains("TextButtonView \"Try again\"", screen);
                     File.Move(away, src);
-                    Do("tap Try again");
+                    App.Do("tap Try again");
                     Assert.False(GraphStatus.g_CurrentStatus.IsError);
                     // The channel info's format line follows the engine once a second.
                     for (int i = 0; i < 200 && !App.Screen().Contains("1280x720 TS"); i++)
@@ -175,7 +166,7 @@ namespace Tests.Desktop
                 {
                     if (File.Exists(away))
                         File.Move(away, src);
-                    Do("ChDown");
+                    App.Do("ChDown");
                 }
             });
         }

@@ -31,19 +31,6 @@ namespace Tests.Desktop
         }
 
         /// <summary>
-        /// Input lines as the start program reads them; the screen after the last.
-        /// </summary>
-        string Do(params string[] lines)
-        {
-            foreach (string l in lines)
-            {
-                Assert.True(DesktopApp.Host.Input(l), l);
-                DesktopApp.Host.WaitIdle();
-            }
-            return DesktopApp.Screen();
-        }
-
-        /// <summary>
         /// Popups, the right panel and the menu closed, the video panel in its mode before.
         /// </summary>
         void Restore(EVideoPanelMode mode)
@@ -65,15 +52,15 @@ namespace Tests.Desktop
             EVideoPanelMode mode = W.IUIMainApi_VideoPanel_GetMode();
             try
             {
-                string screen = Do("Menu", "tap Channels", "tap toolbar_search", "type M", "type u");
+                string screen = DesktopApp.Do("Menu", "tap Channels", "tap toolbar_search", "type M", "type u");
                 Assert.Contains("NativeEntry \"Mu\"", screen);
                 Assert.Contains("CaptionLabel \"Music Radio\"", screen);
                 Assert.DoesNotContain("CaptionLabel \"News 24\"", screen);
-                Assert.DoesNotContain("CaptionLabel \"Music Radio\"", Do("type x"));
-                Do("Back", "tap Guide", "tap News 24", "Back", "Back");
+                Assert.DoesNotContain("CaptionLabel \"Music Radio\"", DesktopApp.Do("type x"));
+                DesktopApp.Do("Back", "tap Guide", "tap News 24", "Back", "Back");
                 Assert.False(W.LeftMenuPanelManager.IsMenuShown);
-                Assert.Contains("NativeEntry \"late\"", Do("tap toolbar_search", "type late"));
-                Assert.Contains("ImageButtonView \"toolbar_search\"", Do("Back"));
+                Assert.Contains("NativeEntry \"late\"", DesktopApp.Do("tap toolbar_search", "type late"));
+                Assert.Contains("ImageButtonView \"toolbar_search\"", DesktopApp.Do("Back"));
             }
             finally
             {
@@ -94,9 +81,9 @@ namespace Tests.Desktop
                 EpgInstance.MainStorage.Load(guide);
                 DesktopApp.TapInChannelList("News 24");
                 string row = later.ToString("HH:mm") + "  Test show";
-                Assert.Contains("CaptionLabel \"" + row + "\"", Do("tap toolbar_description"));
-                Assert.Contains("CaptionLabel \"" + row + "  [REC]\"", Do("tap " + row, "tap Planned record"));
-                Assert.DoesNotContain("CaptionLabel \"" + row, Do("Back"));
+                Assert.Contains("CaptionLabel \"" + row + "\"", DesktopApp.Do("tap toolbar_description"));
+                Assert.Contains("CaptionLabel \"" + row + "  [REC]\"", DesktopApp.Do("tap " + row, "tap Planned record"));
+                Assert.DoesNotContain("CaptionLabel \"" + row, DesktopApp.Do("Back"));
                 Assert.False(W.ChRightDescriptionPanelManager.IsVisible());
             }
             finally
@@ -115,9 +102,9 @@ namespace Tests.Desktop
             EVideoPanelMode mode = W.IUIMainApi_VideoPanel_GetMode();
             try
             {
-                Do("Menu", "tap Guide", "tap News 24", "rclick toolbar_tv", "tap Guide grid", "Back", "Back");
+                DesktopApp.Do("Menu", "tap Guide", "tap News 24", "rclick toolbar_tv", "tap Guide grid", "Back", "Back");
                 Assert.Equal(EVideoPanelMode.EpgGrid, W.IUIMainApi_VideoPanel_GetMode());
-                Do("rclick Guide", "tap Guide list");
+                DesktopApp.Do("rclick Guide", "tap Guide list");
                 Assert.Equal(EVideoPanelMode.EpgList, W.IUIMainApi_VideoPanel_GetMode());
                 Assert.Equal(EVideoPanelMode.EpgList, EpgGridSettings.EpgMode);
             }
