@@ -215,15 +215,7 @@ namespace UIC.AppWindows
             if (IsVisible())
                 Hide(false);
             else
-                Show(OwnerAppWindow.UIChListState.CurrentNode ?? FindCurrentChannelNode());
-        }
-
-        static Node FindCurrentChannelNode()
-        {
-            Channel ch = CPC.Engines.CurrentChannelStore.UI_GetCurrent_Channel();
-            if (ch == null || ChannelList._m == null)
-                return null;
-            return ChannelList._m.m_Tree.m_Root.Children.Find(n => n.Channel != null && n.Channel.m_ID.Equals(ch.m_ID));
+                Show(OwnerAppWindow.UIChListState.CurrentNode);
         }
     }
 
