@@ -45,7 +45,7 @@ namespace FormsHeadless
                 foreach (Action a in _Queue.GetConsumingEnumerable())
                 {
                     try { a(); }
-                    catch (Exception e) { Console.Error.WriteLine(e); }
+                    catch (Exception e) when (!(e is ThreadAbortException)) { Console.Error.WriteLine(e); }
                 }
             }) { IsBackground = true, Name = "UI" };
             _UiThread.Start();

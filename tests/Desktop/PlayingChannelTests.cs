@@ -110,6 +110,20 @@ namespace Tests.Desktop
         }
 
         [Fact]
+        public void ACancelledTimeshiftDragSeeksNothingAndTheNextDragStartsFromZero()
+        {
+            var window = Osd.TimeShiftTimeWindow;
+            App.Do("drag 80 400 1200 400");
+            DateTime t = DateTime.UtcNow;
+            App.Do("drag 700 400 660 400 cancel");
+            Assert.False(window.IsDragging);
+            Assert.True(HybridTimeShift._m.UtcPosition >= t);
+            // A small step forward from live stays live.
+            App.Do("drag 700 400 710 400");
+            Assert.True(HybridTimeShift._m.UtcPosition >= t);
+        }
+
+        [Fact]
         public void TheChannelThatPlaysAfterChUpIsTheListsCurrentNodeSoTheGuideOpensOnIt()
         {
             var h = App.Host;

@@ -12,7 +12,7 @@ namespace Tests.Desktop
 {
     /// <summary>
     /// Search keeps its box, Back closes the right description panel, the guide grid
-    /// has the guide's menu, the main window's skin at start.
+    /// has a guide menu of its own, the main window's skin at start.
     /// </summary>
     [Collection(DesktopApp.COLLECTION)]
     public class SearchAndRightPanelTests
@@ -97,14 +97,19 @@ namespace Tests.Desktop
         }
 
         [Fact]
-        public void GuideGridHasTheGuideMenuWhoseGuideListGoesBack()
+        public void GuideGridHasAGuideMenuOfItsOwnWhoseGuideListGoesBack()
         {
             EVideoPanelMode mode = W.IUIMainApi_VideoPanel_GetMode();
             try
             {
                 DesktopApp.Do("Menu", "tap Guide", "tap News 24", "rclick toolbar_tv", "tap Guide grid", "Back", "Back");
                 Assert.Equal(EVideoPanelMode.EpgGrid, W.IUIMainApi_VideoPanel_GetMode());
-                DesktopApp.Do("rclick Guide", "tap Guide list");
+                // The grid's menu holds only what acts in the grid.
+                string menu = DesktopApp.Do("rclick Guide");
+                Assert.Contains("\"Guide list\"", menu);
+                Assert.DoesNotContain("\"Search\"", menu);
+                Assert.DoesNotContain("\"Show description\"", menu);
+                DesktopApp.Do("tap Guide list");
                 Assert.Equal(EVideoPanelMode.EpgList, W.IUIMainApi_VideoPanel_GetMode());
                 Assert.Equal(EVideoPanelMode.EpgList, EpgGridSettings.EpgMode);
             }

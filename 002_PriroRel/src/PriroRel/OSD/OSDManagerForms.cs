@@ -23,7 +23,9 @@ namespace PriroRel.OSD
         {
             _OsdLayer.InputTransparent = true;
             _OsdLayer.CascadeInputTransparent = false;
-            CPC.Engines.Main.OnPlayback += (ch, f) => Sync.UIRunAsync(() => { if (IsWorking) ShowPanel(new ChannelInfo.OSDChannelInfo(OwnerAppWindow), true); });
+            Action showChannelInfo = () => Sync.UIRunAsync(() => { if (IsWorking) ShowPanel(new ChannelInfo.OSDChannelInfo(OwnerAppWindow), true); });
+            CPC.Engines.Main.OnPlayback += (ch, f) => showChannelInfo();
+            CPC.Engines.Main.OnSelectGraph += id => showChannelInfo();
             ActionsManager._m.Executed += OnAction;
             TimeShiftTimeWindow.OnSeek += offset => CPC.Engines.HybridTimeShift._m.Seek(CPC.Engines.HybridTimeShift._m.UtcPosition + offset);
             OnAfterSwipe += () => { if (_Swipe is ZoomSwipe) ShowPanel(new OSDZoom(OwnerAppWindow), false); else if (_Swipe is VolumeSwipe) ShowPanel(new OSDVolume(OwnerAppWindow), false); };

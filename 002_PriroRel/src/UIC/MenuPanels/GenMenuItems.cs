@@ -10,8 +10,8 @@ namespace UIC.MenuPanels
     public static class GenMenuItems
     {
         /// <summary>
-        /// The guide's menu: the list or the grid look, the descriptions and back to TV. iIndex is
-        /// the item of the look in use.
+        /// The guide's menu: the list or the grid look, and for the list its descriptions and
+        /// search. iIndex is the item of the look in use.
         /// </summary>
         public static UicMenuItemList CreateMenus3(AppWindow wnd, EMenuMode mode, MenuPanelInitParams mp, out int iIndex, bool contextMenu)
         {
@@ -24,6 +24,8 @@ namespace UIC.MenuPanels
                     iIndex = EpgGridSettings.EpgMode == EVideoPanelMode.EpgGrid ? 1 : 0;
                     l.Add(CPC.Loc.g.GetString("Guide list"), () => { EpgGridSettings.EpgMode = EVideoPanelMode.EpgList; SwitchToGuide.ShowGuide(); });
                     l.Add(CPC.Loc.g.GetString("Guide grid"), () => { EpgGridSettings.EpgMode = EVideoPanelMode.EpgGrid; SwitchToGuide.ShowGuide(); });
+                    if (mode == EMenuMode.GuideGridMenu)
+                        break;
                     l.AddCheck(CPC.Loc.g.GetString("Show description"), EpgGridSettings.ShowDescription, () =>
                     {
                         EpgGridSettings.ShowDescription = !EpgGridSettings.ShowDescription;

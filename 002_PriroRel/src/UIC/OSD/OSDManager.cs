@@ -57,12 +57,14 @@ namespace UIC.OSD
         }
 
         /// <summary>
-        /// A swipe over the video changed a value: the OSD shows it for a while.
+        /// A swipe over the video changed a value: the OSD shows it for a while. A timeshift drag
+        /// still going was cancelled: it is forgotten.
         /// </summary>
         public event Action OnAfterSwipe;
 
         public void AfterSwipe()
         {
+            TimeShiftTimeWindow.Cancel();
             OnAfterSwipe?.Invoke();
         }
 

@@ -44,5 +44,14 @@ namespace UIC.OSD
             _bDragging = false;
             OnSeek?.Invoke(_Offset);
         }
+
+        /// <summary>
+        /// The drag was cancelled: no seek, and the next drag starts from zero.
+        /// </summary>
+        public void Cancel()
+        {
+            _bDragging = false;
+            _Offset = TimeSpan.Zero;
+        }
     }
 }
