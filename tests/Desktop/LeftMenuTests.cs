@@ -313,7 +313,7 @@ namespace Tests.Desktop
         }
 
         [Fact]
-        public void RightPanelShowsTheChannelEventsAndAClickRemindsRecordsOrPlays()
+        public void RightPanelShowsTheChannelEventsAndAClickRemindsRecordsOrPlaysAndBackClosesIt()
         {
             var h = App.Host;
             var ch = ChannelList._m.Channels[1];
@@ -339,13 +339,16 @@ namespace Tests.Desktop
                 Assert.Equal(reminders + 1, UIC.EpgFunctions.PendingReminders);
                 Assert.True(Tap(row));
                 Assert.True(Tap("Planned record"));
+                Assert.Contains("CaptionLabel \"" + row + "  [REC]\"", App.Screen());
                 Assert.Contains(CPC.Scheduler.CPCScheduler._m.GetItems(), t => t.m_Name == "Later show" && t.m_ChannelName == ch.Name);
                 Assert.True(Tap(epg.Events[0].UtcTime.ToLocalTime().ToString("HH:mm") + "  " + epg.Events[0].Text.Name));
                 Assert.True(Key(MyKeycode.Enter));
                 Assert.Equal(ch.Name, CPC.Engines.Main.GetCurrentGraph().m_Channel.Name);
                 var panel = (ChRightDescriptionPanelBase)typeof(ChRightDescriptionPanelManager).GetField("_Panel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(W.ChRightDescriptionPanelManager);
-                App.OnUi(() => { W.ChRightDescriptionPanelManager.Hide(false); return 0; });
+                // Back closes the panel before the menu.
+                Key(MyKeycode.Back);
                 Assert.False(panel.IsVisible());
+                Assert.True(W.LeftMenuPanelManager.IsMenuShown);
                 Assert.DoesNotContain("Later show", App.Screen());
             }
             finally

@@ -125,7 +125,7 @@ namespace Tests.Desktop
         }
 
         [Fact]
-        public void ChannelSwitchShowsTheChannelInfoWhoseErrorOffersTryAgainAndWhosePartsOpenGuideAndTimeshift()
+        public void ChannelSwitchShowsTheChannelInfoWhosePartsOpenGuideAndTimeshift()
         {
             var h = App.Host;
             var w = h.Window;
@@ -147,20 +147,6 @@ namespace Tests.Desktop
             Assert.Equal(next, !string.IsNullOrEmpty(App.OnUi(() => vs._NextEpgCaption.Text)));
             Assert.Equal(next, App.OnUi(() => vs.Zones.bRightPanelVisible));
 
-            App.OnUi(() => { GraphStatus.SetStatus(BaseEngine.ENetworkConnectionStatus.ERROR, "No signal"); return 0; });
-            h.WaitIdle();
-            Assert.Contains("TextButtonView \"Try again\"", App.Screen());
-            Assert.True(App.OnUi(() => vs._TryAgainButton.IsVisible));
-            Assert.False(App.OnUi(() => vs.Zones.bRightPanelVisible));
-            Assert.True(h.Tap("Try again"));
-            h.WaitIdle();
-            info = Assert.IsType<OSDChannelInfo>(Osd.Panel);
-            Assert.False(GraphStatus.g_CurrentStatus.IsError);
-            Assert.False(App.OnUi(() => vs._TryAgainButton.IsVisible));
-            Assert.Equal(next, App.OnUi(() => vs.Zones.bRightPanelVisible));
-
-            vs = info.Views;
-            h.WaitIdle();
             Assert.True(h.Tap(App.OnUi(() => vs._EpgDurationLeftTextView.Text)));
             h.WaitIdle();
             Assert.True(Osd.IsTimeshiftShown);

@@ -107,30 +107,32 @@ namespace Tests.Desktop
             var w = h.Window;
             var main = Main.GetCurrentGraph().ID;
             // The channel list's menu of a channel opens it as a picture in picture.
-            foreach (string line in new[] { "Menu", "tap Channels", "DirDown", "ContextMenu", "tap Picture in picture", "Menu" })
+            App.Do("Menu", "tap Channels", "DirDown", "ContextMenu", "tap Picture in picture", "Menu");
+            try
             {
-                Assert.True(h.Input(line), line);
+                Assert.Equal(2, PlaybackPanelManager._m.Count);
+                GraphID pip = Main.GetGraphs().Single(g => g.ID.m_ID != main.m_ID).ID;
+                Assert.Equal(ChannelList._m.Channels[1], Main.GetGraph(pip).m_Channel);
+                var panel = (TvPlaybackPanel)PlaybackPanelManager._m.ShowGraph(pip, false);
+                var frame = Field<View>(panel, "_Frame");
+                var margin = App.OnUi(() => frame.Margin);
+                Assert.True(margin.Left > DesktopHostWidth / 2 && margin.Top > 0);
+                h.Resize(1000, 600);
                 h.WaitIdle();
-            }
-            Assert.Equal(2, PlaybackPanelManager._m.Count);
-            GraphID pip = Main.GetGraphs().Single(g => g.ID.m_ID != main.m_ID).ID;
-            Assert.Equal(ChannelList._m.Channels[1], Main.GetGraph(pip).m_Channel);
-            var panel = (TvPlaybackPanel)PlaybackPanelManager._m.ShowGraph(pip, false);
-            var frame = Field<View>(panel, "_Frame");
-            var margin = App.OnUi(() => frame.Margin);
-            Assert.True(margin.Left > DesktopHostWidth / 2 && margin.Top > 0);
-            h.Resize(1000, 600);
-            h.WaitIdle();
-            h.Resize(PriroRelDesktop.DesktopHost.WIDTH, PriroRelDesktop.DesktopHost.HEIGHT);
-            h.WaitIdle();
-            Assert.Equal(margin, App.OnUi(() => frame.Margin));
+                h.Resize(PriroRelDesktop.DesktopHost.WIDTH, PriroRelDesktop.DesktopHost.HEIGHT);
+                h.WaitIdle();
+                Assert.Equal(margin, App.OnUi(() => frame.Margin));
 
-            var border = (Frame)frame;
-            Assert.NotEqual(ProgSharedRes.MyColors.Red, App.OnUi(() => border.BorderColor));
-            Assert.NotNull(App.OnUi(() => Main.GetGraph(pip).StartRecord(System.IO.Path.Combine(Tools.MyFolders.GetDataPath().GetPath(), "Records", "pip.ts"), System.TimeSpan.FromMinutes(1), CPC.Scheduler.ESchedulerCommand.Nothing)));
-            h.WaitIdle();
-            Assert.Equal(ProgSharedRes.MyColors.Red, App.OnUi(() => border.BorderColor));
-            ClosePip(main);
+                var border = (Frame)frame;
+                Assert.NotEqual(ProgSharedRes.MyColors.Red, App.OnUi(() => border.BorderColor));
+                Assert.NotNull(App.OnUi(() => Main.GetGraph(pip).StartRecord(System.IO.Path.Combine(Tools.MyFolders.GetDataPath().GetPath(), "Records", "pip.ts"), System.TimeSpan.FromMinutes(1), CPC.Scheduler.ESchedulerCommand.Nothing)));
+                h.WaitIdle();
+                Assert.Equal(ProgSharedRes.MyColors.Red, App.OnUi(() => border.BorderColor));
+            }
+            finally
+            {
+                ClosePip(main);
+            }
         }
 
         /// <summary>
@@ -138,11 +140,7 @@ namespace Tests.Desktop
         /// </summary>
         GraphID OpenPip(GraphID main)
         {
-            foreach (string line in new[] { "Menu", "tap Channels", "ContextMenu", "tap Picture in picture", "Menu" })
-            {
-                Assert.True(App.Host.Input(line), line);
-                App.Host.WaitIdle();
-            }
+            App.Do("Menu", "tap Channels", "ContextMenu", "tap Picture in picture", "Menu");
             return Main.GetGraphs().Single(g => g.ID.m_ID != main.m_ID).ID;
         }
 

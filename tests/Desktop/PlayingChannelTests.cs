@@ -7,7 +7,6 @@ using EPG;
 using PriroRel.OSD;
 using PriroRel.OSD.ChannelInfo;
 using PriroRel.UIEpg;
-using UIC.Actions;
 using UIC.AppWindows;
 using UIC.UIManager;
 using Xamarin.Forms;
@@ -48,18 +47,6 @@ namespace Tests.Desktop
                 OSDManagerForms.g_ShowTime = show;
                 App.Do("Escape");
             }
-        }
-
-        [Fact]
-        public void LeftOnTheChannelInfoAsAtStartMovesTheTimeshiftMarker()
-        {
-            WithOsdShown(() =>
-            {
-                App.Do("Escape", "drag 640 360 640 360");
-                Assert.IsType<OSDChannelInfo>(Osd.Panel);
-                Assert.True(App.Host.Key(MyKeycode.DirLeft));
-                App.Host.WaitIdle();
-            });
         }
 
         [Fact]

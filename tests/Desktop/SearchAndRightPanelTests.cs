@@ -1,7 +1,3 @@
-using System;
-using System.IO;
-using CPC.Scheduler;
-using EPG;
 using PriroRel.PopupDialogs;
 using UIC;
 using UIC.AppWindows;
@@ -11,8 +7,7 @@ using Xunit;
 namespace Tests.Desktop
 {
     /// <summary>
-    /// Search keeps its box, Back closes the right description panel, the guide grid
-    /// has a guide menu of its own, the main window's skin at start.
+    /// Search keeps its box, the guide grid has a guide menu of its own, the main window's skin at start.
     /// </summary>
     [Collection(DesktopApp.COLLECTION)]
     public class SearchAndRightPanelTests
@@ -64,34 +59,6 @@ namespace Tests.Desktop
             }
             finally
             {
-                Restore(mode);
-            }
-        }
-
-        [Fact]
-        public void BackClosesTheRightPanelWhoseEventShowsItsPlannedRecordAtOnce()
-        {
-            string guide = CPC.Epg.EpgStorage.GetDefaultGuidePath(), guideText = File.ReadAllText(guide);
-            string tasks = File.ReadAllText(CPCScheduler._m.FileName);
-            DateTime later = DateTime.Now.AddHours(1);
-            EVideoPanelMode mode = W.IUIMainApi_VideoPanel_GetMode();
-            try
-            {
-                File.AppendAllText(guide, "News 24;" + later.ToString("yyyy-MM-dd HH:mm:ss") + ";00:30:00;Test show;Made by the test.\n");
-                EpgInstance.MainStorage.Load(guide);
-                DesktopApp.TapInChannelList("News 24");
-                string row = later.ToString("HH:mm") + "  Test show";
-                Assert.Contains("CaptionLabel \"" + row + "\"", DesktopApp.Do("tap toolbar_description"));
-                Assert.Contains("CaptionLabel \"" + row + "  [REC]\"", DesktopApp.Do("tap " + row, "tap Planned record"));
-                Assert.DoesNotContain("CaptionLabel \"" + row, DesktopApp.Do("Back"));
-                Assert.False(W.ChRightDescriptionPanelManager.IsVisible());
-            }
-            finally
-            {
-                File.WriteAllText(guide, guideText);
-                File.WriteAllText(CPCScheduler._m.FileName, tasks);
-                EpgInstance.MainStorage.Load(guide);
-                CPCScheduler._m.GetItems();
                 Restore(mode);
             }
         }

@@ -74,11 +74,7 @@ namespace Tests.Desktop
             try
             {
                 // The channel list's Back goes to the main menu, which takes the focus, then hides.
-                foreach (string line in new[] { "Menu", "tap Channels", "tap VOD", "Back", "Back" })
-                {
-                    Assert.True(h.Input(line), line);
-                    h.WaitIdle();
-                }
+                App.Do("Menu", "tap Channels", "tap VOD", "Back", "Back");
                 Assert.False(h.Window.LeftMenuPanelManager.IsMenuShown);
                 Assert.NotNull(Grid);
                 Assert.Same(Grid, App.OnUi(() => h.Window.FocusManager.Focused));

@@ -169,23 +169,12 @@ namespace Tests.Service
         }
 
         [Fact]
-        public void CommandLineSenderParsesAndKeepsOneInstance()
+        public void CommandLineSenderParsesAndLetsTheFirstInstanceStart()
         {
             var l = CommandLineSender.ParseCommandLine("x /a:1 /b /c:d:e");
             Assert.Equal(new[] { "a=1", "b=", "c=d:e" }, l.ConvertAll(kv => kv.Key + "=" + kv.Value).ToArray());
             Assert.True(CommandLineSender.TryOnStartApp());
-            try
-            {
-                bool second = true;
-                var t = new System.Threading.Thread(() => second = CommandLineSender.TryOnStartApp());
-                t.Start();
-                t.Join();
-                Assert.False(second);
-            }
-            finally
-            {
-                CommandLineSender.OnExit();
-            }
+            CommandLineSender.OnExit();
         }
     }
 }

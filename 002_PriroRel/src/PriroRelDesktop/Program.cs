@@ -260,17 +260,22 @@ namespace PriroRelDesktop
         /// <summary>
         /// Waits until no view animates and the UI thread has run what the animations' ends
         /// posted, and what the app handed to the thread pool (a grid's later selection) posted
-        /// back, as a person sees the screen once it stops moving.
+        /// back, as a person sees the screen once it stops moving. The pool only starts its work
+        /// items in order: with several workers the wait is for the earlier items to start, not
+        /// to end; one that only posts to the UI thread, as the grid's does, has done so by then
+        /// unless its worker is held up between the two.
         /// </summary>
         public void WaitIdle()
         {
             var end = DateTime.UtcNow.AddMilliseconds(SETTLE_MAX_MS);
             while (DateTime.UtcNow < end)
             {
-                // A work item queued now runs after those queued before it.
-                var pooled = new System.Threading.ManualResetEventSlim();
-                System.Threading.ThreadPool.QueueUserWorkItem(_ => pooled.Set());
-                pooled.Wait(SETTLE_MAX_MS);
+                // A work item queued now starts once those queued before it have started.
+                using (var pooled = new System.Threading.ManualResetEventSlim())
+                {
+                    System.Threading.ThreadPool.QueueUserWorkItem(_ => pooled.Set());
+                    pooled.Wait();
+                }
                 bool moving = false;
                 Platform.Invoke(() =>
                 {

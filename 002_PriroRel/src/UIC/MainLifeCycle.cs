@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using CPC;
 using CPC.Scheduler;
 using NoPCL;
@@ -10,8 +8,8 @@ using UIC.UIManager;
 namespace UIC
 {
     /// <summary>
-    /// The core's part of the program's life: once started, the program plays the channel it
-    /// played last when it comes to the front, and lets go the engine when it stops.
+    /// The core's part of the program's life: once started, the program plays the first channel
+    /// of the list when it comes to the front, and lets go the engine when it stops.
     /// </summary>
     public class CpcMainLifeCycle
     {

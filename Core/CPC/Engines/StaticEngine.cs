@@ -1,9 +1,6 @@
-using System;
-using System.IO;
 using BaseEngine;
 using CPC.Engines.ProgEngine;
 using CPC.Scheduler;
-using Tools;
 
 namespace CPC.Engines
 {
