@@ -58,7 +58,7 @@ namespace UIC.OSD
 
         /// <summary>
         /// A swipe over the video changed a value: the OSD shows it for a while. A timeshift drag
-        /// still going was cancelled: it is forgotten.
+        /// that did not finish was cancelled: it is forgotten.
         /// </summary>
         public event Action OnAfterSwipe;
 
