@@ -93,6 +93,24 @@ namespace Tests.Desktop
             return Screen();
         }
 
+        /// <summary>
+        /// The OSD stays while the test runs, then Escape closes it.
+        /// </summary>
+        public void WithOsdShown(Action test)
+        {
+            TimeSpan show = PriroRel.OSD.OSDManagerForms.g_ShowTime;
+            PriroRel.OSD.OSDManagerForms.g_ShowTime = TimeSpan.FromHours(1);
+            try
+            {
+                test();
+            }
+            finally
+            {
+                PriroRel.OSD.OSDManagerForms.g_ShowTime = show;
+                Do("Escape");
+            }
+        }
+
         public T OnUi<T>(Func<T> f)
         {
             T r = default(T);

@@ -239,23 +239,22 @@ namespace Tests.Desktop
         public void TheOpenChannelInfoFollowsAPipMadeTheMainPicture()
         {
             var main = Main.GetCurrentGraph().ID;
-            var show = PriroRel.OSD.OSDManagerForms.g_ShowTime;
-            PriroRel.OSD.OSDManagerForms.g_ShowTime = System.TimeSpan.FromHours(1);
-            try
+            App.WithOsdShown(() =>
             {
-                // The new picture's start shows the channel info of the main picture.
-                string screen = App.Do("Menu", "tap Channels", "DirDown", "ContextMenu", "tap Picture in picture", "Menu");
-                Assert.Contains("InfoLabel \"1 News 24\"", screen);
-                screen = App.Do("drag 1133 466 1133 466");
-                Assert.Contains("InfoLabel \"2 " + ChannelList._m.Channels[1].Name + "\"", screen);
-                Assert.DoesNotContain("InfoLabel \"1 News 24\"", screen);
-            }
-            finally
-            {
-                PriroRel.OSD.OSDManagerForms.g_ShowTime = show;
-                ClosePip(main);
-                App.Do("Escape");
-            }
+                try
+                {
+                    // The new picture's start shows the channel info of the main picture.
+                    string screen = App.Do("Menu", "tap Channels", "DirDown", "ContextMenu", "tap Picture in picture", "Menu");
+                    Assert.Contains("InfoLabel \"1 News 24\"", screen);
+                    screen = App.Do("drag 1133 466 1133 466");
+                    Assert.Contains("InfoLabel \"2 " + ChannelList._m.Channels[1].Name + "\"", screen);
+                    Assert.DoesNotContain("InfoLabel \"1 News 24\"", screen);
+                }
+                finally
+                {
+                    ClosePip(main);
+                }
+            });
         }
 
         [Fact]

@@ -31,24 +31,6 @@ namespace Tests.Desktop
 
         OSDManagerForms Osd { get { return (OSDManagerForms)App.Host.Window.OSD; } }
 
-        /// <summary>
-        /// The OSD stays until the test closes it.
-        /// </summary>
-        void WithOsdShown(Action test)
-        {
-            TimeSpan show = OSDManagerForms.g_ShowTime;
-            OSDManagerForms.g_ShowTime = TimeSpan.FromHours(1);
-            try
-            {
-                test();
-            }
-            finally
-            {
-                OSDManagerForms.g_ShowTime = show;
-                App.Do("Escape");
-            }
-        }
-
         [Fact]
         public void TheDragAndTheBarsEnterMoveThePlayPositionAndTheProgressTapShowsTheTimeshift()
         {
@@ -56,7 +38,7 @@ namespace Tests.Desktop
             string guide = CPC.Epg.EpgStorage.GetDefaultGuidePath(), guideText = File.ReadAllText(guide);
             File.AppendAllText(guide, Main.GetCurrentGraph().m_Channel.Name + ";" + DateTime.Now.AddMinutes(-5).ToString("yyyy-MM-dd HH:mm:ss") + ";00:30:00;Timeshift show;Now.\n");
             EpgInstance.MainStorage.Load(guide);
-            WithOsdShown(() =>
+            App.WithOsdShown(() =>
             {
                 try
                 {
@@ -145,7 +127,7 @@ namespace Tests.Desktop
             var next = list[(list.IndexOf(Main.GetCurrentGraph().m_Channel) + 1) % list.Count];
             string src = Path.Combine(Tools.MyFolders.GetDataPath().GetPath(), next.Url), away = src + ".away";
             File.Move(src, away);
-            WithOsdShown(() =>
+            App.WithOsdShown(() =>
             {
                 try
                 {
