@@ -133,9 +133,6 @@ namespace BaseEngine
         }
 
         /// <summary>
-        /// Closes the graph in the engine; its recordings stop.
-        /// </summary>
-        /// <summary>
         /// Makes the graph the current one.
         /// </summary>
         public void Select()
@@ -143,6 +140,9 @@ namespace BaseEngine
             Main.SelectGraph(m_ID);
         }
 
+        /// <summary>
+        /// Closes the graph in the engine; its recordings stop.
+        /// </summary>
         public void Close()
         {
             EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi._Api.CloseGraph(m_Native);

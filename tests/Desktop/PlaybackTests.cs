@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Reflection;
 using BaseEngine;
@@ -236,19 +237,31 @@ namespace Tests.Desktop
         }
 
         [Fact]
-        public void TheOpenChannelInfoFollowsAPipMadeTheMainPicture()
+        public void TheOpenChannelInfoAndTheCaptionFollowThePictureMadeTheMainOne()
         {
             var main = Main.GetCurrentGraph().ID;
+            string other = ChannelList._m.Channels[1].Name;
+            Func<string> caption = () => ((PriroRel.WPF.Code.PlatformDependedCode.WpfAppMainWindow)App.Host.Window.PlatformDependedWindowApi).Caption;
             App.WithOsdShown(() =>
             {
                 try
                 {
-                    // The new picture's start shows the channel info of the main picture.
+                    Assert.Equal("News 24", caption());
+                    // The new picture's start shows the channel info and caption of the main picture.
                     string screen = App.Do("Menu", "tap Channels", "DirDown", "ContextMenu", "tap Picture in picture", "Menu");
                     Assert.Contains("InfoLabel \"1 News 24\"", screen);
+                    Assert.Equal("News 24", caption());
                     screen = App.Do("drag 1133 466 1133 466");
-                    Assert.Contains("InfoLabel \"2 " + ChannelList._m.Channels[1].Name + "\"", screen);
+                    Assert.Contains("InfoLabel \"2 " + other + "\"", screen);
                     Assert.DoesNotContain("InfoLabel \"1 News 24\"", screen);
+                    Assert.Equal(other, caption());
+                    App.Do("drag 1133 466 1133 466");
+                    Assert.Equal("News 24", caption());
+                    App.Do("ContextMenu", "tap Make main");
+                    Assert.Equal(other, caption());
+                    App.Do("drag 1133 466 1133 466", "ContextMenu", "tap Close");
+                    Assert.Single(Main.GetGraphs());
+                    Assert.Equal("News 24", caption());
                 }
                 finally
                 {

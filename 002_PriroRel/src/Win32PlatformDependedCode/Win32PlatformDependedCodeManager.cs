@@ -43,6 +43,7 @@ namespace Win32PlatformDependedCode
 
             // Subscribed here, so calling PreInit twice would run these handlers twice.
             Main.OnPlayback += Main_OnPlayback;
+            Main.OnSelectGraph += id => Main_OnPlayback(BaseEngine.CurrentGraph.GetCurrentChannel(), null);
             // Every window announced through InitWindow gets its own new mouse and window API
             // objects.
             AppWindowsManager.InitWindow += SetAppWindowApi;
@@ -54,8 +55,9 @@ namespace Win32PlatformDependedCode
 
         static void Main_OnPlayback(BaseTypes.Channel channel, string fname)
         {
-            // Playback can start with no playback window; the caption update is then skipped.
-            if (AppWindowsManager.PlaybackWindow != null)
+            // Playback can start with no playback window, or in a picture in picture: the caption,
+            // which names the main picture's channel, is then kept.
+            if (AppWindowsManager.PlaybackWindow != null && channel == BaseEngine.CurrentGraph.GetCurrentChannel())
                 AppWindowsManager.PlaybackWindow.PlatformDependedWindowApi.IAppMainWindow_SetAppCaption(channel, fname);
         }
 
