@@ -1,4 +1,5 @@
 using PriroRel.PopupDialogs;
+using PriroRel.UIEpg;
 using UIC;
 using UIC.AppWindows;
 using Xamarin.Forms;
@@ -7,7 +8,7 @@ using Xunit;
 namespace Tests.Desktop
 {
     /// <summary>
-    /// Search keeps its box, the guide grid has a guide menu of its own, the main window's skin at start.
+    /// Search keeps its box and finds with no channel shown, the guide grid has a guide menu of its own, the main window's skin at start.
     /// </summary>
     [Collection(DesktopApp.COLLECTION)]
     public class SearchAndRightPanelTests
@@ -60,6 +61,26 @@ namespace Tests.Desktop
             finally
             {
                 Restore(mode);
+            }
+        }
+
+        [Fact]
+        public void GuideSearchWhileAFilmPlaysMovesTheChannellessListToTheMatch()
+        {
+            EVideoPanelMode mode = W.IUIMainApi_VideoPanel_GetMode();
+            try
+            {
+                // With a film playing the guide list opens on the VOD node: no channel.
+                DesktopApp.Do("Menu", "tap Channels", "tap VOD", "Back", "Back", "tap Sea", "Menu", "tap Guide", "Back", "Back");
+                var list = (EpgListPanel)W.VideoPanelManager.VideoPanel;
+                Assert.Null(DesktopApp.OnUi(() => list.CurrentEpgChannel));
+                DesktopApp.Do("tap toolbar_search", "type late");
+                Assert.NotNull(DesktopApp.OnUi(() => list.CurrentEpgChannel));
+            }
+            finally
+            {
+                Restore(mode);
+                DesktopApp.TapInChannelList("News 24");
             }
         }
 

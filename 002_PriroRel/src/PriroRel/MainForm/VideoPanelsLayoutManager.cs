@@ -489,8 +489,8 @@ namespace PriroRel.MainForm
             FrameworkConverter.GridAdd(pl.RootLayout, PipVideoPanelsParent, 0, PanelsLayoutManagerForms.RootLayoutVideoRowIndex);
         }
         /// <summary>
-        /// Swaps panels between the main and PIP grids. Only a change in main or PIP role triggers
-        /// an update; moving between PIP indices only forces a layout.
+        /// Swaps panels between the main and PIP grids. Only creation or a change in main or PIP role
+        /// triggers an update; moving between PIP indices only forces a layout.
         /// </summary>
         public override void SetVideoPanelIndex(View v, int index, IPlaybackPanelBase vw, bool isCreate)
         {
@@ -522,6 +522,12 @@ namespace PriroRel.MainForm
                     wasUpdated = true;
                     this.UpdateVideoPanelPadding(v, index);
                 }
+            }
+            // On creation the PIP state and margins are applied at least once.
+            if (isCreate && !wasUpdated)
+            {
+                wasUpdated = true;
+                this.UpdateVideoPanelPadding(v, index);
             }
             if (wasUpdated)
             {

@@ -210,12 +210,12 @@ namespace PriroRel.OSD
 
 			int maxSize = Dimentions.ToolBarVolumeMaxWidth;
 
-			// The button width is read only on the first resize with a nonzero result and then
-			// cached. While the button still has zero width, it is read again on each resize.
+			// The button width is read on the first resize after the button is laid out and then
+			// cached. Before that (width -1) it is read again on each resize.
 			if (_ButtonWidthAndSpace == 0)
 			{
 				_Div = Dimentions.ToolBarButtonDiv;
-				_ButtonWidthAndSpace = _Zoom100Button != null ?
+				_ButtonWidthAndSpace = _Zoom100Button != null && _Zoom100Button.Width > 0 ?
 					_Zoom100Button.Width + _Zoom100Button.Margin.HorizontalThickness : 0;
 			}
 

@@ -29,6 +29,8 @@ namespace PriroRel.PopupDialogs
         /// </summary>
         public static Xamarin.Forms.View IsAnyDialogOpened() {
             PopupBaseDialog p = CurrentDialog;
+            for (int i = _PopupStack.Count - 2; p != null && p.bDisappearing && i >= 0; i--)
+                p = _PopupStack[i];
             if (p != null && !p.bDisappearing) {
                 return p.Content;
             }

@@ -291,7 +291,7 @@ namespace PriroRel.UIEpg {
 
                 // A match on another channel first moves the channel list there. That fires
                 // OnSelectedChannelChanged, which reloads the list before GotoUtcTime runs below.
-                if (outChannelId.CompareIDstrict(CurrentEpgChannel.OrigenalChannel.m_ID) != 0) {
+                if (CurrentEpgChannel == null || outChannelId.CompareIDstrict(CurrentEpgChannel.OrigenalChannel.m_ID) != 0) {
 
                     foreach (Node node in list) {
                         // If the matched channel is not found in the list, curChannelFolder keeps

@@ -91,7 +91,8 @@ namespace PriroRel.MainForm.LeftMenu
                     _Parent = new MyGridGroupVert(pp);
                 }
               
-                // Create may return null, which is why the later steps check _Model.
+                // Create gives a model for every mode; _Model is null again after OnDestroy,
+                // which is why the later steps check it.
                 _Model = LeftMenuPageModelContext.Create(_Mode, _Parent, null , new UIElementCreatorForms(_Parent, this, this), _Params, ref _InitFocusedIndex, _ButtonsPanel.OwnerAppWindow);
                 if(LeftMenuPageModelContext.IsListModeDialog(_Mode))
                 {
@@ -134,7 +135,7 @@ namespace PriroRel.MainForm.LeftMenu
 
 
 
-                // The keep-screen-on request made here is cleared in OnBeforeDestroy.
+                // The keep-screen-on request made here is cleared in OnBeforeDestroy or OnDestroy.
                 if(_Model!=null && _Model.IsNoSleep())
                 {
                     DisplayState.SetKeepScreenOn(this, true); 
@@ -181,7 +182,7 @@ namespace PriroRel.MainForm.LeftMenu
                             _Model.bAfterCreateLeftPanelCalled = true;
                         }
 
-                        if (_Model.OwnerAppWindow.LeftMenuPanelManager != null 
+                        if (_Model != null && _Model.OwnerAppWindow.LeftMenuPanelManager != null 
                             && LeftMenuPageModelContext.IsNeedFocusAfterCreate(_Model.OwnerAppWindow, _Model.OwnerAppWindow.LeftMenuPanelManager.LeftPanelMode)
                             && ! _Model.OwnerAppWindow.ChannelSearchManager.IsSeachModeVisible()
                             )
@@ -197,7 +198,12 @@ namespace PriroRel.MainForm.LeftMenu
             if (!_Model.bAfterCreateLeftPanelCalled && _ListView.Width > 0)
             {
                 AfterAddView(); // загадка: всегда ли? на андроидах срабатывает _Parent.SizeChanged.
-                _Model.AfterCreateLeftPanel();    
+                // AfterAddView has run it already once the parent has a width.
+                if (!_Model.bAfterCreateLeftPanelCalled)
+                {
+                    _Model.AfterCreateLeftPanel();
+                    _Model.bAfterCreateLeftPanelCalled = true;
+                }
             }
 
                                                        
@@ -261,7 +267,11 @@ namespace PriroRel.MainForm.LeftMenu
                     if (!_Model.bAfterCreateLeftPanelCalled && _ListView.Width > 0)
                     {
                         AfterAddView(); // загадка: всегда ли? на андроидах срабатывает _Parent.SizeChanged. А тут почему-то нет. Опция 1
-                        _Model.AfterCreateLeftPanel();
+                        if (!_Model.bAfterCreateLeftPanelCalled)
+                        {
+                            _Model.AfterCreateLeftPanel();
+                            _Model.bAfterCreateLeftPanelCalled = true;
+                        }
                     }
 
 
@@ -277,7 +287,10 @@ namespace PriroRel.MainForm.LeftMenu
                     }
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                UILog.Log("ListView SizeChanged Crash! " + ex.ToString());
+            }
         }
 
         /// <summary>
@@ -464,13 +477,14 @@ namespace PriroRel.MainForm.LeftMenu
         }
 
         /// <summary>
-        /// Runs the model's BeforeDestroy when OnBeforeDestroy was skipped, then releases
-        /// references so a late event finds null.
+        /// Does OnBeforeDestroy's work (keep-screen-on off, the model's BeforeDestroy) when it was
+        /// skipped, then releases references so a late event finds null.
         /// </summary>
         public void OnDestroy()
         {
             if (!_bBeforeDestroy)
             {
+                DisplayState.SetKeepScreenOn(this, false);
                 if (_Model != null)
                 {
                     _Model.BeforeDestroy();

@@ -118,7 +118,7 @@ namespace PriroRel.VideoPanels.Equalizer
             if (args.Key == MyKeycode.MK_RIGHT)
             {
                 {
-                    if (args.bIsDown)
+                    if (args.RepeatCount0ForFirst == 0 && args.bIsDown)
                     {
                         UiSounds.PlayRight();
 
@@ -169,7 +169,7 @@ namespace PriroRel.VideoPanels.Equalizer
             if (v)
                 this.UpdateValues(own);
 
-            if (InputTypeManager.bRcPressent && _Bands.Count > 0)
+            if (v && InputTypeManager.bRcPressent && _Bands.Count > 0)
                 _Bands[0].Focus();
         }
 

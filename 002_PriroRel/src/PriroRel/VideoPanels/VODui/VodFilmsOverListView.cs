@@ -561,7 +561,7 @@ namespace PriroRel.VideoPanels.VODui
         {
             if (_VodItems.IndexOf(item._Item) >= 0)
             {
-                this.SelectedItem = item;
+                SelectItemByIndex(_VodItems.IndexOf(item._Item), false);
                 _Model._Owner.IVodFilmsCollectionViewOwner_OnLockPress(item._Item);
             }
         }
