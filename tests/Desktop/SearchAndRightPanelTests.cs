@@ -8,7 +8,8 @@ using Xunit;
 namespace Tests.Desktop
 {
     /// <summary>
-    /// Search keeps its box and finds with no channel shown, the guide grid has a guide menu of its own, the main window's skin at start.
+    /// Search keeps its box and finds with no channel shown, the guide grid has a guide menu of
+    /// its own, the main window's skin at start.
     /// </summary>
     [Collection(DesktopApp.COLLECTION)]
     public class SearchAndRightPanelTests
