@@ -8,9 +8,6 @@ namespace ProgSharedRes.Customization
     public static class ScreenShotSamples
     {
         /// <summary>
-        /// "ScreenShotBack.png" of the skin's image folder.
-        /// </summary>
-        /// <summary>
         /// A sample guide of three programmes around now, for the guide list's screenshots.
         /// </summary>
         public static EPG.Data.EpgChannel MyEpgChannel
@@ -31,6 +28,9 @@ namespace ProgSharedRes.Customization
             }
         }
 
+        /// <summary>
+        /// "ScreenShotBack.png" of the skin's image folder.
+        /// </summary>
         public static string BackSSImageName
         {
             get { return Path.Combine(UIImagesManager.UIImageFolder ?? "", "ScreenShotBack.png"); }

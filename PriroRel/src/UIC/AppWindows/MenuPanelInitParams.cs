@@ -1,13 +1,13 @@
 namespace UIC.AppWindows
 {
     /// <summary>
-    /// How a menu page or content panel is opened.
-    /// </summary>
-    /// <summary>
     /// Which menu a menu page or context menu shows.
     /// </summary>
     public enum EMenuMode { FullMenu, GuideMenu, GuideGridMenu }
 
+    /// <summary>
+    /// How a menu page or content panel is opened.
+    /// </summary>
     public class MenuPanelInitParams
     {
         public EMenuMode MenuMode = EMenuMode.FullMenu;
