@@ -27,7 +27,7 @@ namespace UIC
         static readonly List<Timer> g_Reminders = new List<Timer>();
 
         /// <summary>
-        /// A reminder's time came: (channel, event text) on the UI thread.
+        /// A reminder's time came: (channel, event) on the UI thread.
         /// </summary>
         public static event Action<EpgChannel, EpgEvent> OnReminder;
 

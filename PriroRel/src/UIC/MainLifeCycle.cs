@@ -127,7 +127,7 @@ namespace UIC
     }
 
     /// <summary>
-    /// The core's owner in the screens: the core's messages go to the log and the owner.
+    /// The core's owner in the screens: the core's error messages go to the log.
     /// </summary>
     public class CpcOwnerInUIC : ICpcOwnerApi
     {

@@ -96,7 +96,8 @@ namespace UIC.AppWindows
         }
 
         /// <summary>
-        /// Back hides the menu; false when no menu is shown.
+        /// The page shown takes Back first; else the menu goes back to the page before, or hides.
+        /// False when no menu is shown.
         /// </summary>
         public virtual bool OnBackKey()
         {

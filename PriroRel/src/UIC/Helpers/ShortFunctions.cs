@@ -52,7 +52,7 @@ namespace UIC.Helpers
         }
 
         /// <summary>
-        /// The lines of a crash report: caption, time, program version, then the exception.
+        /// The lines of a crash report: caption, time, program version and OS, then the exception.
         /// </summary>
         public static List<string> GetExceptionReport(string caption, object exceptionObject)
         {

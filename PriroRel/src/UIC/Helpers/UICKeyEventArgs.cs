@@ -26,7 +26,7 @@ namespace UIC.Helpers
         }
 
         /// <summary>
-        /// Arrows, pages, Enter and Back: keys a text box does not type.
+        /// Arrows, pages, Enter, Escape, Back and Menu: keys a text box does not type.
         /// </summary>
         public bool IsNavigationKey()
         {
