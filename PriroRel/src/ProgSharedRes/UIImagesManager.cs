@@ -126,7 +126,7 @@ namespace ProgSharedRes
                 case ChList.Node.EType.PlaylistFile: return UIImagesManager.MyImageFileName(ChList.PlaylistTreeView.GetImageByExt(node.Url) == BaseTypes.EImageIndex.imgRadio ? "list_radio" : "list_tv");
                 case ChList.Node.EType.Folder:return  UIImagesManager.MyImageFileName( "list_folder");
                 case ChList.Node.EType.Channel:
-                    var b = node.Channel;
+                    var channel = node.Channel;
                     switch (node.Channel.GetChannelType())
             {
                         case BaseTypes.EChannelType.ctTv:secondfname = UIImagesManager.MyImageFileName("list_tv");break;
@@ -138,7 +138,7 @@ namespace ProgSharedRes
                     // or radio icon is returned.
                     if (!CPC.Customization.GlobalCPC.bScreenShortMode)
             {
-                        imgSource = Tools.ChLogos.ChannelLogosManager._m.GetImage(b);
+                        imgSource = Tools.ChLogos.ChannelLogosManager._m.GetImage(channel);
                         if (imgSource != null)
                             return imgSource.FileName;
 
