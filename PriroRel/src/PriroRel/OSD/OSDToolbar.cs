@@ -162,10 +162,10 @@ namespace PriroRel.OSD
 
 			// The flag is true for every mode except NoneWithRecInfo and NoneInFocus. In those two
 			// modes the buttons are made unfocusable.
-			bool IsLeftMenuNoneMode = mode != ELeftPanelMode.NoneWithRecInfo && mode != ELeftPanelMode.NoneInFocus;
+			bool bButtonsFocusable = mode != ELeftPanelMode.NoneWithRecInfo && mode != ELeftPanelMode.NoneInFocus;
 			foreach (var Button in _Buttons)
 			{
-				Button.SetFocusable(IsLeftMenuNoneMode);
+				Button.SetFocusable(bButtonsFocusable);
 				Button.OnUpdateVisible(mode, videoPanelMode);
 			}
 
@@ -183,7 +183,7 @@ namespace PriroRel.OSD
 
 		/// <summary>
 		/// Splits the toolbar width among the items in _listByPriority order. Each item takes what
-		/// it needs from MoveWidthBinary, and whatever remains goes to the volume view and the
+		/// it needs from FreeWidth, and whatever remains goes to the volume view and the
 		/// search panel.
 		/// </summary>
 		void UpdateVisibleOfButtons()
@@ -205,21 +205,21 @@ namespace PriroRel.OSD
 
 				var Div = _MainLayout.ColumnSpacing;
 
-				// Example: a width of 1000 with padding 20 and 10 on each side leaves 1000 - 20 -
-				// 20 = 960 before the fixed parts are subtracted.
-				double MoveWidthBinary = _MainLayout.Width - _MainLayout.Padding.HorizontalThickness;
+				// Example: a width of 1000 with padding 10 on each side leaves 1000 - 20 = 980
+				// before the fixed parts are subtracted.
+				double FreeWidth = _MainLayout.Width - _MainLayout.Padding.HorizontalThickness;
 
 				// После этого _HorizontalDivModel посчитан
-				MoveWidthBinary -= _WindowButtonsHelper.CurrentHorizontalDivModelWidth;
+				FreeWidth -= _WindowButtonsHelper.CurrentHorizontalDivModelWidth;
 
 				// Всегда
-				MoveWidthBinary -= Div * 3;
+				FreeWidth -= Div * 3;
 
-				MoveWidthBinary -=
+				FreeWidth -=
 					_LeftMenuExpendedPanelStackLayout.Width
 					+ _LeftMenuExpendedPanelStackLayout.Margin.HorizontalThickness;
 
-				MoveWidthBinary -= RightAdd; // Иначе в правой части наложатся элементы
+				FreeWidth -= RightAdd; // Иначе в правой части наложатся элементы
 
 				EVideoPanelMode mode = OwnerAppWindow.IUIMainApi_VideoPanel_GetMode();
 				// In the small or over-EPG player the clock drops toward the end of the list and
@@ -269,19 +269,19 @@ namespace PriroRel.OSD
 				foreach (var t in _listByPriority)
 				
 					if (t != null)
-						if (t.ITopPanelItem_UpdateWidthPull(ref MoveWidthBinary))
-							MoveWidthBinary -= Div;
+						if (t.ITopPanelItem_UpdateWidthPull(ref FreeWidth))
+							FreeWidth -= Div;
 
 				// The volume view stretches into whatever width is left after all items have
 				// claimed theirs.
 				if (_TopPanelVolumeView != null)
-					_TopPanelVolumeView.ApplyWidth(MoveWidthBinary + RightAdd);
+					_TopPanelVolumeView.ApplyWidth(FreeWidth + RightAdd);
 
 				if (_SearchEpgPanelHelper != null)
 				{
-					_SearchEpgPanelHelper.ITopPanelItem_UpdateWidthPull(ref MoveWidthBinary);
+					_SearchEpgPanelHelper.ITopPanelItem_UpdateWidthPull(ref FreeWidth);
 
-					_SearchEpgPanelHelper.ApplyWidth(MoveWidthBinary + RightAdd);
+					_SearchEpgPanelHelper.ApplyWidth(FreeWidth + RightAdd);
 				}
 			}
 		}
