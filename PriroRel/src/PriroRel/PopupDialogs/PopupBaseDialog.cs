@@ -85,8 +85,7 @@ namespace PriroRel.PopupDialogs
             if (_bShown)
                 return;
             _bShown = true;
-            var fm = ((AppWindowForms)OwnerAppWindow).FocusManager;
-            _FocusBefore = fm.Focused;
+            _FocusBefore = ((AppWindowForms)OwnerAppWindow).FocusManager.Focused;
             ((PanelsLayoutManagerForms)OwnerAppWindow.PanelsLayout).AddPopupDialog(this);
             PopupDialogsManager.OnOpen(this);
             OnAppearingAnimationBegin();

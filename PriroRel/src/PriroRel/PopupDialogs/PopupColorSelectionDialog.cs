@@ -63,11 +63,11 @@ namespace PriroRel.PopupDialogs {
                 PriroRel.MyViews.NativeStackLayout p = new NativeStackLayout(true);
                 p.Padding = new Xamarin.Forms.Thickness(6, 4, Dimentions.LeftRightBorder * 2, 6);
 
-                Xamarin.Forms.Label b2 = new Xamarin.Forms.Label();
-                b2.WidthRequest = Dimentions.TextBoxWidth;
-                b2.HeightRequest = Dimentions.Font_Small * 0.8;
-                b2.BackgroundColor = c;
-                p.Children.Add(b2);
+                Xamarin.Forms.Label colorBox = new Xamarin.Forms.Label();
+                colorBox.WidthRequest = Dimentions.TextBoxWidth;
+                colorBox.HeightRequest = Dimentions.Font_Small * 0.8;
+                colorBox.BackgroundColor = c;
+                p.Children.Add(colorBox);
 
                 p._FormsMyControlHelper.IsFocusable = true;
                 p._FormsMyControlHelper.Click += delegate () {
