@@ -180,7 +180,7 @@ namespace PriroRel.MyViews.UIEPG
         }
 
         /// <summary>
-        /// The marker row that the rows list shows, for the panel's tests and taps.
+        /// The index of the marker row, or -1 when there is none.
         /// </summary>
         public int Marker { get { return _Marker; } }
     }
