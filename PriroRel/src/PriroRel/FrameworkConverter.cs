@@ -41,9 +41,6 @@ namespace PriroRel
         }
 
         /// <summary>
-        /// Lays the view's children out again after their sizes changed.
-        /// </summary>
-        /// <summary>
         /// Makes v the grid's lowest child, drawn under the others of its cell.
         /// </summary>
         public static void GridLowerChild(Grid g, View v)
@@ -52,6 +49,9 @@ namespace PriroRel
                 g.LowerChild(v);
         }
 
+        /// <summary>
+        /// Lays the view's children out again after their sizes changed.
+        /// </summary>
         public static void ForceLayout(View v)
         {
             var l = v as Layout;
