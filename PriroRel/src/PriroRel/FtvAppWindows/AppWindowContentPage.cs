@@ -60,7 +60,7 @@ namespace PriroRel.FtvAppWindows
 
                 // True when the size is the same as last time; in that case no OnResize and no
                 // rotation handling follow.
-                bool bSizeChanged = object.Equals(_width, width) && object.Equals(_height, height);
+                bool bSameSize = object.Equals(_width, width) && object.Equals(_height, height);
 
                 int _bIsPortretNow;
 
@@ -79,11 +79,11 @@ namespace PriroRel.FtvAppWindows
 
                 // OnResize is called only for a new size that did not also change orientation; a
                 // rotation goes through OnOrientationChanged instead.
-                if (!bSizeChanged && !bInitWindowHierarchy && !bIsRotationDetected)
+                if (!bSameSize && !bInitWindowHierarchy && !bIsRotationDetected)
                     MyAppWindow.OnResize(width, height);
 
                 base.OnSizeAllocated(width, height);
-                if (bSizeChanged)
+                if (bSameSize)
                     return;
                 if (!bInitWindowHierarchy && bIsRotationDetected)
                     OnOrientationChanged();
