@@ -181,10 +181,10 @@ namespace PriroRel.MainForm.LeftMenu
                 // True only when the panel goes from absent to present or back.
                 bool changeVisibility = (_MenuPanel != null) != (panel != null);
 
-                var oldCaption = GetMenuPanel();
+                var oldMenuPanelView = GetMenuPanel();
                 var oldPanel = _MenuPanel; /// Сохранили старую. Позже ее надо будет уничтожить.
 
-                if (oldCaption != null && _MenuPanel != null)
+                if (oldMenuPanelView != null && _MenuPanel != null)
                 {
                     (OwnerAppWindow as AppWindowForms).FocusManager.OnRemovedFocusedView(_CustomElementsPlaceStackLayout, false);
                     _MenuPanel.ContainerOnDestroy();                   
@@ -239,7 +239,7 @@ namespace PriroRel.MainForm.LeftMenu
                     oldPanel.OnDestroy(); // он только тогда не null - когда были анимации  в DoHideWithAnimation. А тут удаление которое сделано после выполнения анимаций.
                 }
 
-                StackLayout panelContainer = ((OwnerAppWindow.PanelsLayout as PanelsLayoutManagerForms)._LeftPanel as StackLayout);
+                StackLayout panelContainer = (OwnerAppWindow.PanelsLayout as PanelsLayoutManagerForms)._LeftPanel;
                 if (panelContainer != null)
                 {
                     // Hiding the container when there is no page keeps its border from showing.
