@@ -50,8 +50,7 @@ namespace PriroRel.MainForm
             _VideoPanel = panel;
             if (_VideoPanel != null)
             {
-                var p = (_VideoPanel as ICreateView).CreateView(this._InstanceState);
-                onPanel.Content = p;
+                onPanel.Content = (_VideoPanel as ICreateView).CreateView(this._InstanceState);
             }
 
             // The EPG grid, the channel list and the remote-control options are locked to
@@ -137,8 +136,7 @@ namespace PriroRel.MainForm
                 case EVideoPanelMode.ExtWidthAddition:///image scrubing
                     // This panel is shown only in landscape and when the display allows it;
                     // otherwise the panel is cleared.
-                    bool b = OwnerAppWindow.DisplayState.bIsPossibleForExtWidthPanel && !OwnerAppWindow.DisplayState.IsPortret;
-                    SetVideoPanel2(b ? new ExtWidthAdditionPanel(OwnerAppWindow) : null);
+                    SetVideoPanel2(OwnerAppWindow.DisplayState.bIsPossibleForExtWidthPanel && !OwnerAppWindow.DisplayState.IsPortret ? new ExtWidthAdditionPanel(OwnerAppWindow) : null);
                     break;
 
                 // Mix modes leave the current panel and orientation unchanged.
