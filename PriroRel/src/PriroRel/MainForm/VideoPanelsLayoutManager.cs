@@ -282,7 +282,6 @@ namespace PriroRel.MainForm
                 Grid vparent = VideoPanelsParent;
                 if (vparent != null)
                 {
-                    var chl0 = vparent.Children[0];
                     return vparent.Children[0];
                 }
             }
@@ -572,7 +571,6 @@ namespace PriroRel.MainForm
                 Grid vparent = MainVideoParent;
                 if (vparent != null)
                 {
-                    var chl0 = vparent.Children[0];
                     return vparent.Children[0];
                 }
             }

@@ -108,7 +108,6 @@ namespace PriroRel.MainForm.LeftMenu
                 else
                 {
                     ScrollView pp = new ScrollView();
-                    var t  = (_Parent.IGroup_GetParent() as View);
                     (_Parent.IGroup_GetParent() as View).VerticalOptions = LayoutOptions.Fill;
                     pp.VerticalOptions = LayoutOptions.FillAndExpand;
                     pp.HorizontalOptions = LayoutOptions.FillAndExpand;
