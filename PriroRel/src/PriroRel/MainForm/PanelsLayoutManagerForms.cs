@@ -6,8 +6,6 @@ using ProgSharedRes;
 using UIC;
 using UIC.AppWindows;
 
-using CPC.Helpers;
-
 
 using PriroRel.MainForm;
 using PriroRel.MainForm.LeftMenu;
