@@ -16,7 +16,7 @@ namespace PriroRel
     public class App : Application, UicApi.IOwner
     {
         /// <summary>
-        /// The core runs on the engine stand-in, its log in the logs folder.
+        /// The core runs on the direct engine API, its log in the logs folder.
         /// </summary>
         public App()
         {
