@@ -16,7 +16,7 @@ using Xunit;
 namespace Tests.Desktop
 {
     /// <summary>
-    /// Issue 5: the content panels, the guide list and its data, record and reminder tasks.
+    /// The content panels, the guide list and its data, record and reminder tasks.
     /// </summary>
     [Collection(DesktopApp.COLLECTION)]
     public class GuideTests

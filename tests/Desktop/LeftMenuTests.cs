@@ -19,7 +19,7 @@ using Xunit;
 namespace Tests.Desktop
 {
     /// <summary>
-    /// Issue 4: left menu, its caption and buttons, toolbar items, right description panel,
+    /// Left menu, its caption and buttons, toolbar items, right description panel,
     /// context menus, popups and channel logos.
     /// </summary>
     [Collection(DesktopApp.COLLECTION)]
