@@ -27,7 +27,7 @@ namespace FormsHeadless
         static System.Collections.Generic.IEnumerable<Element> Children(Element e)
         {
             if (e is ListView lv)
-                return ((ITemplatedItemsView<Cell>)lv).TemplatedItems.OfType<ViewCell>().Where(c => c.View != null).Select(c => (Element)c.View);
+                return ((ITemplatedItemsView<Cell>)lv).TemplatedItems.OfType<ViewCell>().Where(c => c.View != null).Select(c => c.View);
             return e.LogicalChildren;
         }
 

@@ -315,7 +315,6 @@ namespace Tests.Desktop
         [Fact]
         public void RightPanelShowsTheChannelEventsAndAClickRemindsRecordsOrPlaysAndBackClosesIt()
         {
-            var h = App.Host;
             var ch = ChannelList._m.Channels[1];
             DateTime later = DateTime.Now.AddHours(1);
             string guide = CPC.Epg.EpgStorage.GetDefaultGuidePath(), guideText = System.IO.File.ReadAllText(guide);
@@ -448,7 +447,7 @@ namespace Tests.Desktop
                     vol.ITopPanelItem_UpdateWidthPull(ref spare);
                     vol.ApplyWidth(20);
                     var slider = All<Slider>(group.IGroup_GetParent() as Element).Single();
-                    double w20 = slider.Parent is View p ? ((View)p).WidthRequest : 0;
+                    double w20 = slider.Parent is View p ? p.WidthRequest : 0;
                     vol.ApplyWidth(spare);
                     double wMax = ((View)slider.Parent).WidthRequest;
                     slider.Value = 33;

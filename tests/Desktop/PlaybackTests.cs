@@ -335,7 +335,7 @@ namespace Tests.Desktop
                 h.WaitIdle();
                 Assert.True(h.Input("tap Channel list"));
                 h.WaitIdle();
-                Assert.Equal("TvPreview", App.OnUi(() => ((Element)tv.Parent).StyleId));
+                Assert.Equal("TvPreview", App.OnUi(() => tv.Parent.StyleId));
                 for (Element e = tv; e != null; e = e.Parent)
                     Assert.True(!(e is VisualElement) || App.OnUi(() => ((VisualElement)e).IsVisible), e.ToString());
                 // Back closes the menu, then leaves the panel for the TV picture.
@@ -351,7 +351,7 @@ namespace Tests.Desktop
                 h.WaitIdle();
             }
             // Back to TV puts the picture back.
-            Assert.NotEqual("TvPreview", App.OnUi(() => ((Element)tv.Parent).StyleId));
+            Assert.NotEqual("TvPreview", App.OnUi(() => tv.Parent.StyleId));
         }
 
         [Fact]

@@ -91,8 +91,7 @@ namespace Tests.SharedRes
             ApplyDarkSkin("FocusedColor=#FF010203", "BGGradientColor0=#FF0000FF", "BGGradientColor1=#FF000000", "BGGradientColor2=#FF000000");
             MyColors.OnColorScheme(true, true);
             Assert.Equal(Color.FromHex("#FF010203"), MyColors.FocusedColor);
-            Color c0 = WFBackgroudManager.CreateGradientBackgroundColor(51)[0];
-            Assert.Equal(Color.Blue.MultiplyAlpha(0.2), c0);
+            Assert.Equal(Color.Blue.MultiplyAlpha(0.2), WFBackgroudManager.CreateGradientBackgroundColor(51)[0]);
         }
 
         [Fact]
