@@ -272,8 +272,8 @@ namespace NetSchedulerService
 
             DirectEngineApiBackApiOwner back = new DirectEngineApiBackApiOwner();
 
-            var Part = Tools.MyFolders.GetLogsPath();
-            var engineEventToCpcInterface = new DirectEngineAPI(back, Part == null ? "" : Part.GetPath(), CpcEnginesOptions.LogEnabled);
+            var logsFolder = Tools.MyFolders.GetLogsPath();
+            var engineEventToCpcInterface = new DirectEngineAPI(back, logsFolder == null ? "" : logsFolder.GetPath(), CpcEnginesOptions.LogEnabled);
 
             CPC.Engines.ProgEngine.EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi = new EnginePlatformApiCPCImp(engineEventToCpcInterface);
 
@@ -302,8 +302,8 @@ namespace NetSchedulerService
 
             DirectEngineApiBackApiOwner back = new DirectEngineApiBackApiOwner();
 
-            var Part = Tools.MyFolders.GetLogsPath();
-            var engineEventToCpcInterface = new DirectEngineAPI(back, Part == null ? "" : Part.GetPath(), CpcEnginesOptions.LogEnabled);
+            var logsFolder = Tools.MyFolders.GetLogsPath();
+            var engineEventToCpcInterface = new DirectEngineAPI(back, logsFolder == null ? "" : logsFolder.GetPath(), CpcEnginesOptions.LogEnabled);
 
             // This replaces the API instance created in EnginePreinitialization with a new one.
             EnginePlatformApiCPCImp.g_DefaultEnginePlatformApi = new EnginePlatformApiCPCImp(engineEventToCpcInterface);
