@@ -12,11 +12,11 @@ namespace Tests.Desktop
     /// its own, the main window's skin at start.
     /// </summary>
     [Collection(DesktopApp.COLLECTION)]
-    public class SearchAndRightPanelTests
+    public class SearchGuideGridAndSkinTests
     {
         readonly DesktopApp DesktopApp;
 
-        public SearchAndRightPanelTests(DesktopApp app)
+        public SearchGuideGridAndSkinTests(DesktopApp app)
         {
             DesktopApp = app;
             app.UseData();
