@@ -27,14 +27,3 @@ namespace BaseTypes
     /// </summary>
     public enum ELetterBox { None, LB_14_9, LB_16_9 }
 }
-
-namespace BaseTypes.Tools
-{
-    public static class Log
-    {
-        /// <summary>
-        /// The detailed logs are written.
-        /// </summary>
-        public static bool bEnabledLogs;
-    }
-}
