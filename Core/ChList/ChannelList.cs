@@ -8,14 +8,14 @@ using NoPCL;
 namespace ChList
 {
     /// <summary>
-    /// The channel tree shown to the user.
-    /// </summary>
-    /// <summary>
     /// What a node of the list offers in its menu.
     /// </summary>
     [System.Flags]
     public enum EListCaps { None = 0, Play = 1, Guide = 2, Description = 4, OpenFolder = 8, PlayInPip = 16 }
 
+    /// <summary>
+    /// The channel tree shown to the user.
+    /// </summary>
     public class ChannelTree
     {
         public Node m_Root = new Node() { Type = Node.EType.Folder };

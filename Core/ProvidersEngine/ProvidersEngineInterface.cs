@@ -43,9 +43,6 @@ namespace ProvidersEngine
     }
 
     /// <summary>
-    /// What the providers engine asks of the program.
-    /// </summary>
-    /// <summary>
     /// Shows how far the program's start has come.
     /// </summary>
     public interface IInitProgress
@@ -53,6 +50,9 @@ namespace ProvidersEngine
         void OnInitProgress(string step);
     }
 
+    /// <summary>
+    /// What the providers engine asks of the program.
+    /// </summary>
     public interface IProviderEngineBackApi
     {
         void StartNotNetworkDevices(List<BaseEngine.DeviceInfo.DevDllNameID> list);
