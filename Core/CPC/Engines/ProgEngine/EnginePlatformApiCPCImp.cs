@@ -86,8 +86,7 @@ namespace CPC.Engines.ProgEngine
 
         void OnSubtitle(int graph, string text)
         {
-            Action a = () => _BackApi.RaiseSubtitle(new GraphID(graph), text);
-            PlatformDepended.Sync.UIRunAsync(a);
+            PlatformDepended.Sync.UIRunAsync(() => _BackApi.RaiseSubtitle(new GraphID(graph), text));
         }
 
         public override void EnAPI_Graph_Select(GraphID id)
@@ -121,15 +120,14 @@ namespace CPC.Engines.ProgEngine
             if (Main.GetVideoPanelOfPlayer(id) == null)
                 return;
             // The picture's size follows the render's start, square pixels.
-            Action a = () =>
+            PlatformDepended.Sync.UIRunAsync(() =>
             {
                 _BackApi.RaiseInitRender(id);
                 Graph g = Main.GetGraph(id);
                 int w, h;
                 if (g != null && _Api.GetVideoSize(g.m_Native, out w, out h))
                     _BackApi.RaiseVideoSizeChanged(id, w, h, new Ratio(w, h));
-            };
-            PlatformDepended.Sync.UIRunAsync(a);
+            });
         }
 
         public IEngineOsWrapper OsWrapper
@@ -158,7 +156,7 @@ namespace CPC.Engines.ProgEngine
 
         void OnRecordState(int graph, int recID, int state, string fname, int finishCommand)
         {
-            Action a = () =>
+            PlatformDepended.Sync.UIRunAsync(() =>
             {
                 Graph g = Main.GetGraph(new GraphID(graph));
                 RecordProcessID id = g == null ? null : g.m_Records.Find(r => r.NativeID == recID);
@@ -167,8 +165,7 @@ namespace CPC.Engines.ProgEngine
                 ERecordUpdateType t = state == (int)ERecordStatus.Recording ? ERecordUpdateType.Started
                     : state == (int)ERecordStatus.Ended ? ERecordUpdateType.EndedWithSuccess : ERecordUpdateType.EndedWithError;
                 StaticEngineEvents.RaiseUpdateRecordState(id, t, fname, (ESchedulerCommand)finishCommand);
-            };
-            PlatformDepended.Sync.UIRunAsync(a);
+            });
         }
     }
 
