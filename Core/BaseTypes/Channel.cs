@@ -11,7 +11,7 @@ namespace BaseTypes
         public string Url;
         public EChannelType m_ChannelType = EChannelType.ctTv;
         public ChannelID m_ID = new ChannelID();
-        public ETunerType m_TunerType = ETunerType.IPTV;
+        public ETunerTypes m_TunerType = ETunerTypes.IPTV;
         /// <summary>
         /// The channel's own zoom in percent; 0 for none.
         /// </summary>

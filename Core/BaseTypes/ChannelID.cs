@@ -5,7 +5,7 @@ namespace BaseTypes
     /// <summary>
     /// Where a channel comes from: a network address, a tuner, or a file.
     /// </summary>
-    public enum ETunerType { IPTV, DVB, File, ett_IP = IPTV, ett_DVB = DVB, ett_File = File }
+    public enum ETunerTypes { IPTV, DVB, File, ett_IP = IPTV, ett_DVB = DVB, ett_File = File }
 
     /// <summary>
     /// How a channel is played. Playback: the way the playback settings choose.

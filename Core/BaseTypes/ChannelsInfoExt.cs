@@ -7,7 +7,7 @@ namespace BaseTypes
         /// </summary>
         public static string GetTransponderCaption(Channel ch)
         {
-            if (ch == null || ch.m_TunerType != ETunerType.DVB)
+            if (ch == null || ch.m_TunerType != ETunerTypes.DVB)
                 return "";
             return ch.m_ID.m_DevID.m_Name + " " + ch.m_ID.m_Number;
         }

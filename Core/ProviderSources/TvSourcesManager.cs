@@ -58,7 +58,7 @@ namespace ProviderSources
         /// <summary>
         /// The provider of the channel's device; with BestMatch, else the first of the tuner type.
         /// </summary>
-        public Provider FlexyFindProviderForChannelID(ChannelID id, ETunerType tunerType, EObjectFindMode mode)
+        public Provider FlexyFindProviderForChannelID(ChannelID id, ETunerTypes tunerType, EObjectFindMode mode)
         {
             Provider p = ProvidersManager._m.FindProviderForDeviceID(id.m_DevID);
             if (p == null && mode == EObjectFindMode.EOFM_BestMatch)

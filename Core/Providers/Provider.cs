@@ -16,14 +16,14 @@ namespace Providers
     public class Provider
     {
         public readonly DeviceID m_DevID;
-        public readonly ETunerType m_TunerType;
+        public readonly ETunerTypes m_TunerType;
         public readonly ProviderParams m_Params;
         /// <summary>
         /// Network sources need no device module.
         /// </summary>
         public bool m_bNetwork = true;
 
-        public Provider(DeviceID dev, ETunerType tunerType)
+        public Provider(DeviceID dev, ETunerTypes tunerType)
         {
             m_DevID = dev;
             m_TunerType = tunerType;

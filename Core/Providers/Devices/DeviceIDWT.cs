@@ -9,7 +9,7 @@ namespace Providers.Devices
     public class DeviceIDWT
     {
         public DeviceID m_DevID;
-        public ETunerType m_TunerType;
+        public ETunerTypes m_TunerType;
     }
 
     /// <summary>

@@ -14,7 +14,6 @@ using UIC.OSD;
 using UIC.AppWindows;
 using UIC.Helpers;
 using UIC.OSD.ChannelInfo;
-using ETunerTypes = BaseTypes.ETunerType;
 
 namespace PriroRel.OSD.ChannelInfo
 {
