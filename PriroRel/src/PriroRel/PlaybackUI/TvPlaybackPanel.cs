@@ -430,8 +430,7 @@ namespace PriroRel.PlaybackUI
             if (_SurfaceView2 != null)
             {
                 Log.WriteLine("sur: RequestRecreateOfSurface");
-                var vv = _SurfaceView2 as MyViews.INativeSurfaceView;
-                vv.SoftRecreate();
+                _SurfaceView2.SoftRecreate();
                 Log.WriteLine("sur: RequestRecreateOfSurface end");
             }
         }
@@ -443,8 +442,7 @@ namespace PriroRel.PlaybackUI
             if (_SurfaceView2!=null)
             {
                 Log.WriteLine("sur: RequestResendOfSurface");
-                var vv = _SurfaceView2 as MyViews.INativeSurfaceView;
-                return vv.ResendOfSurface();
+                return _SurfaceView2.ResendOfSurface();
             }
             return null;
         }
@@ -550,8 +548,8 @@ namespace PriroRel.PlaybackUI
             // The surface API is only available after the native surface exists, so it is fetched
             // in this callback rather than here.
             _SurfaceView2.SetAfterCreateSurface(new EventHandler(DoAfterCreateSurface));
-            (_VideoView as VisualElement).MinimumHeightRequest = 1;
-            (_VideoView as VisualElement).MinimumWidthRequest = 1;
+            _VideoView.MinimumHeightRequest = 1;
+            _VideoView.MinimumWidthRequest = 1;
 
 
             _SurfaceView2.SetGraphID(_GraphID);
@@ -774,8 +772,8 @@ namespace PriroRel.PlaybackUI
                     Loc.X += _Frame.Padding.Left;
                     Loc.Y += _Frame.Padding.Top;
 
-                    View v = _RootLayout as View;
-                    View root = ((PanelsLayoutManagerForms)OwnerAppWindow.PanelsLayout).MainRootLayout as View;
+                    View v = _RootLayout;
+                    View root = ((PanelsLayoutManagerForms)OwnerAppWindow.PanelsLayout).MainRootLayout;
                     do
                     {
                         // Stops early if the chain ends before reaching the root, returning the
