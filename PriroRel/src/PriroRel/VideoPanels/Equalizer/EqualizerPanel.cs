@@ -342,8 +342,7 @@ namespace PriroRel.VideoPanels.Equalizer
 			// Only a change between "engine equalizer present" and "absent" triggers a full
 			// refresh. While availability stays the same, the timer only refreshes the buttons and
 			// the spectrum values.
-			bool b = _LastTimeAllAPI != (api != null);
-			if (b)
+			if (_LastTimeAllAPI != (api != null))
 			{
 				_LastTimeAllAPI = api != null;
 				UpdateButtons(api, isPossible);
@@ -620,25 +619,25 @@ namespace PriroRel.VideoPanels.Equalizer
 
 		void UpdateSpectrumViewState(BaseEngine.IEqualizerImplementation api)
 		{
-			bool b = api != null;
-			if (b != _bLastSpectrumPossible)
+			bool spectrumPossible = api != null;
+			if (spectrumPossible != _bLastSpectrumPossible)
 			{
-				_bLastSpectrumPossible = b;
+				_bLastSpectrumPossible = spectrumPossible;
 					
 				switch (_EqLayoutMode)
 				{
 					case EEqLayoutMode.OsdVideo:
 						// The stored preference is applied only while an engine equalizer exists.
 						// Without one, the spectrum is removed but the option is kept.
-						EnableSpectrumView(Options.bTvSpectrumVisible && b);
+						EnableSpectrumView(Options.bTvSpectrumVisible && spectrumPossible);
 						break;
 
 					case EEqLayoutMode.LandscapeRadio:
-						EnableSpectrumView(Options.bRadioLendscapeSpectrumVisible && b);
+						EnableSpectrumView(Options.bRadioLendscapeSpectrumVisible && spectrumPossible);
 						break;
 
 					case EEqLayoutMode.PortretRadio:
-						EnableSpectrumView(Options.bRadioPortretSpectrumVisible && b);
+						EnableSpectrumView(Options.bRadioPortretSpectrumVisible && spectrumPossible);
 						break;
 				}
 			}
@@ -647,16 +646,16 @@ namespace PriroRel.VideoPanels.Equalizer
 		void UpdateButtons(BaseEngine.IEqualizerImplementation api, bool isPossibleNow)
 		{
 			var pos = api != null;
-			var pos7 = CPC.Engines.Settings.EnginesSettings.UsedEngine == CPC.Engines.Settings.EnginesSettings.EEngine.ProgTv7;
+			var isProgTv7 = CPC.Engines.Settings.EnginesSettings.UsedEngine == CPC.Engines.Settings.EnginesSettings.EEngine.ProgTv7;
 
 			// The last inputs are cached so that per-tick calls only touch the views when
 			// availability, "possible now" or the engine type changes.
-			if (_LastButtonsSpectrumPossible == pos && isPossibleNow == _LastButtonsIsPossible && _LastEngineUsed == pos7)
+			if (_LastButtonsSpectrumPossible == pos && isPossibleNow == _LastButtonsIsPossible && _LastEngineUsed == isProgTv7)
 				return;
 
 			_LastButtonsSpectrumPossible = pos;
 			_LastButtonsIsPossible = isPossibleNow;
-			_LastEngineUsed = pos7;
+			_LastEngineUsed = isProgTv7;
 
 			_EqualizerButtonsLayout.IsVisible = pos;
 			// When the equalizer exists but isn't usable right now, the controls stay visible but
@@ -664,7 +663,7 @@ namespace PriroRel.VideoPanels.Equalizer
 			_EqualizerButtonsLayout.Opacity = isPossibleNow ? 1.0f : 0.5f;
 
 			// The spectrum button is shown only with the ProgTv7 engine.
-			if (pos7)
+			if (isProgTv7)
 			{
 				_SpectrumButton.IsVisible = pos;
 				_SpectrumButton.Opacity = isPossibleNow ? 1.0f : 0.5f;
@@ -695,8 +694,8 @@ namespace PriroRel.VideoPanels.Equalizer
 
 		public void Show()
 		{
-			var eq1 = CPC.Engines.Main.GetEqualizer(false, out bool eqpossible);
-			if (eq1 != null)
+			var eq = CPC.Engines.Main.GetEqualizer(false, out bool eqpossible);
+			if (eq != null)
 				EnableEqBands(IsNeedEqBand(), false);
 		}
 
@@ -741,8 +740,7 @@ namespace PriroRel.VideoPanels.Equalizer
 				{
 
 					var engineEqualizer = CPC.Engines.Main.GetEqualizer(true, out bool eqpossible);
-					bool updAll = UpdateAllIfNeed(engineEqualizer, eqpossible);
-					if (!updAll)
+					if (!UpdateAllIfNeed(engineEqualizer, eqpossible))
 					{
 						if (_SpectrumView != null)
 						{
