@@ -639,8 +639,8 @@ namespace PriroRel.UIEpg {
             bool b = bIsSearchMode;
             ELeftPanelMode lp = _EpgListPanel.OwnerAppWindow.IUIMainApi_GetMenuMode();
             EVideoPanelMode vp = _EpgListPanel.OwnerAppWindow.IUIMainApi_VideoPanel_GetMode();
-            foreach (TopButtonBase b2 in _TopButtons) {
-                b2.OnUpdateVisible(lp, vp);
+            foreach (TopButtonBase button in _TopButtons) {
+                button.OnUpdateVisible(lp, vp);
             }
             UpdateVisibleOfButtons();
         }

@@ -198,7 +198,7 @@ namespace PriroRel.UIElements.TopPanel
 			if(!IsMessageModeInTextBox)
 				_Owner.ISearchTextPanelOwner_OnTextChanged(_SearchTextBox.Text);
         }
-		void SText_KeyPress(object sender, MyExtKeyPressEventArgs args2)
+		void SText_KeyPress(object sender, MyExtKeyPressEventArgs extArgs)
 		{
 			_Model.OwnerAppWindow.IUIMainApi_AnyEventForNotSleep();
 			// While search mode is off, keys are left for other handlers, and the key press still
@@ -206,8 +206,8 @@ namespace PriroRel.UIElements.TopPanel
 			if (!_Model.bSearchMode)
 			return; //search not visible
 
-			args2.Handled = false;
-			UIC.Helpers.UICKeyEventArgs args = args2.UicArgs;
+			extArgs.Handled = false;
+			UIC.Helpers.UICKeyEventArgs args = extArgs.UicArgs;
 
 			bool down = args.bIsDown;
 			MyKeycode keyCode = args.UpdatedKey;
@@ -246,7 +246,7 @@ namespace PriroRel.UIElements.TopPanel
 					UiSounds.PlayClick();
 					_Owner.ISearchTextPanelOwner_OnEnterKey(_SearchTextBox.Text);
 				}
-				args2.Handled = true;
+				extArgs.Handled = true;
 				return;
 			// Vertical and channel keys are passed on to the owner unchanged.
 			case MyKeycode.DirDown:
@@ -260,10 +260,10 @@ namespace PriroRel.UIElements.TopPanel
 					UiSounds.PlayClick();
 					_Owner.ISearchTextPanelOwner_OnMenu();
 				}
-				args2.Handled = true;
+				extArgs.Handled = true;
 				return;
 			}
-			_Owner.ISearchTextPanelOwner_OnKeyPress(args2.UicArgs, ref args2.Handled);
+			_Owner.ISearchTextPanelOwner_OnKeyPress(extArgs.UicArgs, ref extArgs.Handled);
 		}
 
 		void SText_FocusChange(bool hasFocus)

@@ -64,8 +64,7 @@ namespace PriroRel.UIElements.TopPanel
 
 			// Grows by the leftover width, capped at the maximum. For example, a leftover of 20
 			// gives MinWidthConst + 20.
-			double pWidth = (Math.Min(MaxWidthConst, parentWidth + MinWidthConst));
-			_VolumePanel.WidthRequest = pWidth;
+			_VolumePanel.WidthRequest = Math.Min(MaxWidthConst, parentWidth + MinWidthConst);
 			return _bVisible;
 		}
 		#endregion ITopPanelItem
