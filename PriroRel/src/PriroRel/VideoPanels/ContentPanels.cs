@@ -62,8 +62,7 @@ namespace PriroRel.VideoPanels
                 var l = new Label { Text = line.Key, FontSize = Dimentions.Font_Small, TextColor = MyColors.MainColor };
                 if (line.Value != null)
                 {
-                    Action a = line.Value;
-                    l.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(a) });
+                    l.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(line.Value) });
                 }
                 _Layout.Children.Add(l);
                 n++;
