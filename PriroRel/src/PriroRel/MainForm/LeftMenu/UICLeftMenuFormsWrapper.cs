@@ -197,12 +197,7 @@ namespace PriroRel.MainForm.LeftMenu
             if (!_Model.bAfterCreateLeftPanelCalled && _ListView.Width > 0)
             {
                 AfterAddView(); // загадка: всегда ли? на андроидах срабатывает _Parent.SizeChanged.
-                // AfterAddView has run it already once the parent has a width.
-                if (!_Model.bAfterCreateLeftPanelCalled)
-                {
-                    _Model.AfterCreateLeftPanel();
-                    _Model.bAfterCreateLeftPanelCalled = true;
-                }
+                AfterCreateLeftPanelOnce();
             }
 
                                                        
@@ -266,11 +261,7 @@ namespace PriroRel.MainForm.LeftMenu
                     if (!_Model.bAfterCreateLeftPanelCalled && _ListView.Width > 0)
                     {
                         AfterAddView(); // загадка: всегда ли? на андроидах срабатывает _Parent.SizeChanged. А тут почему-то нет. Опция 1
-                        if (!_Model.bAfterCreateLeftPanelCalled)
-                        {
-                            _Model.AfterCreateLeftPanel();
-                            _Model.bAfterCreateLeftPanelCalled = true;
-                        }
+                        AfterCreateLeftPanelOnce();
                     }
 
 
@@ -289,6 +280,19 @@ namespace PriroRel.MainForm.LeftMenu
             catch (Exception ex)
             {
                 UILog.Log("ListView SizeChanged Crash! " + ex.ToString());
+            }
+        }
+
+        /// <summary>
+        /// Runs the model's AfterCreateLeftPanel unless it has run: AfterAddView runs it once the
+        /// parent has a width.
+        /// </summary>
+        void AfterCreateLeftPanelOnce()
+        {
+            if (!_Model.bAfterCreateLeftPanelCalled)
+            {
+                _Model.AfterCreateLeftPanel();
+                _Model.bAfterCreateLeftPanelCalled = true;
             }
         }
 
